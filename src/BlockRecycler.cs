@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BlockRecycler : MonoBehaviour {
+
+	void Start()
+	{
+	}
+
+	void Update () {
+	}
+}

@@ -1,0 +1,6 @@
+namespace Buff {
+	public enum DotType {
+		DamagePerSecond,
+		DamageRatePerSecond
+	}
+}

@@ -1,0 +1,14 @@
+namespace Drop
+{
+    public enum EStageDropType
+    {
+        Must,
+        Maybe,
+    };
+
+    public enum EStageCommonType
+    {
+        Common,
+        Mine,
+    };
+}

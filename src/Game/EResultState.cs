@@ -1,0 +1,9 @@
+namespace Game
+{
+	public enum EResultState
+	{
+		Dead,
+		Quit,
+		Finish
+	}
+}

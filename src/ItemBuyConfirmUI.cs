@@ -1,0 +1,21 @@
+using Item;
+using Shop;
+using SyreVik.UUI;
+using SyreVik.Table.Solid;
+using SyreVik.Localization;
+using SyreVik.LifeCycle;
+using SyreVik.Framework;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ItemBuyConfirmUI : MonoBehaviour 
+{
+	public Text BuyCountText;
+	public CurrencyUI BuyPrice;
+
+	public void Refresh(ProductTableData inProductData)
+	{
+		BuyCountText.text = string.Format(WelviraLocalization.Localize("ITEM_BUY_CONFIRM_STRING"), inProductData.Count);
+		BuyPrice.Refresh(inProductData.Price);
+	}
+}

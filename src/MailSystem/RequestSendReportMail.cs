@@ -1,0 +1,12 @@
+using System;
+
+
+namespace MailSystem
+{
+    [Serializable]
+    public class RequestSendReportMail
+    {
+        public string PlayerId;
+        public string Content;
+    }
+}

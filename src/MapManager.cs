@@ -1,0 +1,14 @@
+using UnityEngine;
+public class MapManager : MonoBehaviour
+{
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

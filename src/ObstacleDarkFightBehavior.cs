@@ -1,0 +1,11 @@
+using System.Collections;
+
+public class ObstacleDarkFightBehavior : BaseFightBehavior
+{
+    #region
+    protected override IEnumerator ProcessAttack()
+    {
+        yield break;
+    }
+    #endregion
+}

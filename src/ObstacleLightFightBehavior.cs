@@ -1,0 +1,9 @@
+using System.Collections;
+
+public class ObstacleLightFightBehavior : BaseFightBehavior 
+{
+    protected override IEnumerator ProcessAttack()
+    {
+        yield break;
+    }
+}

@@ -1,0 +1,30 @@
+using SyreVik.Localization;
+using Role;
+using Skill;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PlayerActiveSkillBoardUI : MonoBehaviour
+{
+	public void Refresh(RoleInfo inRole, SkillInfo inSkillInfo)
+	{
+		UISound.Play(5, "rrd_cast_skill");
+		if (inRole != null)
+		{
+			UISound.Play(4, inRole.RoleLevelTableData.CastSkillSound);
+		}
+		if (inRole != null)
+		{
+			this.RoleImage.sprite = SpriteHelper.GetBigRoleSprite(inRole.BigRoleSpriteName);
+		}
+		if (inSkillInfo != null)
+		{
+			this.SkillNameText.text = WelviraLocalization.Localize(inSkillInfo.SkillNameKey);
+		}
+		base.gameObject.SetActive(true);
+	}
+
+	public Image RoleImage;
+
+	public Text SkillNameText;
+}

@@ -1,0 +1,11 @@
+namespace Prompt
+{
+    public enum EPromptType
+    {
+        QuestComplete,
+        QuestUpdate,
+        NewMail,
+        HeroUpdate,
+        DailyLogin,
+    };
+}

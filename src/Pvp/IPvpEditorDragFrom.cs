@@ -1,0 +1,14 @@
+using UnityEngine;
+using Pvp;
+using SyreVik.Parser;
+using Network.Protocol;
+using SyreVik.UI;
+
+namespace Pvp
+{
+    public interface IPvpEditorDragFrom
+    {
+        void OnDragDropResult(bool inSuccess, PvpObjectData inSwapData);
+        void OnEndDrag();
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+//------------------------------------------------------------
+// Class
+//------------------------------------------------------------
+public class PvpEditorDetailTrapUI : BasePvpEditorDetailUI
+{
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+using Item;
+using Role;
+using Player;
+using TreasureChest; 
+using SyreVik;
+using SyreVik.Framework;
+using SyreVik.Localization;
+using SyreVik.UUI;
+using SyreVik.UUI.Role;
+using SyreVik.Util;
+
+namespace Quest {
+	public class QuestProgressUpdater : BaseQuest {
+		public override bool MakeProgress(int inCategory, int inQuestId, QuestEventData inEventData, ref PlayerQuestProgress outProgress) {
+			return UpdateProgress(inCategory, inQuestId, inEventData, ref outProgress);
+		}
+
+		public override bool UpdateProgress(int inCategory, int inQuestId, QuestEventData inEventData, ref PlayerQuestProgress outProgress) {
+			var questProgress = outProgress.Query(inCategory, inQuestId);
+			var currentValue = int.Parse(questProgress.CurrentValue);
+			var goalValue = int.Parse(_data.GoalValue);
+			if (currentValue >= goalValue)
+				return false;
+			questProgress.CurrentValue = inEventData.Value.ToString();
+			return true;
+		}
+
+		public override string GetDesc() {
+			return string.Format(WelviraLocalization.Localize(string.Format("QUEST_DESC_{0}_{1}", Category, Id)), TableData.GoalValue);
+		}
+	}
+}

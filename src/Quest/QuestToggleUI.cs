@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Quest {
+	public class QuestToggleUI : MonoBehaviour {
+		public EQuestCategory Category;
+	}
+}

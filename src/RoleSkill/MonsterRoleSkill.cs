@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace RoleSkill
+{
+	public class MonsterRoleSkill : BaseRoleSkill
+	{
+	}
+}

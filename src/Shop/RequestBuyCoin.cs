@@ -1,0 +1,7 @@
+namespace Shop
+{
+	public class RequestBuyCoin
+	{
+		public string PlayerId = string.Empty;
+	}
+}

@@ -1,0 +1,7 @@
+namespace Shop
+{
+	public class RequestBuyEnergy
+	{
+		public string PlayerId = string.Empty;
+	}
+}

@@ -1,0 +1,7 @@
+namespace Shop
+{
+	public class ResponseQueryShopProducts
+	{
+		public ShopProductInfo Info = new ShopProductInfo();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace SyreVik.UI
+{
+    public abstract class UIBaseAnchor
+    {
+        public abstract Transform CreateAnchor(string anchorName, Camera targetCamera);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace TableData
+{
+    public class ResponseTableDataList
+    {
+        public List<TableDataList> DataList = new List<TableDataList>();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Tutorial
+{
+    public enum ETutorialMessageAlign
+    {
+        Left,
+        Right
+    }
+}
