@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using SyreVik.Framework;
 using SyreVik;
 using Stage;
-using Game.Tutorial;
 using Player;
-using SyreVik.Net;
 
 public class BaseGameResultProcessor : MonoBehaviour {
 	public delegate IEnumerator PageBeforeLeaveCallback(BaseGameResultProcessor inProcessor);
@@ -160,7 +158,7 @@ public class BaseGameResultProcessor : MonoBehaviour {
 		GameManager.GetFramework<GameStage.GameStageManager>().IsGameStarted = false;
         GameManager.GetFramework<AudioPlayer>().FadeOutMusic(()=>{
             UIControl.s_UIControl.ShowMainUI();
-            if (_gameResultData.Entry == Game.EGameEntry.Normal)
+            if (_gameResultData.Entry == Game.EGameEntry.Adventure)
             {
 				if (_resultLeave == EResultLeave.BackToMain) {
 					

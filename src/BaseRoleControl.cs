@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Buff;
-using SyreVik.Audition;
 using Role;
 using RoleSkill;
 using GameStage;
@@ -710,7 +709,7 @@ public abstract class BaseRoleControl : MonoBehaviour
     {
         get
         {
-            return FaceDirection.x > 0 ? EFace.Left : EFace.Right;
+            return FaceDirection.x > 0 ? EFace.Forward : EFace.Back;
         }
     }
 

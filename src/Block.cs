@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Item;
 using System;
 using Game;
-using Game.StageLogic;
 using Role;
 using Drop;
 using Game.Character;

@@ -1,4 +1,3 @@
-using Localization;
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;

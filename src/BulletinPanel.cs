@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Bulletin;
-using WelviraCommonLib;
 using SyreVik.Framework;
 using SyreVik.Localization;
 using SyreVik.UUI;

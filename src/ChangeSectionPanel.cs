@@ -1,10 +1,10 @@
 using UnityEngine;
 using System.Collections;
 using SyreVik.UUI;
-using SyreVik.Translator;
 using UnityEngine.UI;
 using GameStage;
 using SyreVik.Util;
+using SyreVik.Framework;
 
 public class ChangeSectionPanel : BaseUiPanel
 {

@@ -4,7 +4,6 @@ using SyreVik.UUI;
 using SyreVik.Framework;
 using SyreVik;
 using SyreVik.Localization;
-using SyreVik.Net;
 using System;
 using Stage;
 using Game;

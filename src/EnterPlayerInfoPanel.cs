@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using SyreVik.UUI;
-using NineGrids.Utility;
 using SyreVik.Framework;
 using Player;
 using System.Collections.Generic;

@@ -17,6 +17,8 @@ public enum EBlockCategory
     PVP_SEED_CONTAINER = 11,        // pvp计时种子
     PVP_TRAP = 12,                  // pvp陷阱
     PVP_MAIN_CASTLE = 13,
+    NORMAL,
+    NONE,
 }
 
 public enum EBlockContainerStatus
@@ -28,6 +30,7 @@ public enum EBlockContainerStatus
 
 public enum ECharacterControlType
 {
+    None = -1,
     Role = 0,
     Monster = 1,
     Boss = 2,
@@ -76,12 +79,6 @@ public enum EGameStartType
     Normal,
     PVP,
     Tutorial
-}
-
-public enum EPvpContainerDetailPage
-{
-    Status,
-    Level
 }
 
 public enum EQTEType

@@ -1,11 +1,9 @@
 using UnityEngine;
 using SyreVik.UUI;
 using SyreVik.Framework;
-using SyreVik.Sound;
 using Player;
 using SyreVik.Network;
 using SyreVik.Util;
-using SyreVik.Tracking;
 using SyreVik.Localization;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Collections;
 using SyreVik.UUI;
 using Item;
 using SyreVik.Localization;
-using SyreVik.Animation;
 using SyreVik.Framework;
 using Util;
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Role;
 using SyreVik.Localization;
 using SyreVik.Util;
-using Localization;
 
 public class GetRolePanel : BaseUiPanel
 {

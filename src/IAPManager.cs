@@ -1,5 +1,4 @@
 using SyreVik.Framework;
-using SyreVik.Pay;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using Player;
-using SimpleJSON;
 using System;
 using System.Collections;
 using UnityEngine;

@@ -5,7 +5,6 @@ using Item;
 using SyreVik.UUI;
 using SyreVik;
 using SyreVik.Localization;
-using SyreVik.LifeCycle;
 using UnityEngine;
 using UnityEngine.UI;
 using SyreVik.Framework;
@@ -21,7 +20,7 @@ public class ItemAttribUI : MonoBehaviour
         if (inTableData == null)
             return;
 
-		if(inTableData.Type == EItemType.Weapon) {
+		if(inTableData.Type == EItemType.Equipment) {
             RefreshEquipAttrib(inTableData);
         } else {
             RefreshFragmentAttrib(inTableData);

@@ -1,9 +1,7 @@
 using Item;
 using Shop;
 using SyreVik.UUI;
-using SyreVik.Table.Solid;
 using SyreVik.Localization;
-using SyreVik.LifeCycle;
 using SyreVik.Framework;
 using UnityEngine;
 using UnityEngine.UI;

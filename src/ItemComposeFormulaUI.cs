@@ -1,13 +1,10 @@
 using Item;
 using SyreVik.UUI;
-using SyreVik.Table.Solid;
 using SyreVik.Localization;
-using SyreVik.LifeCycle;
 using SyreVik.Framework;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using SyreVik.Utility;
 
 public class ItemComposeFormulaUI : MonoBehaviour
 {

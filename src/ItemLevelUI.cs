@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using SyreVik.Framework;
 using SyreVik.Util;
 using Item;
-using Hero;
 using UI;
 
 public class ItemLevelUI : MonoBehaviour

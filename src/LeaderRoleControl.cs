@@ -7,7 +7,6 @@ using Skill;
 using SmoothMoves;
 using Game.Character;
 using GameStage;
-using Map;
 using SyreVik.Framework;
 using UI;
 
@@ -162,7 +161,7 @@ public class LeaderRoleControl : BaseRoleControl
 			if (GameStageManager.Instance.GameStage.TutorialAttackDeny)
 				return false;
 			
-			if (!Map.Map.Instance.StateAllowAttack)
+			if (!Map.Instance.StateAllowAttack)
 				return false;
 			
 			if (IsSkillUsing) 
@@ -205,7 +204,7 @@ public class LeaderRoleControl : BaseRoleControl
 	
 	public override int ProcessOnHit(AttackData inAttackData)
 	{ 	
-		if (inAttackData.AttackType == Skill.EAttackType.Physic || inAttackData.AttackType == Skill.EAttackType.None)
+		if (inAttackData.AttackType == Skill.EAttackType.Physic || inAttackData.AttackType == Skill.EAttackType.Normal)
 		{
 			if (ResistPhysic > 0)
 			{

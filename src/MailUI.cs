@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using SyreVik.Framework;
-using MenuAndResult.MainMenu;
 using SyreVik.Localization;
 
 public class MailUI : MonoBehaviour

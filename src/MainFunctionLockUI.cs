@@ -3,7 +3,6 @@ using SyreVik.Framework;
 using Player;
 using UnityEngine.UI;
 using SyreVik.Localization;
-using MenuAndResult.MainMenu;
 using SyreVik.UUI;
 
 public class MainFunctionLockUI : MonoBehaviour

@@ -4,27 +4,20 @@ using System.Linq;
 using Pvp;
 using Evvovex;
 using MailSystem;
-using Hunting;
 using Player;
-using Misc;
 using Main;
 using SyreVik;
 using SyreVik.UUI;
 using UnityEngine;
 using UnityEngine.UI;
 using DailyLogin;
-using Db;
 using Shop;
 using Quest;
 using Prompt;
 using Role;
 using SyreVik.Localization;
-using Common;
-using Banner;
 using SyreVik.Framework;
-using UIManager = SyreVik.UUI.UIManager;
 using SyreVik.Util;
-using DailyMission;
 using Reward;
 
 public class MainPanel : BaseUiPanel

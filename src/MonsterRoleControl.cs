@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Map;
 using SyreVik.Util;
 using Role;
 using Skill;
@@ -160,7 +159,7 @@ public class MonsterRoleControl : BaseRoleControl
 	#region Character is attack. got hit and die
 	public override int ProcessOnHit(AttackData inAttackData)
 	{ 
-		if (inAttackData.AttackType == Skill.EAttackType.Physic || inAttackData.AttackType == Skill.EAttackType.None)
+		if (inAttackData.AttackType == Skill.EAttackType.Physic || inAttackData.AttackType == Skill.EAttackType.Normal)
 		{
 			if (ResistPhysic > 0)
 			{
@@ -276,7 +275,7 @@ public class MonsterRoleControl : BaseRoleControl
             OnDeadNotify(this);
 		
         OwnerBlock.HoldControl = null;
-        Map.Map.Instance.BlockMistOff(OwnerBlock);
+        Map.Instance.BlockMistOff(OwnerBlock);
 
         BlockBehavior.Nugget(OwnerBlock);
         GameManager.Instance.SendMessage("EventTutorialNuggetDrop");
@@ -292,7 +291,7 @@ public class MonsterRoleControl : BaseRoleControl
 		
 		if (MonsterTableData.ESkill == EMonsterSkill.ShowBlock)
 		{
-			Map.Map.Instance.ShowAllBoxMonster();
+			Map.Instance.ShowAllBoxMonster();
 		}
 		
 		ObstacleFireFightBehavior obstacleFireAi = gameObject.GetComponent(typeof(ObstacleFireFightBehavior)) as ObstacleFireFightBehavior;

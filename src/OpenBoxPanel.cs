@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using SyreVik.UUI;
 using SyreVik.Util;
-using SyreVik.MsgControl;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,12 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Game.Data;
-using Game.Skill;
 using Game.Character;
-using Game.Item;
 using Role;
-using BoardGame.Map;
 using Pvp;
 using GameStage;
 using Player;
@@ -15,8 +11,6 @@ using SyreVik.Framework;
 using Drop;
 using SyreVik.Util;
 using SyreVik.UI;
-using Message;
-using SyreVik.Network.Message;
 using SyreVik.UUI;
 using NewbieGuide;
 

@@ -1,6 +1,7 @@
 using SyreVik.Localization;
 using Role;
 using Skill;
+using Util;
 using UnityEngine;
 using UnityEngine.UI;
 

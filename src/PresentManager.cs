@@ -4,7 +4,6 @@ using SyreVik;
 using SyreVik.Util;
 using SyreVik.Localization;
 using SyreVik.UUI;
-using SyreVik.Items;
 using PresentSystem;
 using SimpleJson;
 using Item;

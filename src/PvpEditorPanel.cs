@@ -444,7 +444,7 @@ public class PvpEditorPanel : SyreVik.UUI.BaseUiPanel
         System.DateTime current_time = SyreVik.DateTimeHelper.GetLocalTime();
         inObjectData.CheckFinishedTime(current_time);
 
-        if (inObjectData.IsLevelLimit(this.PvpEditorManager.PvpLevelTableData, this.PvpEditorManager.PvpData.MainCastleLevel) != EPvpObjectLimitResult.Ok)
+        if (inObjectData.IsLevelLimit(this.PvpEditorManager.PvpLevelTableData, this.PvpEditorManager.PvpData.MainCastleLevel) != EPvpObjectLevelLimit.None)
         {
             return;
         }
@@ -535,7 +535,7 @@ public class PvpEditorPanel : SyreVik.UUI.BaseUiPanel
         System.DateTime current_time = SyreVik.DateTimeHelper.GetLocalTime();
         inObjectData.CheckFinishedTime(current_time);
 
-        if (inObjectData.Status != EPvpObjectStatus.Free)
+        if (inObjectData.Status != EPvpObjectStatus.None)
         {
             return;
         }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Framework;
 using SyreVik;
 using SyreVik.Framework;
 using SyreVik.UUI;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PhotonDataStructs.Structs;
 using Player;
 using Pvp;
 using Role;

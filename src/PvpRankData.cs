@@ -1,6 +1,5 @@
 using System;
 using SyreVik;
-using Msg;
 using Player;
 
 [Serializable]

@@ -1,6 +1,5 @@
 using System;
 using SyreVik.UUI;
-using Msg;
 using UnityEngine.UI;
 using SyreVik;
 using SyreVik.Framework;

@@ -77,7 +77,7 @@ public class QTEControl : MonoBehaviour
 
         gameObject.SetActive(true);
 
-        if(inType == EQTEType.Button || inType == EQTEType.SingleButton)
+        if(inType == EQTEType.MultiButton || inType == EQTEType.SingleButton)
         {
             ResetButton();
 

@@ -1,11 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 using SyreVik.UUI;
-using NineGrids.Utility;
 using SyreVik.Framework;
 using Player;
 using SyreVik.Localization;
-using MenuAndResult.MainMenu;
 using Role;
 
 public class ReportMailPanel : BaseUiPanel {

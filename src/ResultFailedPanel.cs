@@ -5,15 +5,11 @@ using UnityEngine.UI;
 using SyreVik.UUI;
 using SyreVik.Localization;
 using Player;
-using SyreVik.MsgControl;
 using Game;
 using GameStage;
-using Position;
 using Role;
 using Pvp;
-using UserData;
 using System.Collections.Generic;
-using Fusion;
 using Item;
 using Drop;
 

@@ -5,7 +5,6 @@ using Player;
 using Drop;
 using Game;
 using GameStage;
-using SyreVik.Framework.Table;
 using System.Collections.Generic;
 using Role;
 using SyreVik.Util;

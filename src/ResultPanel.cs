@@ -64,7 +64,7 @@ public class ResultPanel : BaseUiPanel
 	void ProcessResultState()
 	{
 		DropManager dropManager = GameManager.GetFramework<DropManager>();
-		if (ResultState == EResultState.GAMEOVER)
+		if (ResultState == EResultState.Dead)
 		{
 			dropManager.PickUpList.Clear();
 			GameStageManager.Instance.Currency = Currency.Zero;

@@ -10,7 +10,6 @@ using Role;
 using UnityEngine;
 using UnityEngine.UI;
 using SyreVik.Util;
-using Game.Util;
 
 public class RoleSelectPanel : BaseUiPanel
 {

@@ -1,10 +1,8 @@
-using SyreVik.Translator;
 using SyreVik.UUI;
 using SyreVik.Util;
 using Skill;
 using System;
 using System.Collections.Generic;
-using TableCSVDatas;
 using UnityEngine;
 using UnityEngine.UI;
 using UI;

@@ -9,8 +9,6 @@ using GameStage;
 using Prompt;
 using System.IO;
 using SimpleJson;
-using Assets.UIController.Control;
-using Assets.UIController.Panel;
 using SyreVik.Push;
 using UnityEngine.UI;
 

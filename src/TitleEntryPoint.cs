@@ -6,7 +6,6 @@ using GameStage;
 using UnityEngine;
 using Quest;
 using Prompt;
-using Assets.UIController.Panel;
 using Bulletin;
 using Player;
 

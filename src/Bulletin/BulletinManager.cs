@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using SyreVik;
 using SyreVik.Framework;
-using SyreVik.IO;
 using SyreVik.UUI;
 using SyreVik.Util;
 using SimpleJson;

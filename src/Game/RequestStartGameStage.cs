@@ -1,7 +1,5 @@
-using Combo;
 using Item;
 using SyreVik.Localization;
-using SyreVik.Net;
 using SyreVik.UUI;
 using SyreVik.Util;
 using Player;
@@ -9,7 +7,6 @@ using Quest;
 using Skill;
 using System;
 using System.Collections.Generic;
-using TableCSVDatas;
 using UnityEngine;
 using UnityEngine.UI;
 

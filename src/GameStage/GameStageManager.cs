@@ -2,13 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using SyreVik.Framework;
 using Role;
-using Role.Attrib;
-using Game.Data;
-using Game.Skill;
-using Game.Sound;
 using Game.Character;
-using Game.Item;
-using BoardGame.Map;
 
 namespace GameStage
 {

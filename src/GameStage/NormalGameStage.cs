@@ -1,17 +1,9 @@
 using UnityEngine;
 
-using Game.Data;
-using Game.Skill;
-using Game.Analytic;
 using Game.Character;
-using Game.Item;
-using Game.Sound;
 using Role;
-using Role.Attrib;
 using SyreVik.Framework;
 using GameStage;
-using BoardGame.Map;
-using ChapterSelection;
 using Drop;
 
 namespace GameStage

@@ -2,18 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
 
-using Game.Data;
-using Game.Skill;
-using Game.Analytic;
 using Game.Character;
-using Game.Item;
-using Game.Sound;
 using Role;
-using Role.Attrib;
 using SyreVik.Framework;
 using GameStage;
-using BoardGame.Map;
-using ChapterSelection;
 using Drop;
 using SyreVik.UUI;
 using NewbieGuide;

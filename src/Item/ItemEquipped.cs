@@ -1,7 +1,6 @@
 using UnityEngine;
 using SyreVik.Framework;
 using SyreVik.Util;
-using SyreVik.CSV;
 using Attrib;
 
 namespace Item

@@ -1,4 +1,3 @@
-using Db.Table;
 using SyreVik.Framework;
 using SyreVik.UUI;
 using SyreVik.Util;
@@ -161,7 +160,7 @@ namespace Item
 
 
         // 測試用，injection item
-        public void TestAddItem(string inItemId, int inCount, Action<bool, ResponseTestAddItem> inCallback)
+        public void TestAddItem(string inItemId, int inCount, Action<bool, ResponseTestAddItem> inCallback = null)
         {
             var playerManager = GameManager.GetFramework<Player.PlayerManager>();
 

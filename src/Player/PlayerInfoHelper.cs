@@ -1,4 +1,3 @@
-using SyreVik.Asset;
 using SyreVik.Framework;
 using SyreVik.Util;
 using SimpleJson;

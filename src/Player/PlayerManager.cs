@@ -351,7 +351,7 @@ namespace Player
 		/// Requests the test add currency.
 		/// </summary>
 		/// <param name="inCurrencyCount">In currency count.</param>
-		public void RequestTestAddCurrency (int inCurrencyCount, Action<ResponseTestAddCurrency> inCallback) {
+		public void RequestTestAddCurrency (int inCurrencyCount, Action<ResponseTestAddCurrency> inCallback = null) {
 			RequestTestAddCurrency requestData = new RequestTestAddCurrency () {
 				PlayerId = PlayerInfo._id,
 				Count = inCurrencyCount
@@ -386,7 +386,7 @@ namespace Player
 			}, true);
 		}
 		
-		public void RequestTestPlayerLevel(int inLevel, Action<ResponseTestPlayerLevel> inCallback)
+		public void RequestTestPlayerLevel(int inLevel, Action<ResponseTestPlayerLevel> inCallback = null)
 		{
 			RequestTestPlayerLevel requestData = new RequestTestPlayerLevel()
 			{

@@ -1,6 +1,5 @@
 using UnityEngine;
 using SyreVik.Util;
-using SyreVik.Items;
 using SyreVik;
 
 namespace PresentSystem

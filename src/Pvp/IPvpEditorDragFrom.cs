@@ -1,7 +1,5 @@
 using UnityEngine;
 using Pvp;
-using SyreVik.Parser;
-using Network.Protocol;
 using SyreVik.UI;
 
 namespace Pvp

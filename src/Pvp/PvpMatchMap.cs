@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Framework;
 using SyreVik;
 using Player;
-using PureMVC.Interfaces;
 using Pvp;
 using UnityEngine;
 

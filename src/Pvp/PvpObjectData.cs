@@ -238,12 +238,12 @@ namespace Pvp
             switch (this.Type)
             {
                 case EPvpObjectType.MainCastle:
-                    return this.Level >= inLevelData.MainCastleLevelMax ? EPvpObjectLevelLimit.MaxLevel : EPvpObjectLevelLimit.Available;
+                    return this.Level >= inLevelData.MainCastleLevelMax ? EPvpObjectLevelLimit.MaxLevel : EPvpObjectLevelLimit.None;
                 case EPvpObjectType.Block:
-                    return this.Level >= castleData.MaxBlockLevel ? EPvpObjectLevelLimit.Locked : EPvpObjectLevelLimit.Available;
+                    return this.Level >= castleData.MaxBlockLevel ? EPvpObjectLevelLimit.NeedMainCastleLevel : EPvpObjectLevelLimit.None;
                 case EPvpObjectType.ElementContainer:
                 case EPvpObjectType.SeedContainer:
-                    return this.Level >= castleData.MaxContainerLevel ? EPvpObjectLevelLimit.Locked : EPvpObjectLevelLimit.Available;
+                    return this.Level >= castleData.MaxContainerLevel ? EPvpObjectLevelLimit.NeedMainCastleLevel : EPvpObjectLevelLimit.None;
             }
 
             return EPvpObjectLevelLimit.MaxLevel;

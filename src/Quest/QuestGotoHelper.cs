@@ -3,13 +3,11 @@ using System;
 using System.Collections.Generic;
 using Item;
 using Role;
-using TreasureChest; 
 using SyreVik;
 using SyreVik.Framework;
 using SyreVik.Localization;
 using SyreVik.Util;
 using SyreVik.UUI;
-using SyreVik.UUI.Role;
 using Player;
 
 namespace Quest {

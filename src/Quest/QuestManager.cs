@@ -7,7 +7,6 @@ using SyreVik;
 using SyreVik.UUI;
 using SyreVik.Framework;
 using SyreVik.Util;
-using TreasureChest; 
 using Prompt;
 using SyreVik.Localization;
 

@@ -7,9 +7,6 @@ using SyreVik;
 using SyreVik.UUI;
 using SyreVik.Framework;
 using SyreVik.Util;
-using SyreVik.UUI.Role;
-using TreasureChest;
-using SyreVik.AssetBundles;
 using SyreVik.Localization;
 using Prompt;
 

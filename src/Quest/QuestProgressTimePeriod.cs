@@ -3,12 +3,10 @@ using System;
 using Item;
 using Role;
 using Player;
-using TreasureChest; 
 using SyreVik;
 using SyreVik.Framework;
 using SyreVik.Localization;
 using SyreVik.UUI;
-using SyreVik.UUI.Role;
 using SyreVik.Util;
 
 namespace Quest {

@@ -2,12 +2,10 @@ using UnityEngine;
 using Item;
 using Role;
 using Player;
-using TreasureChest; 
 using SyreVik;
 using SyreVik.Framework;
 using SyreVik.Localization;
 using SyreVik.UUI;
-using SyreVik.UUI.Role;
 using SyreVik.Util;
 
 namespace Quest {

@@ -1,7 +1,6 @@
 using SyreVik;
 using SyreVik.Util;
 using SyreVik.Framework;
-using TreasureChest;
 using UnityEngine;
 
 namespace Quest {

@@ -3,7 +3,6 @@ using UnityEngine;
 using SyreVik.Util;
 using SyreVik.UUI;
 using SyreVik.Localization;
-using Building;
 using Player;
 using MailSystem;
 

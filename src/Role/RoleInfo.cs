@@ -161,7 +161,7 @@ namespace Role {
         /// Reset current Attrib.
         /// </summary>
         /// when equip items, use Iiem.ResetAttrib instead.
-        public void ResetAttrib(bool inTeam, List<RoleInfo> inTeamRoles, bool inWeighted) {
+        public void ResetAttrib(bool inTeam, List<RoleInfo> inTeamRoles, bool inWeighted = false) {
             CurrentAttrib = inTeam ? GetTeamRoleAttrib(inTeamRoles, inWeighted) : GetSingleRoleAttrib(inWeighted);
         }
 

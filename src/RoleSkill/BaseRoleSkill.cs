@@ -115,7 +115,7 @@ namespace RoleSkill
 			StartCoroutine(ProcessGeneralActiveSkill());
 		}
 
-		public virtual bool CheckPassiveTrigger(Skill.ESkillTriggerType inTriggerType)
+		public virtual bool CheckPassiveTrigger(Skill.ESkillTriggerType inTriggerType = Skill.ESkillTriggerType.None)
 		{
 			return Time.time >= PassiveSkillAllowTime && null != PassiveSkill && PassiveSkill.SkillTableData.TriggerType == inTriggerType
 				&& PassiveSkill.IsRankAllow(RoleControl.RoleData.RoleInfo) && PassiveSkill.IsLevelAllow(RoleControl.RoleData.RoleInfo);

@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Game.Role;
-using Game.Equip;
 using GameStage;
 using Skill;
-using BehaviorDesigner.Runtime;
 
 namespace RoleSkill
 {

@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Game.Role;
-using Game.Equip;
-using BehaviorDesigner.Runtime;
-using Game.UnitFx;
 using SyreVik.Util;
 using Skill;
 using GameStage;

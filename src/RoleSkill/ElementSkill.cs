@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Skill;
-using Game.Role;
-using BehaviorDesigner.Runtime;
 using GameStage;
 
 namespace RoleSkill

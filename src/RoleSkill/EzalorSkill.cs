@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Skill;
-using Game.Role;
 using Game.Monster;
-using Game.Equip;
 using GameStage;
 
 namespace RoleSkill

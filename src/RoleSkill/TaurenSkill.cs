@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Buff;
 using GameStage;
 using SyreVik;
-using SyreVik.Audio;
 using SyreVik.Util;
 using Skill;
 using UI;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GameStage;
 using SyreVik;
-using SyreVik.Audio;
 using SyreVik.Framework;
 using Skill;
 using UI;

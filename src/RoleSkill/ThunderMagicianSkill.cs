@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GameStage;
-using SyreVik.Audio;
 using SyreVik.Util;
 using Skill;
 using UI;

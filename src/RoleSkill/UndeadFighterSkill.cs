@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GameStage;
 using SyreVik;
-using SyreVik.Audio;
 using Skill;
 using UI;
 using UnityEngine;

@@ -2,11 +2,9 @@ using Buff;
 using Skill;
 using System.Collections;
 using System.Collections.Generic;
-using TableCSVDatas;
 using UnityEngine;
 using SyreVik.Framework;
 using GameStage;
-using Achievement;
 
 namespace RoleSkill
 {

@@ -1,0 +1,12 @@
+namespace DailyLogin
+{
+    public class RequestDailyLoginSync
+    {
+        public string PlayerId = string.Empty;
+    }
+
+    public class ResponseDailyLoginSync
+    {
+        public DailyLoginData DailyLoginData = new DailyLoginData();
+    }
+}

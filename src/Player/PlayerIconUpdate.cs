@@ -1,0 +1,8 @@
+namespace Player
+{
+    public class RequestPlayerIconUpdate
+    {
+        public string PlayerId = string.Empty;
+        public string IconId = string.Empty;
+    }
+}

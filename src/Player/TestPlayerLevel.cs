@@ -1,0 +1,13 @@
+namespace Player
+{
+    public class RequestTestPlayerLevel
+    {
+        public string PlayerId = string.Empty;
+        public int Level;
+    }
+
+    public class ResponseTestPlayerLevel
+    {
+        public int Level;
+    }
+}

@@ -1,0 +1,6 @@
+namespace Quest {
+	[System.Serializable]
+	public class QuestEventData {
+		public int Value;
+	}
+}

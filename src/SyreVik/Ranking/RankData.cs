@@ -1,0 +1,9 @@
+namespace SyreVik.Ranking
+{
+    public class RankData
+    {
+        public string Name = string.Empty;
+        public int Rank;
+        public float Score;
+    }
+}

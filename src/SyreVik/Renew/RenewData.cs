@@ -1,0 +1,8 @@
+namespace SyreVik.Renew
+{
+    public class RenewData
+    {
+        public string TextString;
+        public bool OnOff;
+    }
+}

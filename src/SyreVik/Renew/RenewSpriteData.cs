@@ -1,0 +1,7 @@
+namespace SyreVik.Renew
+{
+    public class RenewSpriteData : RenewData
+    {
+        public string SpriteCollectionName;
+    }
+}

@@ -1,0 +1,7 @@
+namespace TableData
+{
+    // ResponseTableDataList 的資料項
+    public class TableDataList
+    {
+    }
+}

@@ -1,0 +1,39 @@
+// The host's part of the scenes: Unity scenes are not written, so each scene the game loads is registered here with the
+// root objects it held (entry point, canvas, board). Shared with the tests.
+using SyreVik.UUI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Scenes
+{
+    public const string Title = "Title";
+    public const string Game = "TestGame1";
+    public const string TalkTest = "TalkTest";
+
+    public static void Register()
+    {
+        SceneManager.RegisterScene(Title, () =>
+        {
+            Canvas();
+            new GameObject("TitleEntryPoint").AddComponent<TitleEntryPoint>();
+        });
+        SceneManager.RegisterScene(Game, () =>
+        {
+            Canvas().AddComponent<UIControl>();
+            new GameObject("TestGame1EntryPoint").AddComponent<TestGame1EntryPoint>();
+        });
+        SceneManager.RegisterScene(TalkTest, () =>
+        {
+            Canvas();
+            new GameObject("TalkTestEntryPoint").AddComponent<TalkTestEntryPoint>();
+        });
+    }
+
+    private static GameObject Canvas()
+    {
+        var canvas = new GameObject("Canvas");
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<CanvasControl>();
+        return canvas;
+    }
+}
