@@ -153,6 +153,7 @@ public class TestGame1EntryPoint : BaseEntryPoint
                 sw.Write(jsonObject.ToString());
             }
             _isSave = true;
+            UIControl.EnableWaitingPanel(false);
         }
     }
 }

@@ -19,6 +19,8 @@ public static class Scenes
         });
         SceneManager.RegisterScene(Game, () =>
         {
+            // The board comes first: Map.Instance is set in its Start, before the entry point's Start shows the main panel.
+            Object.Instantiate(Resources.Load<GameObject>("Scenes/Board"));
             Canvas().AddComponent<UIControl>();
             new GameObject("TestGame1EntryPoint").AddComponent<TestGame1EntryPoint>();
         });

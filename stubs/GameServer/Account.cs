@@ -22,7 +22,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A new account from the starting state (Data/NewAccount.csv): level 1 with full energy, the "Account" rows given
+        /// A new account from the starting state (GameServerData/NewAccount.csv): level 1 with full energy, the "Account" rows given
         /// at once, the "WelcomeMail" rows as the attachments of a welcome mail.
         /// </summary>
         public static Account Create(Tables inTables, string inPlayerId, string inFormattedId, string inName)
@@ -117,7 +117,7 @@ namespace GameServer
     }
 
     /// <summary>
-    /// A row of Data/NewAccount.csv: what a new account starts with (Part "Account") or finds in its welcome mail
+    /// A row of GameServerData/NewAccount.csv: what a new account starts with (Part "Account") or finds in its welcome mail
     /// (Part "WelcomeMail"), as a mail attachment: Type, Value (an item id or a role type), Count.
     /// </summary>
     public class NewAccountRow

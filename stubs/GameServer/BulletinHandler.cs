@@ -20,7 +20,7 @@ namespace GameServer
             inServer.Routes["BulletinHandler.GetImageDatas"] = GetImageDatas;
         }
 
-        // The news of Data/News.csv, one News per Id with a NewsData per language.
+        // The news of GameServerData/News.csv, one News per Id with a NewsData per language.
         private List<News> GetNews()
         {
             List<News> newsList = new List<News>();
@@ -58,7 +58,7 @@ namespace GameServer
             return answer;
         }
 
-        // {"List": [names]} -> {"List": the images (Data/BulletinImages/<name>.png) in base64, in the same order}
+        // {"List": [names]} -> {"List": the images (GameServerData/BulletinImages/<name>.png) in base64, in the same order}
         private JsonObject GetImageDatas(JsonObject inJson)
         {
             JsonArray images = new JsonArray();
@@ -73,7 +73,7 @@ namespace GameServer
     }
 
     /// <summary>
-    /// A row of Data/News.csv: one language of one news.
+    /// A row of GameServerData/News.csv: one language of one news.
     /// </summary>
     public class NewsRow
     {

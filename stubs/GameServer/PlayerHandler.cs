@@ -1,4 +1,5 @@
 // Part of the game-server stand-in: the "PlayerHandler.*" routes (login, the player's name).
+using System.Linq;
 using SimpleJson;
 using Player;
 using SyreVik.Util;
@@ -26,14 +27,7 @@ namespace GameServer
             Account account;
             if (string.IsNullOrEmpty(request.PlayerId) || !_server.Accounts.TryGetValue(request.PlayerId, out account))
             {
-                account = null;
-                foreach (Account other in _server.Accounts.Values)
-                {
-                    if (request.FormattedId.Length > 0 && other.Player.FormattedId == request.FormattedId)
-                    {
-                        account = other;
-                    }
-                }
+                account = _server.Accounts.Values.FirstOrDefault(x => request.FormattedId.Length > 0 && x.Player.FormattedId == request.FormattedId);
             }
             if (account == null)
             {

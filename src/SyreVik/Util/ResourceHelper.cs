@@ -11,21 +11,11 @@ namespace SyreVik.Util
 
         public static T Load<T>(string inPath) where T : Object
         {
-            Object asset = Resources.Load(inPath);
+            Object asset = Resources.Load(inPath, typeof(T));
             if (asset == null)
                 return null;
 
-            Object copy = Object.Instantiate(asset);
-            T result = copy as T;
-            if (result != null)
-                return result;
-
-            GameObject go = copy as GameObject;
-            if (go != null)
-                result = go.GetComponent(typeof(T)) as T;
-            if (result == null)
-                Object.Destroy(copy);
-            return result;
+            return (T)Object.Instantiate(asset);
         }
 
         public static T LoadPrefab<T>(string inName) where T : Object

@@ -61,6 +61,10 @@ namespace UnityEngine
                         break;
                 }
             }
+            catch (ArgumentException e)
+            {
+                Console.WriteLine("input error: " + e.Message);
+            }
             catch (Exception e)
             {
                 Console.WriteLine("input error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e));
