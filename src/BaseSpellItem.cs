@@ -36,37 +36,12 @@ public class BaseSpellItem : MonoBehaviour
             if (!Map.Instance.SpellItemArea.IsInArea(damageObject.transform.position))
             {
                 Destroy(damageObject.gameObject);
-                continue;
             }
-            CheckHit(damageObject);
         }
 
         if (damageObjects.Length == 0)
         {
             Destroy(gameObject);
-        }
-    }
-
-    //DamageObject 碰到目標角色時, 雙方收到 OnTriggerEnter (角色身上的 ProtectShield 也會收到)
-    private void CheckHit(DamageObject inDamageObject)
-    {
-        foreach (BaseRoleControl role in inDamageObject.TargetRoles)
-        {
-            if (role == null || role.Collider == null)
-            {
-                continue;
-            }
-
-            Vector2 rolePosition = role.Collider.bounds.center;
-            float distance = Vector2.Distance(inDamageObject.transform.position, rolePosition);
-            if (distance > inDamageObject.Collider.radius + role.Collider.radius)
-            {
-                continue;
-            }
-
-            inDamageObject.gameObject.SendMessage("OnTriggerEnter", role.Collider, SendMessageOptions.DontRequireReceiver);
-            role.gameObject.SendMessage("OnTriggerEnter", inDamageObject.Collider, SendMessageOptions.DontRequireReceiver);
-            return;
         }
     }
 

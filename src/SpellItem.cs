@@ -51,12 +51,6 @@ public class SpellItem : MonoBehaviour
         transform.position = Vector3.MoveTowards(transform.position, targetPosition, Time.deltaTime * Speed);
         if ((transform.position - targetPosition).sqrMagnitude < 10f)
         {
-            //碰到目標: 目標身上的 ProtectShield 可以擋下 (ProcessFinish(false))
-            Collider itemCollider = GetComponent<Collider>();
-            if (Target != null && itemCollider != null)
-            {
-                Target.gameObject.SendMessage("OnTriggerEnter", itemCollider, SendMessageOptions.DontRequireReceiver);
-            }
             ProcessFinish(true);
         }
     }

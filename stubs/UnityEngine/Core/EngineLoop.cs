@@ -29,6 +29,7 @@ namespace UnityEngine
             }
             Send(behaviours, "Update");
             Coroutine.ResumeAll(false);
+            TriggerContacts.Run();
             Send(behaviours, "LateUpdate");
             Send(behaviours, "OnGUI");
             Coroutine.ResumeAll(true);
@@ -36,6 +37,18 @@ namespace UnityEngine
             Object.RunPendingDestroys();
             InFrame = false;
             SceneManagement.SceneManager.LoadPending();
+        }
+
+        // The host's fresh start (used by the tests): every object in the scene goes, those kept across scenes too.
+        public static void Reset()
+        {
+            foreach (GameObject go in GameObject.s_all.ToArray())
+            {
+                if (!go.IsTemplate && go.transform.parent == null)
+                {
+                    Object.DestroyNow(go);
+                }
+            }
         }
 
         public static void RunSeconds(float seconds)

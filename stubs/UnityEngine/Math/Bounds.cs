@@ -29,6 +29,17 @@ namespace UnityEngine
                 && point.z >= lo.z && point.z <= hi.z;
         }
 
+        public bool Intersects(Bounds bounds)
+        {
+            Vector3 lo = min;
+            Vector3 hi = max;
+            Vector3 blo = bounds.min;
+            Vector3 bhi = bounds.max;
+            return lo.x <= bhi.x && hi.x >= blo.x
+                && lo.y <= bhi.y && hi.y >= blo.y
+                && lo.z <= bhi.z && hi.z >= blo.z;
+        }
+
         public void Encapsulate(Bounds bounds)
         {
             Vector3 lo = min;

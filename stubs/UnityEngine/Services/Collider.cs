@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Collider): data plus axis-aligned bounds for Physics.RaycastAll; no contacts or triggers are simulated.
+// Stand-in for the Unity engine (UnityEngine.Collider): data plus axis-aligned bounds, for Physics.RaycastAll and the trigger contacts (TriggerContacts).
 namespace UnityEngine
 {
     public class Collider : Component
