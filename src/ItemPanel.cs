@@ -45,7 +45,7 @@ public class ItemPanel : BaseUiPanel
             itemUi.Data = items[i];
             itemUi.name = "ItemUI_" + items[i].Id;
             itemUi.OnButtonClickCb = OnItemClicked;
-            itemUi.Refresh((int)ItemUI.UiStyle.ShowId);
+            itemUi.Refresh((int)(ItemUI.UiStyle.ShowName | ItemUI.UiStyle.ShowCount));
         }
     }
 

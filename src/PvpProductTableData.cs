@@ -10,6 +10,8 @@ public class PvpProductTableData
     public string SpriteName = string.Empty;
     public EPvpObjectType Type;
     public int ElementTypeId;
+    public int ShieldSeconds;       // 保護罩時間 (MainCastle)
+    public int ShieldBuyCDSeconds;  // 再次購買保護罩的冷卻
 
     public int PriceFire;
     public int PriceWater;

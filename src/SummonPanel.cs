@@ -60,6 +60,7 @@ public class SummonPanel : BaseUiPanel
                 outSummonTypeStr = WelviraLocalization.Localize("SUMMON_COIN");
                 break;
             case Summon.ESummonType.DiamondOne:
+            case Summon.ESummonType.DiamondTen:
                 outCostTypeStr = WelviraLocalization.Localize("CASH");
                 outSummonTypeStr = WelviraLocalization.Localize("SUMMON_CASH");
                 break;
@@ -151,9 +152,12 @@ public class SummonPanel : BaseUiPanel
             {
                 newRoleInfo = response.AddedRoleInfos[0];
                 //a role may be summoned twice, leading to two fragments of it, result in updating two roles; so the same role only add to list onece
-                if (response.SummonRole && (response.ToFragment == false) && !roleManager.RoleList.Exists(x => x.Type == newRoleInfo.Type))
+                foreach (RoleInfo addedRole in response.AddedRoleInfos)
                 {
-                    roleManager.RoleList.Add(newRoleInfo);
+                    if (!roleManager.RoleList.Exists(x => x.Type == addedRole.Type))
+                    {
+                        roleManager.RoleList.Add(addedRole);
+                    }
                 }
             }
             

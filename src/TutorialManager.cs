@@ -68,7 +68,8 @@ public class TutorialManager : GameFramework
 
     private void ShowTalk(string inTalkId)
     {
-        if (!_shownTalks.Add(inTalkId))
+        //沒有對話的事件不開對話面板
+        if (!_shownTalks.Add(inTalkId) || Tutorial.TalkTableData.GetTalk(inTalkId).Count == 0)
         {
             return;
         }

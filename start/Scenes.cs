@@ -20,7 +20,7 @@ public static class Scenes
         SceneManager.RegisterScene(Game, () =>
         {
             // The board comes first: Map.Instance is set in its Start, before the entry point's Start shows the main panel.
-            Object.Instantiate(Resources.Load<GameObject>("Scenes/Board"));
+            Board(Object.Instantiate(Resources.Load<GameObject>("Scenes/Board")).GetComponent<Map>());
             Canvas().AddComponent<UIControl>();
             new GameObject("TestGame1EntryPoint").AddComponent<TestGame1EntryPoint>();
         });
@@ -29,6 +29,15 @@ public static class Scenes
             Canvas();
             new GameObject("TalkTestEntryPoint").AddComponent<TalkTestEntryPoint>();
         });
+    }
+
+    // The scene's wiring between parts of the board that are not parent and child: the leader walks among the blocks
+    // (under the generator), the camera is moved by its root and seen by the spell-item area.
+    private static void Board(Map map)
+    {
+        map.LeaderRole = map.Generator.GetComponentInChildren<LeaderRoleControl>(true);
+        map.GameCamera = map.CameraRoot.GetComponentInChildren<Camera>(true);
+        map.SpellItemArea.TargetCamera = map.GameCamera;
     }
 
     private static GameObject Canvas()

@@ -487,6 +487,9 @@ namespace Item
 
                 // update item count
                 SetItemCount(itemId, itemCount);
+                var role = AccountData.Roles.Find(x => x.Type == roleType);
+                role.Level = level;
+                role.Exp = exp;
 
                 // response
                 inCallback(true, inItemData.Value);

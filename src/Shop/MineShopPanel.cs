@@ -66,7 +66,7 @@ namespace Shop
                 itemUi.name = "ProductUI_" + products[i].ProductId;
                 itemUi.Data = new ItemData(productData.ItemId, productData.Count);
                 itemUi.OnButtonClickCb = OnProductClicked;
-                itemUi.Refresh((int)ItemUI.UiStyle.ShowId);
+                itemUi.Refresh((int)(ItemUI.UiStyle.ShowName | ItemUI.UiStyle.ShowCount));
                 _productMap[itemUi] = products[i];
             }
         }

@@ -56,13 +56,14 @@ namespace Stage
             return DataSource.Datas.FindAll(x => x.ChapterID.ToString() == inChapterId);
         }
 
+        // 章節 0 是試煉（混沌神殿、英雄試煉）的關卡，不屬於冒險章節
         public static List<string> GetAllChapters()
         {
             List<string> chapters = new List<string>();
             foreach (StageTableData data in DataSource.Datas)
             {
                 string chapter = data.ChapterID.ToString();
-                if (!chapters.Contains(chapter))
+                if (data.ChapterID > 0 && !chapters.Contains(chapter))
                 {
                     chapters.Add(chapter);
                 }

@@ -1,3 +1,4 @@
+using System.IO;
 using Summon;
 using SyreVik.Framework;
 using SyreVik.Util;
@@ -30,6 +31,14 @@ namespace TableData
 
                 _stDataSource = GameManager.GetFramework<TableDataManager>().LoadDataTableSource<SummonMainTableData>("SummonMainTableData", GetKey);
                 return _stDataSource;
+            }
+        }
+
+        public static void InitByFile(string inPath)
+        {
+            using (StreamReader sr = new StreamReader(inPath + "/SummonMainTableData.csv"))
+            {
+                _stDataSource = new DataTableSource<SummonMainTableData>(sr, GetKey);
             }
         }
 

@@ -15,6 +15,7 @@ namespace GameServer
         public AccountData Data = new AccountData();
         public PlayerQuestProgress Quests = new PlayerQuestProgress();
         public MailBox MailBox = new MailBox();
+        public PvpAccount Pvp = new PvpAccount();
 
         public PlayerInfo Player
         {

@@ -48,6 +48,13 @@ namespace GameServer
             new BulletinHandler(server);
             new QuestHandler(server);
             new MailHandler(server);
+            new EndlessHandler(server);
+            new StageHandler(server);
+            new ItemHandler(server);
+            new RoleHandler(server);
+            new SummonHandler(server);
+            new ShopHandler(server);
+            new PvpHandler(server);
 
             server._listener.Prefixes.Add(server.Address + "/");
             server._listener.Start();

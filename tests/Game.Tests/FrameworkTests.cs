@@ -22,6 +22,7 @@ namespace Game.Tests
         [Fact]
         public void AServerErrorReachesTheManagersCallback()
         {
+            UnityEngine.EngineLoop.Reset();
             Engine.FreshPlayer();
             using (var server = new FixedAnswerServer("{\"ErrorCode\": 1, \"ErrorMessage\": \"LOGIN_FAILED_MSG\"}"))
             {

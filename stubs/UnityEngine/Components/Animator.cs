@@ -75,7 +75,7 @@ namespace UnityEngine
         }
 
         // As in Unity, an animator on an object made active again starts over from its entry state.
-        private void OnEnable()
+        internal override void OnBecameActive()
         {
             _state = null;
         }

@@ -22,6 +22,23 @@ namespace UnityEngine
             }
         }
 
+        private bool _wasActive;
+
+        // The engine's own behaviours (not MonoBehaviours) hear when their object becomes active again.
+        internal virtual void OnBecameActive()
+        {
+        }
+
+        internal void RefreshActive()
+        {
+            bool active = _enabled && !gameObject.IsTemplate && gameObject.activeInHierarchy;
+            if (active && !_wasActive)
+            {
+                OnBecameActive();
+            }
+            _wasActive = active;
+        }
+
         public bool isActiveAndEnabled
         {
             get { return _enabled && gameObject.activeInHierarchy; }

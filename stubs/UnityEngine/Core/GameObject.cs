@@ -285,6 +285,10 @@ namespace UnityEngine
                 {
                     b.RefreshLifeCycle();
                 }
+                else if (c is Behaviour e)
+                {
+                    e.RefreshActive();
+                }
             }
             foreach (Transform child in transform._children.ToArray())
             {

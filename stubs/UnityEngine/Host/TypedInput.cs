@@ -5,6 +5,7 @@
 //   tap X Y                taps the board at world point X, Y
 //   drag A B               drags component A onto component B (Type#n each) through their EventSystems handlers
 //   gui Label              presses that IMGUI button
+//   gui #n text            types text into the n-th IMGUI text field drawn (0-based)
 //   wait S                 runs S seconds of frames
 //   screen                 prints the open panels and the text of their active Text components
 // After each line but wait, one second of frames runs.
@@ -51,7 +52,10 @@ namespace UnityEngine
                         Input.Tap(new Vector3(Number(words[1]), Number(words[2]), 0f));
                         break;
                     case "gui":
-                        GUI.Press(line.Substring(3).Trim());
+                        if (words.Count > 1 && words[1].StartsWith("#"))
+                            GUI.Type(int.Parse(words[1].Substring(1)), string.Join(" ", words.Skip(2)));
+                        else
+                            GUI.Press(line.Substring(3).Trim());
                         break;
                     case "drag":
                         Drag(Find(words[1]), Find(words[2]));
@@ -140,11 +144,13 @@ namespace UnityEngine
             data.position = to.transform.position;
             foreach (IBeginDragHandler h in from.GetComponents<IBeginDragHandler>())
                 h.OnBeginDrag(data);
-            foreach (IDragHandler h in from.GetComponents<IDragHandler>())
+            // as in Unity, drag and end drag go to pointerDrag, which a begin-drag handler may have changed
+            GameObject dragged = data.pointerDrag != null ? data.pointerDrag : from.gameObject;
+            foreach (IDragHandler h in dragged.GetComponents<IDragHandler>())
                 h.OnDrag(data);
             foreach (IDropHandler h in to.GetComponents<IDropHandler>())
                 h.OnDrop(data);
-            foreach (IEndDragHandler h in from.GetComponents<IEndDragHandler>())
+            foreach (IEndDragHandler h in dragged.GetComponents<IEndDragHandler>())
                 h.OnEndDrag(data);
         }
 

@@ -9,7 +9,8 @@
 // float fields in order, or as an object by field name; a list or array as a JSON array; a Component or GameObject
 // field as a child GameObject in this format (named after the field, list elements after the field plus their index),
 // which gets a component of the field's type if it has none; a string for a Component, GameObject or asset field is a
-// Resources path loaded as that type (a reference to another asset); a [Serializable] class as an object of its fields;
+// Resources path loaded as that type (a reference to another asset), or "./a/b" for the object at that path inside this
+// same prefab ("./" the root; set once the whole file is built); a [Serializable] class as an object of its fields;
 // null keeps the field null (no blank child), e.g. for a reference the scene wires itself.
 // Filling of what is not given: a list or array becomes empty, a string "", a Component or GameObject field a blank
 // child named after the field, a [Serializable] class a new instance; the same filling applies inside those, and a
@@ -26,13 +27,21 @@ namespace UnityEngine
     internal static class PrefabLoader
     {
         private static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
+        private static List<Action<GameObject>> s_inPrefabReferences = new List<Action<GameObject>>();
 
         internal static void Build(GameObject template, string json, string path)
         {
+            List<Action<GameObject>> outer = s_inPrefabReferences; // a prefab this one loads is built meanwhile
+            s_inPrefabReferences = new List<Action<GameObject>>();
             using (JsonDocument document = JsonDocument.Parse(json))
             {
                 BuildObject(template, document.RootElement, new HashSet<Type>());
             }
+            foreach (Action<GameObject> setReference in s_inPrefabReferences)
+            {
+                setReference(template);
+            }
+            s_inPrefabReferences = outer;
         }
 
         // Adds a component of that type (or takes the object's own Transform), sets the given fields and fills the rest.
@@ -92,6 +101,17 @@ namespace UnityEngine
                 {
                     given.Add(property.Name);
                     FieldInfo field = Cloner.Fields(type, false).FirstOrDefault(f => f.Name == property.Name);
+                    if (field != null && property.Value.ValueKind == JsonValueKind.String && property.Value.GetString().StartsWith("./")
+                        && typeof(Object).IsAssignableFrom(field.FieldType))
+                    {
+                        string inPrefabPath = property.Value.GetString().Substring(2);
+                        s_inPrefabReferences.Add(root =>
+                        {
+                            GameObject found = inPrefabPath.Length == 0 ? root : root.transform.FindChild(inPrefabPath).gameObject;
+                            field.SetValue(target, field.FieldType == typeof(GameObject) ? (object)found : found.GetComponent(field.FieldType));
+                        });
+                        continue;
+                    }
                     if (field != null)
                     {
                         field.SetValue(target, Convert(property.Value, field.FieldType, owner, field.Name, path));

@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Player;
+using Shop;
+using Summon;
+using SyreVik.Framework;
+using TableData;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Jobs U1–U3: summon, get role, the shop; and the summon profile and shop rules they rest on.
+    public class SummonShopTests
+    {
+        // The player's account on the server.
+        private static GameServer.Account Account(Play inPlay)
+        {
+            return inPlay.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id];
+        }
+
+        // A first launch, then (the tutorial done on the server) the game started again up to the main menu.
+        private static Play PlayerPastTheTutorial(Action<GameServer.Account> inChangeAccount = null)
+        {
+            Play play = new Play();
+            play.FirstLogin();
+            GameServer.Account account = Account(play);
+            account.Data.Tutorial.TutorialFinished = true;
+            if (inChangeAccount != null)
+            {
+                inChangeAccount(account);
+            }
+            play.Relaunch();
+            play.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2");
+            return play;
+        }
+
+        [Fact]
+        public void ASummonIsFreeThenPaidAndItsRoleOrItemIsShownAndKept()
+        {
+            using (Play play = PlayerPastTheTutorial(x => x.Data.Roles.RemoveAll(r => r.Type != "3")))
+            {
+                GameServer.Account account = Account(play);
+                PlayerManager playerManager = GameManager.GetFramework<PlayerManager>();
+                play.Type("MainPanel.OpenSummon");
+
+                Assert.Contains("MessageBox: Use a free summon: Element Summon? [OK / Cancel]", play.Type("SummonPanel.OnSummonUIClicked SummonUI#0"));
+                string shown = play.Type("MessageBox.OnOkButtonClicked", "screen");
+                Assert.True(shown.Contains("[SummonGetRolePanel(Clone)]") || shown.Contains("[GetItemPanel(Clone)]"), shown);
+                Assert.True(shown.Contains("NextFreeTimeText: Free in 00:09:"), shown);
+                Assert.Equal(2, account.Data.SummonProfiles.GetSummonProfile(ESummonType.Normal).FreeCount);
+                Assert.Contains("MessageBox: Bonus:", play.Type("SummonGetRolePanel.OnCloseButtonClicked", "GetItemPanel.ClosePanel"));
+
+                Assert.Contains("MessageBox: You do not have enough currency.", play.Type("MessageBox.OnOkButtonClicked", "SummonPanel.OnSummonUIClicked SummonUI#2"));
+                account.Player.Cash = 270;
+                playerManager.PlayerInfo.Cash = 270;
+                Assert.Contains("MessageBox: Summon: Diamond Summon? [cost Diamonds 270] [OK / Cancel]",
+                    play.Type("MessageBox.OnOkButtonClicked", "SummonPanel.OnSummonUIClicked SummonUI#2"));
+                play.Type("MessageBox.OnOkButtonClicked");
+                Assert.Equal(0, account.Player.Cash);
+                Assert.Equal(account.Player.Currency, playerManager.PlayerInfo.Currency);
+                Assert.Equal(account.Data.Roles.Select(x => x.Type).OrderBy(x => x), playerManager.AccountData.Roles.Select(x => x.Type).OrderBy(x => x));
+            }
+        }
+
+        [Fact]
+        public void AnOwnedRoleSummonedAgainTurnsIntoItsSoulstonesANewOneJoins()
+        {
+            using (Play play = PlayerPastTheTutorial())
+            {
+                GameServer.Account account = Account(play);
+                for (int type = 4; type < 20; type++)
+                {
+                    account.Data.Roles.Add(GameServer.Account.NewRole(play.Server.Tables, type.ToString()));
+                }
+                account.Data.SummonProfiles.GetSummonProfile(ESummonType.DiamondOne).LastFreeTime = SyreVik.DateTimeHelper.GetCurrentDateTime();
+                int fragmentsSeen = 0;
+                for (int i = 0; i < 40; i++)
+                {
+                    account.Player.Cash = 30;
+                    int roles = account.Data.Roles.Count;
+                    string[] owned = account.Data.Roles.Select(x => x.Type).ToArray();
+                    var items = account.Data.ItemDatas.ToDictionary(x => x.Id, x => x.Count);
+                    RequestSummonItem request = new RequestSummonItem { PlayerId = account.Player._id, SummonTypeId = (int)ESummonType.DiamondOne };
+                    ResponseSummonItem response = SyreVik.Util.JsonSerializer.s_JsonSerializer.Deserialize<ResponseSummonItem>(
+                        play.Server.Routes["SummonHandler.SummonItem"](SyreVik.Util.JsonSerializer.s_JsonSerializer.SerializeToJson(request)));
+
+                    Assert.Equal(0, account.Player.Cash);
+                    if (!response.SummonRole)
+                    {
+                        continue;
+                    }
+                    string type = response.AddedRoleInfos[0].Type;
+                    Assert.Equal(owned.Contains(type), response.ToFragment);
+                    Assert.Equal(response.ToFragment ? roles : roles + 1, account.Data.Roles.Count);
+                    if (response.ToFragment)
+                    {
+                        fragmentsSeen++;
+                        string soulstone = (500 + int.Parse(type)).ToString();
+                        Assert.Contains(response.UpdateItemDatas, x => x.Id == soulstone && x.Count == items.GetValueOrDefault(soulstone) + 10);
+                    }
+                }
+                Assert.True(fragmentsSeen > 0);
+            }
+        }
+
+        [Fact]
+        public void TheSummonProfileRulesGiveDailyFreeSummonsAfterACooldownAndNeverAFreeTen()
+        {
+            SummonMainTableData.InitByFile(Path.Combine(UnityEngine.Resources.RootPath, "TableData"));
+            string now = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
+            string longAgo = DateTime.Now.AddSeconds(-601).ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
+
+            SummonProfile normal = new PlayerSummonProfile().GetSummonProfile(ESummonType.Normal);
+            normal.FreeCountCheck();
+            Assert.Equal(3, normal.FreeCount);
+            Assert.True(normal.IsFreeNow);
+            normal.UseFreeSummon();
+            normal.LastFreeTime = now;
+            Assert.False(normal.IsFreeNow);
+            Assert.StartsWith("00:09:", normal.ToNextFreeTime);
+            normal.LastFreeTime = longAgo;
+            Assert.True(normal.IsFreeNow);
+            normal.FreeCount = 0;
+            Assert.False(normal.IsFreeNow);
+            normal.LastFreeTime = "2000/01/01";
+            normal.FreeCountCheck();
+            Assert.Equal(3, normal.FreeCount);
+
+            SummonProfile one = new PlayerSummonProfile().GetSummonProfile(ESummonType.DiamondOne);
+            Assert.True(one.IsFreeNow);
+            one.LastFreeTime = longAgo;
+            Assert.False(one.IsFreeNow);
+
+            SummonProfile ten = new PlayerSummonProfile().GetSummonProfile(ESummonType.DiamondTen);
+            ten.FreeCountCheck();
+            Assert.False(ten.IsFreeNow);
+        }
+
+        [Fact]
+        public void TheServerRefusesASummonThePlayerCannotPayEvenInTheTutorial()
+        {
+            using (Play play = new Play())
+            {
+                play.FirstLogin();
+                GameServer.Account account = Account(play);
+                account.Player.Cash = 269;
+                int roles = account.Data.Roles.Count;
+                string items = string.Join(",", account.Data.ItemDatas.Select(x => x.Id + ":" + x.Count));
+                RequestSummonItem request = new RequestSummonItem { PlayerId = account.Player._id, SummonTypeId = (int)ESummonType.DiamondTen, TutorialSummon = true };
+
+                GameServer.ServerError error = Assert.Throws<GameServer.ServerError>(() => play.Server.Routes["SummonHandler.SummonItem"](SyreVik.Util.JsonSerializer.s_JsonSerializer.SerializeToJson(request)));
+                Assert.Equal("NO_CURRENCY", error.Message);
+                Assert.Equal(269, account.Player.Cash);
+                Assert.Equal(roles, account.Data.Roles.Count);
+                Assert.Equal(items, string.Join(",", account.Data.ItemDatas.Select(x => x.Id + ":" + x.Count)));
+            }
+        }
+
+        [Fact]
+        public void TheShopSellsItsProductsCoinsAndEnergy()
+        {
+            using (Play play = new Play())
+            {
+                play.FirstLogin();
+                GameServer.Account account = Account(play);
+                play.Type("MainPanel.OpenMineShop", "MineShopPanel.OnShopButtonClicked 5");
+                PlayerProduct product = account.Data.ShopInfo.GetShopProductInfo(EShopType.Coin).Products[0];
+                ProductTableData data = ProductTableData.GetTableData(product.ProductId);
+                Assert.Contains("NameText: " + data.ItemData.LocalName, play.Type("screen"));
+
+                play.Type("ItemUI#0.OnButtonClicked", "ItemAttribPanel.OnButtonBuyConfrimClicked");
+                Assert.True(product.SoldOut);
+                Assert.Equal(5000 - data.PriceCoin, account.Player.Coin);
+                Assert.Equal(account.Data.ItemDatas.Find(x => x.Id == data.ItemId).Count, GameManager.GetFramework<Item.ItemManager>().GetItemCount(data.ItemId));
+                Assert.Contains("Product " + data.Id + " is sold out.", play.Type("ItemUI#0.OnButtonClicked"));
+
+                Assert.Contains("MessageBox: You bought coins.", play.Type("MineShopPanel.OnBuyCoinClicked"));
+                Assert.Contains("MessageBox: You bought energy.", play.Type("MessageBox.OnOkButtonClicked", "MineShopPanel.OnBuyEnergyClicked"));
+                Assert.Equal(6000 - data.PriceCoin, account.Player.Coin);
+                Assert.Equal(80, account.Player.Cash);
+                Assert.Equal(40, account.Player.Energy);
+                Assert.Contains("EnergyText: 40/30", play.Type("MessageBox.OnOkButtonClicked", "screen"));
+            }
+        }
+
+        [Fact]
+        public void TheShopChecksThePriceAndTheDailyRefreshes()
+        {
+            using (Play play = new Play())
+            {
+                play.FirstLogin();
+                GameServer.Account account = Account(play);
+                play.Type("MainPanel.OpenMineShop", "MineShopPanel.OnShopButtonClicked 6");
+                ShopProductInfo shop = account.Data.ShopInfo.GetShopProductInfo(EShopType.Cash);
+
+                Assert.Contains("MessageBox: Refresh the products now? [cost Diamonds 10] [OK / Cancel]", play.Type("MineShopPanel.OnRefreshButtonClicked"));
+                play.Type("MessageBox.OnOkButtonClicked", "MineShopPanel.OnRefreshButtonClicked", "MessageBox.OnOkButtonClicked");
+                Assert.Equal(80, account.Player.Cash);
+                Assert.Equal(2, shop.ManualRefreshCount);
+                Assert.Contains("MessageBox: No refreshes left today.", play.Type("MineShopPanel.OnRefreshButtonClicked"));
+
+                shop.ManualRefreshDate = "2000/01/01";
+                account.Player.Cash = 9;
+                play.Relaunch();
+                play.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2",
+                    "MainPanel.OpenMineShop", "MineShopPanel.OnShopButtonClicked 6");
+                Assert.Equal(0, shop.ManualRefreshCount);
+                Assert.Contains("MessageBox: You cannot afford this.", play.Type("MineShopPanel.OnRefreshButtonClicked", "MessageBox.OnOkButtonClicked"));
+                Assert.Contains("MessageBox: You cannot afford this.", play.Type("MessageBox.OnOkButtonClicked", "ItemUI#0.OnButtonClicked", "ItemAttribPanel.OnButtonBuyConfrimClicked"));
+                Assert.Equal(9, account.Player.Cash);
+                Assert.DoesNotContain(shop.Products, x => x.SoldOut);
+            }
+        }
+    }
+}
