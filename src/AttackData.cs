@@ -89,6 +89,7 @@ public class AttackData
             default: theBaseDamage = AttackData.MakeNormalDamage(Attacker, Defender, DamageRate, DamageConstant, out theIsCritical); break;
         }
 
+        IsCritical = theIsCritical;
         ElementAttackPlusCheck(ref theBaseDamage, Attacker);
         UndeadAttackCheck(ref theBaseDamage, Attacker, Defender);
 

@@ -57,6 +57,7 @@ public class ItemPanel : BaseUiPanel
         attrib.OnButtonBackClickedCb = OnItemAttribPanelClosed;
         attrib.OnButtonCancelClickedCb = OnItemAttribPanelClosed;
         attrib.OnButtonUseClickedCb = OnItemUseClicked;
+        attrib.OnButtonSummonClickedCb = inItemUi.TableData.Type == EItemType.RoleFragment ? OnItemSummonClicked : (System.Action)null;
         attrib.Refresh(ItemAttribPanel.EMode.Attrib, inItemUi.TableData);
     }
 
@@ -86,6 +87,21 @@ public class ItemPanel : BaseUiPanel
             });
         };
         rolePanel.Refresh(true);
+    }
+
+    // 以靈魂石召喚角色(碎片的 ComposeParts 為角色 Type)
+    void OnItemSummonClicked()
+    {
+        CanvasControl.Instance.HidePanel<ItemAttribPanel>();
+        GameManager.GetFramework<Role.RoleManager>().SummonRole(_selectedItem.ItemTableData.ComposeParts, (inResult, inResponse) =>
+        {
+            RefreshItems();
+            if (inResult)
+            {
+                GetRolePanel panel = CanvasControl.Instance.ShowPanel<GetRolePanel>(GetRolePanel.Name);
+                panel.Refresh(inResponse.ModifiedRole, false, null);
+            }
+        });
     }
 
     public void OnCloseButtonClicked()

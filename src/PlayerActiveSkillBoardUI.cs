@@ -25,6 +25,12 @@ public class PlayerActiveSkillBoardUI : MonoBehaviour
 		base.gameObject.SetActive(true);
 	}
 
+	// 看板動畫結束(動畫事件)
+	public void OnAnimationEnd()
+	{
+		base.gameObject.SetActive(false);
+	}
+
 	public Image RoleImage;
 
 	public Text SkillNameText;

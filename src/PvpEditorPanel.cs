@@ -386,7 +386,7 @@ public class PvpEditorPanel : SyreVik.UUI.BaseUiPanel
 
     public void MapSlotRemvoe(PvpMapSlotUI inSlot, PvpEditorDragObjectUI inDragObject = null)
     {
-        if (inSlot.Data == null || inSlot.Data.Type == EPvpObjectType.ElementContainer || inSlot.Data.Type == EPvpObjectType.ElementContainer)
+        if (inSlot.Data == null || inSlot.Data.Type == EPvpObjectType.ElementContainer || inSlot.Data.Type == EPvpObjectType.SeedContainer)
         {
             return;
         }

@@ -94,6 +94,13 @@ public class RolePanel : BaseUiPanel
         ShowCurrentRoleDetail();
     }
 
+    // 角色圖示上的升級按鈕
+    public void OnRoleLevelUpClicked(RoleIconUI inRoleIconUI)
+    {
+        UISound.Button();
+        GameManager.GetFramework<RoleManager>().RoleLevelUp(inRoleIconUI.Role, (inResult, inResponse) => OnRoleUpdated());
+    }
+
     void OnRoleUpdated()
     {
         Refresh(inSelectCallback != null);

@@ -23,6 +23,7 @@ public class TestGame1EntryPoint : BaseEntryPoint
         GameManager.GetFramework<GUIMenuManager>().AddGuiMenu(new DebugGuiMenuTestGame());
         GameManager.GetFramework<GUIMenuManager>().AddGuiMenu(new DebugGuiTutorialTest());
         GameManager.GetFramework<GUIMenuManager>().AddGuiMenu(new DebugGuiDailyQuest());
+        GameManager.GetFramework<GUIMenuManager>().AddGuiMenu(new DebugGuiMenuAds());
     }
 
     void Start()

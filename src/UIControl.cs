@@ -52,8 +52,10 @@ public class UIControl : MonoBehaviour
         CanvasControl.Instance.ShowPanel<GameHUD>(global::GameHUD.Name);
     }
 
+    // Back from a stage: the HUD goes, the main panel and the info bar come back.
     public void ShowMainUI()
     {
+        CanvasControl.Instance.HidePanel<GameHUD>();
         CanvasControl.Instance.ShowPanel<BaseUiPanel>(MainPanelPath);
         CanvasControl.Instance.ShowPanel<BaseUiPanel>(PlayerInfoHUDPath);
     }

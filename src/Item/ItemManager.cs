@@ -185,7 +185,7 @@ namespace Item
                 if (inError != null)
                 {
                     UnityEngine.Debug.Log(inError.Message);
-                    inCallback(false, null);
+                    if (inCallback != null) inCallback(false, null);
                     return;
                 }
 

@@ -15,6 +15,7 @@ namespace Prompt
         private static readonly Queue<string> _messages = new Queue<string>();
         private static bool _active;
         private static bool _showing;
+        private static CanvasControl _canvas;   // 顯示中提示框所在的畫布；畫布被銷毀（提示框未按確定就消失）時不再等它
 
         static PromptUIPoolQueue()
         {
@@ -38,11 +39,16 @@ namespace Prompt
 
         private static void ShowNext()
         {
+            if (_showing && _canvas == null)
+            {
+                _showing = false;
+            }
             if (!_active || _showing || _messages.Count == 0)
             {
                 return;
             }
             _showing = true;
+            _canvas = CanvasControl.Instance;
             MessageBox.ShowMessage(string.Empty, _messages.Dequeue(), () =>
             {
                 _showing = false;

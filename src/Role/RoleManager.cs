@@ -233,6 +233,90 @@ namespace Role
             }, true);
         }
 
+        // 角色升級(經驗值足夠時)
+        public void RoleLevelUp(RoleInfo inRole, Action<bool, ResponseRoleLevelUp> inCallback)
+        {
+            var playerManager = GameManager.GetFramework<PlayerManager>();
+            var request = new RequestRoleLevelUp()
+            {
+                PlayerId = playerManager.PlayerInfo._id,
+                RoleType = inRole.Type
+            };
+            var requestJson = JsonSerializer.s_JsonSerializer.SerializeToJson(request);
+            Debug.Log("Request RoleHandler.RoleLevelUp\n" +
+                      "PlayerId:" + request.PlayerId + "\n" +
+                      "RoleType:" + request.RoleType);
+
+            GameManager.GetFramework<WWWManager>().Request("RoleHandler.RoleLevelUp", requestJson, (inError, inResult) =>
+            {
+                if (inError != null)
+                {
+                    Debug.Log(inError.Message);
+                    if (inCallback != null)
+                    {
+                        inCallback(false, null);
+                    }
+                    return;
+                }
+
+                var response = JsonSerializer.s_JsonSerializer.Deserialize<ResponseRoleLevelUp>(inResult);
+
+                UpdateRole(response.ModifiedRole);
+                playerManager.CurrencyUpdate(response.UpdateCurrency);
+
+                GameManager.GetFramework<Quest.QuestManager>().UpdateQuestProgress(response.UpdateQuestProgress);
+
+                if (inCallback != null)
+                {
+                    inCallback(true, response);
+                }
+            }, true);
+        }
+
+        // 以靈魂石召喚角色
+        public void SummonRole(string inRoleType, Action<bool, ResponseSummonRole> inCallback)
+        {
+            var playerManager = GameManager.GetFramework<PlayerManager>();
+            var request = new RequestSummonRole()
+            {
+                PlayerId = playerManager.PlayerInfo._id,
+                RoleType = inRoleType
+            };
+            var requestJson = JsonSerializer.s_JsonSerializer.SerializeToJson(request);
+            Debug.Log("Request RoleHandler.SummonRole\n" +
+                      "PlayerId:" + request.PlayerId + "\n" +
+                      "RoleType:" + request.RoleType);
+
+            GameManager.GetFramework<WWWManager>().Request("RoleHandler.SummonRole", requestJson, (inError, inResult) =>
+            {
+                if (inError != null)
+                {
+                    Debug.Log(inError.Message);
+                    if (inCallback != null)
+                    {
+                        inCallback(false, null);
+                    }
+                    return;
+                }
+
+                var response = JsonSerializer.s_JsonSerializer.Deserialize<ResponseSummonRole>(inResult);
+
+                if (GetRole(response.ModifiedRole.Type) == null)
+                {
+                    RoleList.Add(response.ModifiedRole);
+                }
+                playerManager.CurrencyUpdate(response.UpdateCurrency);
+                GameManager.GetFramework<Item.ItemManager>().UpdateItemDatas(response.ModifiedItemDatas);
+
+                GameManager.GetFramework<Quest.QuestManager>().UpdateQuestProgress(response.UpdateQuestProgress);
+
+                if (inCallback != null)
+                {
+                    inCallback(true, response);
+                }
+            }, true);
+        }
+
         // 以server回傳的角色更新本地的角色(面板持有同一個物件)
         void UpdateRole(RoleInfo inUpdated)
         {

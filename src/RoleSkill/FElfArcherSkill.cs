@@ -25,9 +25,9 @@ namespace RoleSkill
             for (var i = 0; i < rowCount; i++)
             {
                 var nextX = (i + 1)*RoleControl.FaceDirection.x;
-                RoleSkillHelper.AddNearBlock(targetBlock, new Vector2(nextX, 0), ref centerBlocks);
-                RoleSkillHelper.AddNearBlock(targetBlock, new Vector2(nextX, 1), ref topBlocks);
-                RoleSkillHelper.AddNearBlock(targetBlock, new Vector2(nextX, -1), ref bottomBlocks);
+                RoleSkillHelper.AddNearBlock(targetBlock, new Vector2(nextX, 0), ref centerBlocks, true);
+                RoleSkillHelper.AddNearBlock(targetBlock, new Vector2(nextX, 1), ref topBlocks, true);
+                RoleSkillHelper.AddNearBlock(targetBlock, new Vector2(nextX, -1), ref bottomBlocks, true);
             }
             for (var i = 0; i < rowCount; i++)
             {

@@ -15,6 +15,10 @@ namespace GameServer
         public AccountData Data = new AccountData();
         public PlayerQuestProgress Quests = new PlayerQuestProgress();
         public MailBox MailBox = new MailBox();
+        public DailyLogin.DailyLoginData DailyLogin = new DailyLogin.DailyLoginData();
+        public List<string> ReportMails = new List<string>();
+        public System.DateTime QuestsCheckedTime;
+        public HashSet<string> UsedPresentKeys = new HashSet<string>();
         public PvpAccount Pvp = new PvpAccount();
 
         public PlayerInfo Player

@@ -326,7 +326,7 @@ namespace GameServer
             PvpObjectData data = GetObject(pvp, request.ObjectIndex);
             if (data.Status != EPvpObjectStatus.None)
             {
-                throw new ServerError(NetworkErrorCode.ERR_UPDATE_USER_FAILED, "PVP_IN_PRODUCTION");
+                throw new ServerError(NetworkErrorCode.ERR_UPDATE_USER_FAILED, data.Status == EPvpObjectStatus.LevelUp ? "PVP_LEVEL_UP" : "PVP_IN_PRODUCTION");
             }
 
             PvpMainCastleTableData castle = CastleData(pvp.Data.MainCastleLevel);
@@ -361,7 +361,8 @@ namespace GameServer
             }
             if (!hasNext || data.Level >= limit)
             {
-                throw new ServerError(NetworkErrorCode.ERR_UPDATE_USER_FAILED, hasNext ? "PVP_MAINCASTLE_LEVLE_REQUIRE" : "PVP_MAX_LEVEL");
+                throw new ServerError(NetworkErrorCode.ERR_UPDATE_USER_FAILED, !hasNext ? "PVP_MAX_LEVEL"
+                    : data.Type == EPvpObjectType.MainCastle ? "PVP_PLAYER_LEVEL_REQUIRE" : "PVP_MAINCASTLE_LEVLE_REQUIRE");
             }
             Spend(account.Player, cost);
             if (seconds > 0)
@@ -622,7 +623,7 @@ namespace GameServer
             // loot, by the damage done
             DateTime now = DateTimeHelper.GetLocalTime();
             Currency loot = CastleData(defenderMap.MainCastleLevel).Reward;
-            loot.Rate(Math.Min(1f, Math.Max(0f, result.MainCastleResult.DamgeRate)));
+            loot.Rate(result.DestroyedResults.Contains(defenderMap.MapData.MainCastleData.Index) ? 1f : Math.Min(1f, Math.Max(0f, result.MainCastleResult.DamgeRate)));
             foreach (PvpRobbedResult robbed in result.ContainerMatchResults)
             {
                 PvpObjectData container = defenderMap.MapData.AllObjects.GetExistObject(robbed.Index);

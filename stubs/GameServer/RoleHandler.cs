@@ -1,7 +1,8 @@
-// Part of the game-server stand-in: the "RoleHandler.*" routes (skill level, rank and rarity of a hero, the debug summon of all) and "ItemHandler.EquipItem".
+// Part of the game-server stand-in: the "RoleHandler.*" routes (level, skill level, rank and rarity of a hero, the summon from soulstones, the debug summon of all) and "ItemHandler.EquipItem".
 using System.Collections.Generic;
 using Item;
 using Player;
+using Quest;
 using Role;
 using SimpleJson;
 using Skill;
@@ -20,6 +21,8 @@ namespace GameServer
             inServer.Routes["RoleHandler.SkillLevelup"] = SkillLevelup;
             inServer.Routes["RoleHandler.RoleRankUp"] = RoleRankUp;
             inServer.Routes["RoleHandler.RoleRarityUp"] = RoleRarityUp;
+            inServer.Routes["RoleHandler.RoleLevelUp"] = RoleLevelUp;
+            inServer.Routes["RoleHandler.SummonRole"] = SummonRole;
             inServer.Routes["RoleHandler.TestSummonAllRoles"] = TestSummonAllRoles;
             inServer.Routes["ItemHandler.EquipItem"] = EquipItem;
         }
@@ -58,6 +61,7 @@ namespace GameServer
                 RoleType = role.Type,
                 SkillId = skill.ID,
                 UpdateCurrency = account.Player.Currency,
+                UpdateQuestProgress = Count(account, role, EQuestEvent.HeroSkillLevelUp, EQuestEvent.HeroSkillLevel, skill.Level),
             });
         }
 
@@ -83,7 +87,7 @@ namespace GameServer
             role.Rank++;
             role.Equippeds.Clear();
 
-            return JsonSerializer.s_JsonSerializer.SerializeToJson(new ResponseRoleRankUp { Role = role });
+            return JsonSerializer.s_JsonSerializer.SerializeToJson(new ResponseRoleRankUp { Role = role, UpdateQuestProgress = Count(account, role, EQuestEvent.HeroRankUp, EQuestEvent.HeroRank, role.Rank) });
         }
 
         /// <summary>
@@ -114,7 +118,71 @@ namespace GameServer
                 UpdateRole = role,
                 UpdateItemDatas = new List<ItemData> { fragment },
                 UpdateCurrency = account.Player.Currency,
+                UpdateQuestProgress = Count(account, role, EQuestEvent.HeroRarityUp, EQuestEvent.HeroRarity, role.Rarity),
             });
+        }
+
+        /// <summary>
+        /// Raises a hero by a level when its exp reaches the ExpToNextLevel of its RoleLevelTableData row and a row of the next
+        /// level exists; that exp is spent.
+        /// </summary>
+        private JsonObject RoleLevelUp(JsonObject inJson)
+        {
+            RequestRoleLevelUp request = JsonSerializer.s_JsonSerializer.Deserialize<RequestRoleLevelUp>(inJson);
+            Account account = _server.GetAccount(request.PlayerId);
+            RoleInfo role = GetRole(account, request.RoleType);
+            Dictionary<string, RoleLevelTableData> levels = _server.Tables.Get<RoleLevelTableData>("RoleLevelTableData", RoleLevelTableData.GetKey).DataMaps;
+            if (!levels.ContainsKey(RoleLevelTableData.GetKey(role.Type, role.Level + 1)))
+            {
+                throw new ServerError(NetworkErrorCode.ERR_UPDATE_CHARACTER_FAILED, "ROLE_LEVEL_MAX");
+            }
+            int expToNextLevel = levels[RoleLevelTableData.GetKey(role.Type, role.Level)].ExpToNextLevel;
+            if (role.Exp < expToNextLevel)
+            {
+                throw new ServerError(NetworkErrorCode.ERR_UPDATE_CHARACTER_FAILED, "NOT_ENOUGH_EXP");
+            }
+            role.Exp -= expToNextLevel;
+            role.Level++;
+
+            return JsonSerializer.s_JsonSerializer.SerializeToJson(new ResponseRoleLevelUp
+            {
+                ModifiedRole = role,
+                UpdateCurrency = account.Player.Currency,
+                UpdateQuestProgress = Count(account, role, EQuestEvent.HeroLevelUp, EQuestEvent.HeroLevel, role.Level),
+            });
+        }
+
+        /// <summary>
+        /// Gives a hero not yet owned for the ComposeNum of its soulstone item (RoleTableData.FragmentId) in ItemTableData.
+        /// </summary>
+        private JsonObject SummonRole(JsonObject inJson)
+        {
+            RequestSummonRole request = JsonSerializer.s_JsonSerializer.Deserialize<RequestSummonRole>(inJson);
+            Account account = _server.GetAccount(request.PlayerId);
+            RoleTableData roleTable;
+            _server.Tables.Get<RoleTableData>("RoleTableData", RoleTableData.GetKey).DataMaps.TryGetValue(request.RoleType, out roleTable);
+            if (roleTable == null || account.Data.Roles.Exists(x => x.Type == request.RoleType))
+            {
+                throw new ServerError(NetworkErrorCode.ERR_UPDATE_CHARACTER_FAILED, "ROLE_SUMMON_NOT_ALLOWED");
+            }
+            int require = _server.Tables.Get<ItemTableData>("ItemTableData", ItemTableData.GetKey).DataMaps[roleTable.FragmentId].ComposeNum;
+            ItemData fragment = account.Data.ItemDatas.Find(x => x.Id == roleTable.FragmentId);
+            if (fragment == null || fragment.Count < require)
+            {
+                throw new ServerError(NetworkErrorCode.ERR_UPDATE_CHARACTER_FAILED, "NOT_ENOUGH_MATERIAL");
+            }
+            fragment.Count -= require;
+            RoleInfo role = Account.NewRole(_server.Tables, request.RoleType);
+            account.Data.Roles.Add(role);
+            ResponseSummonRole response = new ResponseSummonRole
+            {
+                ModifiedRole = role,
+                ModifiedItemDatas = new List<ItemData> { fragment },
+                UpdateCurrency = account.Player.Currency,
+                UpdateQuestProgress = QuestHandler.CountEvent(_server.Tables, account, EQuestEvent.HeroGetNew, role.Type, 1),
+            };
+            response.UpdateQuestProgress.AddRange(QuestHandler.CountEvent(_server.Tables, account, EQuestEvent.HeroCount, string.Empty, account.Data.Roles.Count));
+            return JsonSerializer.s_JsonSerializer.SerializeToJson(response);
         }
 
         /// <summary>
@@ -154,6 +222,7 @@ namespace GameServer
                 ItemId = item.Id,
                 ItemCount = item.Count,
                 SlotId = request.SlotId,
+                UpdateQuestProgress = QuestHandler.CountEvent(_server.Tables, account, EQuestEvent.HeroEquip, role.Type, 1),
             });
         }
 
@@ -173,6 +242,14 @@ namespace GameServer
                 }
             }
             return JsonSerializer.s_JsonSerializer.SerializeToJson(response);
+        }
+
+        // One more of a hero's counted event (by the hero's type) and the new value of its updated one.
+        private List<QuestProgress> Count(Account inAccount, RoleInfo inRole, EQuestEvent inCounted, EQuestEvent inUpdated, int inValue)
+        {
+            List<QuestProgress> changed = QuestHandler.CountEvent(_server.Tables, inAccount, inCounted, inRole.Type, 1);
+            changed.AddRange(QuestHandler.CountEvent(_server.Tables, inAccount, inUpdated, inRole.Type, inValue));
+            return changed;
         }
 
         private static RoleInfo GetRole(Account inAccount, string inRoleType)

@@ -48,12 +48,15 @@ namespace GameServer
             new BulletinHandler(server);
             new QuestHandler(server);
             new MailHandler(server);
+            new MainMenuHandler(server);
+            new PresentHandler(server);
             new EndlessHandler(server);
             new StageHandler(server);
             new ItemHandler(server);
             new RoleHandler(server);
             new SummonHandler(server);
             new ShopHandler(server);
+            new DebugHandler(server);
             new PvpHandler(server);
 
             server._listener.Prefixes.Add(server.Address + "/");

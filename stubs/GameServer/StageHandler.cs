@@ -8,6 +8,7 @@ using Game;
 using Game.Monster;
 using Item;
 using Player;
+using Quest;
 using SimpleJson;
 using Stage;
 using SyreVik;
@@ -217,7 +218,8 @@ namespace GameServer
 
         /// <summary>
         /// The end of a run: the currency and items picked up join the account, a finished or left run gives the stage's
-        /// energy as experience (levelling up by PlayerTableData), and a finished adventure stage counts as passed.
+        /// energy as experience (levelling up by PlayerTableData), and a finished adventure stage counts as passed; the quest
+        /// events of the run (level, clear, elements) go back in UpdateQuestProgress.
         /// </summary>
         private JsonObject RequestEndGameStage(JsonObject inJson)
         {
@@ -239,15 +241,16 @@ namespace GameServer
             }
             if (result.ResultState != EResultState.Dead)
             {
-                player.Exp += stage.Energy;
-                Dictionary<string, PlayerTableData> levels = _server.Tables.Get<PlayerTableData>("PlayerTableData", PlayerTableData.GetKey).DataMaps;
-                PlayerTableData level;
-                while (levels.TryGetValue(player.Level.ToString(), out level) && levels.ContainsKey((player.Level + 1).ToString()) && player.Exp >= level.NextExp)
-                {
-                    player.Exp -= level.NextExp;
-                    player.Level++;
-                    response.IsLevelUp = true;
-                }
+                response.IsLevelUp = QuestHandler.AddExp(_server.Tables, account, stage.Energy, response.UpdateQuestProgress);
+            }
+            if (result.ResultState == EResultState.Finish)
+            {
+                CountClear(account, result.Entry, stage, response.UpdateQuestProgress);
+            }
+            int elements = result.Items.Where(x => ElementItemIds.Contains(x.Id)).Sum(x => x.Count);
+            if (elements > 0)
+            {
+                response.UpdateQuestProgress.AddRange(QuestHandler.CountEvent(_server.Tables, account, EQuestEvent.CollectElement, string.Empty, elements));
             }
             if (result.Entry == EGameEntry.Adventure && result.ResultState == EResultState.Finish)
             {
@@ -258,6 +261,22 @@ namespace GameServer
                 : result.Entry == EGameEntry.HeroicTrial ? account.Data.HeroicTrialProfileData : null;
             response.UpdateCurrency = player.Currency;
             return JsonSerializer.s_JsonSerializer.SerializeToJson(response);
+        }
+
+        // A cleared stage counts for every clear and for its kind: a trial of its entry, else an endless (long) or a normal
+        // stage; a normal stage also updates the NormalStageClear quests with its id.
+        private void CountClear(Account inAccount, EGameEntry inEntry, StageTableData inStage, List<QuestProgress> outChanged)
+        {
+            EQuestEvent kind = inEntry == EGameEntry.ChaosShrine ? EQuestEvent.ChaosTrialClearCount
+                : inEntry == EGameEntry.HeroicTrial ? EQuestEvent.HeroricTrialClearCount
+                : inStage.IsEndless ? EQuestEvent.LongStageClearCount : EQuestEvent.NormalStageClearCount;
+            string id = inStage.ID.ToString();
+            outChanged.AddRange(QuestHandler.CountEvent(_server.Tables, inAccount, EQuestEvent.StageClearCount, id, 1));
+            outChanged.AddRange(QuestHandler.CountEvent(_server.Tables, inAccount, kind, id, 1));
+            if (kind == EQuestEvent.NormalStageClearCount)
+            {
+                outChanged.AddRange(QuestHandler.CountEvent(_server.Tables, inAccount, EQuestEvent.NormalStageClear, id, inStage.ID));
+            }
         }
 
         private JsonObject RequestFinishTutorial(JsonObject inJson)

@@ -5,6 +5,7 @@ using System.IO;
 using Item;
 using MailSystem;
 using Player;
+using Quest;
 using Role;
 using SimpleJson;
 using Summon;
@@ -34,7 +35,7 @@ namespace GameServer
         /// Pays the summon (free by the profile's rules, else its cost; the tutorial's summon too, a free one), then draws from
         /// the pool of that summon type (GameServerData/SummonPool.csv, ten draws for DiamondTen): a role not yet owned joins
         /// the account, an owned one gives its fragments (RoleRarityTableData.Repeat), an item is added; and one additional item.
-        /// The first draw is the one the game shows.
+        /// The first draw is the one the game shows. The quest events it makes are counted (Summon, HeroGetNew, HeroCount).
         /// </summary>
         private JsonObject SummonItem(JsonObject inJson)
         {
@@ -80,6 +81,8 @@ namespace GameServer
                     {
                         role = Account.NewRole(_server.Tables, row.Value);
                         account.Data.Roles.Add(role);
+                        response.UpdateQuestProgress.AddRange(QuestHandler.CountEvent(_server.Tables, account, EQuestEvent.HeroGetNew, row.Value, 1));
+                        response.UpdateQuestProgress.AddRange(QuestHandler.CountEvent(_server.Tables, account, EQuestEvent.HeroCount, string.Empty, account.Data.Roles.Count));
                     }
                     if (i == 0)
                     {
@@ -103,6 +106,7 @@ namespace GameServer
             {
                 response.UpdateItemDatas.Add(new ItemData(id, account.Data.ItemDatas.Find(x => x.Id == id).Count));
             }
+            response.UpdateQuestProgress.AddRange(QuestHandler.CountEvent(_server.Tables, account, EQuestEvent.Summon, request.SummonTypeId.ToString(), drawCount));
             response.UpdateCurrency = player.Currency;
             response.Profile = profile;
             return JsonSerializer.s_JsonSerializer.SerializeToJson(response);

@@ -15,6 +15,7 @@ namespace Game.Tests
         public Play(string scene = Scenes.Title)
         {
             EngineLoop.Reset();
+            Engine.FreshStatics();
             Engine.FreshPlayer();
             Server = GameServer.Server.Start(0);
             WWWManager.ServerAddress = Server.Address;
@@ -30,6 +31,8 @@ namespace Game.Tests
         public void Relaunch()
         {
             EngineLoop.Reset();
+            Engine.FreshStatics();
+            WWWManager.ServerAddress = Server.Address;
             SceneManager.LoadScene(Scenes.Title);
             EngineLoop.RunSeconds(1f);
         }

@@ -51,7 +51,7 @@ namespace Game.Tests
                 Assert.True(shown.Contains("[SummonGetRolePanel(Clone)]") || shown.Contains("[GetItemPanel(Clone)]"), shown);
                 Assert.True(shown.Contains("NextFreeTimeText: Free in 00:09:"), shown);
                 Assert.Equal(2, account.Data.SummonProfiles.GetSummonProfile(ESummonType.Normal).FreeCount);
-                Assert.Contains("MessageBox: Bonus:", play.Type("SummonGetRolePanel.OnCloseButtonClicked", "GetItemPanel.ClosePanel"));
+                Assert.Matches(@"MessageBox: .*\[cost (Fire|Water|Wood|Light|Dark) 5\] \[OK\]", play.Type("SummonGetRolePanel.OnCloseButtonClicked", "GetItemPanel.ClosePanel"));
 
                 Assert.Contains("MessageBox: You do not have enough currency.", play.Type("MessageBox.OnOkButtonClicked", "SummonPanel.OnSummonUIClicked SummonUI#2"));
                 account.Player.Cash = 270;
@@ -160,12 +160,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheRolesOfAMailAreShownOneAtATimeAnOwnedOneAsSoulstones()
+        {
+            using (Play play = new Play())
+            {
+                play.FirstLogin();
+                var attachments = Account(play).MailBox.Mails[0].Attachments;
+                attachments.Clear();
+                attachments.Add(new MailSystem.MailAttachment { AttacmentType = MailSystem.EMailAttachmentType.Role, Value = "5", Count = 1 });
+                attachments.Add(new MailSystem.MailAttachment { AttacmentType = MailSystem.EMailAttachmentType.Role, Value = "1", Count = 1 });
+
+                string first = play.Type("MainPanel.OpenMailBoxPanel", "MailUI.OnMailClicked", "MailContentUI.OnCollectButtonClicked", "screen");
+                Assert.Contains("[GetRolePanel(Clone)]\n  HeroNameText: Ezalor\n", first.Replace("\r", string.Empty));
+
+                string second = play.Type("GetRolePanel.OnCloseButtonClicked", "screen");
+                Assert.Contains("HeroNameText: Crusader", second);
+                Assert.Contains("ToFragmentText: Already in your team: turned into 10 soulstones.", second);
+                Assert.DoesNotContain("[GetRolePanel(Clone)]", play.Type("GetRolePanel.OnCloseButtonClicked", "screen"));
+            }
+        }
+
+        [Fact]
         public void TheShopSellsItsProductsCoinsAndEnergy()
         {
             using (Play play = new Play())
             {
                 play.FirstLogin();
                 GameServer.Account account = Account(play);
+                int coin = account.Player.Coin;
+                int cash = account.Player.Cash;
+                int energy = account.Player.Energy;
                 play.Type("MainPanel.OpenMineShop", "MineShopPanel.OnShopButtonClicked 5");
                 PlayerProduct product = account.Data.ShopInfo.GetShopProductInfo(EShopType.Coin).Products[0];
                 ProductTableData data = ProductTableData.GetTableData(product.ProductId);
@@ -173,16 +197,16 @@ namespace Game.Tests
 
                 play.Type("ItemUI#0.OnButtonClicked", "ItemAttribPanel.OnButtonBuyConfrimClicked");
                 Assert.True(product.SoldOut);
-                Assert.Equal(5000 - data.PriceCoin, account.Player.Coin);
+                Assert.Equal(coin - data.PriceCoin, account.Player.Coin);
                 Assert.Equal(account.Data.ItemDatas.Find(x => x.Id == data.ItemId).Count, GameManager.GetFramework<Item.ItemManager>().GetItemCount(data.ItemId));
                 Assert.Contains("Product " + data.Id + " is sold out.", play.Type("ItemUI#0.OnButtonClicked"));
 
                 Assert.Contains("MessageBox: You bought coins.", play.Type("MineShopPanel.OnBuyCoinClicked"));
                 Assert.Contains("MessageBox: You bought energy.", play.Type("MessageBox.OnOkButtonClicked", "MineShopPanel.OnBuyEnergyClicked"));
-                Assert.Equal(6000 - data.PriceCoin, account.Player.Coin);
-                Assert.Equal(80, account.Player.Cash);
-                Assert.Equal(40, account.Player.Energy);
-                Assert.Contains("EnergyText: 40/30", play.Type("MessageBox.OnOkButtonClicked", "screen"));
+                Assert.Equal(coin + 1000 - data.PriceCoin, account.Player.Coin);
+                Assert.Equal(cash - 20, account.Player.Cash);
+                Assert.Equal(energy + 10, account.Player.Energy);
+                Assert.Contains("EnergyText: " + (energy + 10) + "/", play.Type("MessageBox.OnOkButtonClicked", "screen"));
             }
         }
 
@@ -193,12 +217,13 @@ namespace Game.Tests
             {
                 play.FirstLogin();
                 GameServer.Account account = Account(play);
+                int cash = account.Player.Cash;
                 play.Type("MainPanel.OpenMineShop", "MineShopPanel.OnShopButtonClicked 6");
                 ShopProductInfo shop = account.Data.ShopInfo.GetShopProductInfo(EShopType.Cash);
 
                 Assert.Contains("MessageBox: Refresh the products now? [cost Diamonds 10] [OK / Cancel]", play.Type("MineShopPanel.OnRefreshButtonClicked"));
                 play.Type("MessageBox.OnOkButtonClicked", "MineShopPanel.OnRefreshButtonClicked", "MessageBox.OnOkButtonClicked");
-                Assert.Equal(80, account.Player.Cash);
+                Assert.Equal(cash - 20, account.Player.Cash);
                 Assert.Equal(2, shop.ManualRefreshCount);
                 Assert.Contains("MessageBox: No refreshes left today.", play.Type("MineShopPanel.OnRefreshButtonClicked"));
 

@@ -1,7 +1,9 @@
 // Part of the Unity engine stand-in: the host's typed input, which stands for the player's touches and the engine's
 // animation events (shared DESIGN.md, "The start"). One line at a time:
-//   Type.Method [arg ...]  calls that public method on the active component of that type (a prefab button or animation event);
+//   Type.Method [arg ...]  calls that public method on the active component of that type (a prefab button or animation event;
+//                          with no public one, a private method of that name, as an animation event may call);
 //                          an argument is a string or number, or Type#n for the n-th active component of that type (0-based)
+//   type Type#n text...    types the text into the InputField of that component's GameObject (Type#n alone: the newest)
 //   tap X Y                taps the board at world point X, Y
 //   drag A B               drags component A onto component B (Type#n each) through their EventSystems handlers
 //   gui Label              presses that IMGUI button
@@ -60,6 +62,9 @@ namespace UnityEngine
                     case "drag":
                         Drag(Find(words[1]), Find(words[2]));
                         break;
+                    case "type":
+                        TypeText(Find(words[1]), string.Join(" ", words.Skip(2)));
+                        break;
                     default:
                         Call(words[0], words.Skip(1).ToList());
                         break;
@@ -109,10 +114,8 @@ namespace UnityEngine
                 throw new ArgumentException("unknown input: " + target);
             MonoBehaviour component = Find(target.Substring(0, dot));
             string methodName = target.Substring(dot + 1);
-            MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Count && m.GetParameters().Length >= args.Count)
-                .OrderBy(m => m.GetParameters().Length)
-                .FirstOrDefault();
+            MethodInfo method = FindMethod(component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance), methodName, args.Count)
+                ?? FindMethod(component.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly), methodName, args.Count);
             if (method == null)
                 throw new ArgumentException(component.GetType().Name + " has no public " + methodName + " taking " + args.Count + " argument(s)");
             ParameterInfo[] parameters = method.GetParameters();
@@ -122,6 +125,22 @@ namespace UnityEngine
                 values[i] = i < args.Count ? Convert(args[i], parameters[i].ParameterType) : parameters[i].DefaultValue;
             }
             method.Invoke(component, values);
+        }
+
+        private static MethodInfo FindMethod(MethodInfo[] methods, string name, int argCount)
+        {
+            return methods.Where(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= argCount && m.GetParameters().Length >= argCount)
+                .OrderBy(m => m.GetParameters().Length)
+                .FirstOrDefault();
+        }
+
+        // The player's typing into an input field: InputField.text is set, as the field's own editing would.
+        private static void TypeText(MonoBehaviour target, string text)
+        {
+            InputField field = target as InputField ?? target.GetComponent<InputField>();
+            if (field == null)
+                throw new ArgumentException(target.GetType().Name + " has no InputField");
+            field.text = text;
         }
 
         private static object Convert(string text, Type type)

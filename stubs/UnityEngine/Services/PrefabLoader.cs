@@ -101,14 +101,20 @@ namespace UnityEngine
                 {
                     given.Add(property.Name);
                     FieldInfo field = Cloner.Fields(type, false).FirstOrDefault(f => f.Name == property.Name);
-                    if (field != null && property.Value.ValueKind == JsonValueKind.String && property.Value.GetString().StartsWith("./")
-                        && typeof(Object).IsAssignableFrom(field.FieldType))
+                    PropertyInfo reference = field == null ? type.GetProperty(property.Name, BindingFlags.Public | BindingFlags.Instance) : null;
+                    Type referenceType = field != null ? field.FieldType : reference != null ? reference.PropertyType : null;
+                    if (referenceType != null && property.Value.ValueKind == JsonValueKind.String && property.Value.GetString().StartsWith("./")
+                        && typeof(Object).IsAssignableFrom(referenceType))
                     {
                         string inPrefabPath = property.Value.GetString().Substring(2);
                         s_inPrefabReferences.Add(root =>
                         {
                             GameObject found = inPrefabPath.Length == 0 ? root : root.transform.FindChild(inPrefabPath).gameObject;
-                            field.SetValue(target, field.FieldType == typeof(GameObject) ? (object)found : found.GetComponent(field.FieldType));
+                            object value = referenceType == typeof(GameObject) ? (object)found : found.GetComponent(referenceType);
+                            if (field != null)
+                                field.SetValue(target, value);
+                            else
+                                reference.SetValue(target, value);
                         });
                         continue;
                     }

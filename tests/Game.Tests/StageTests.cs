@@ -1,0 +1,450 @@
+using System.Linq;
+using GameServer;
+using GameStage;
+using Player;
+using SyreVik.Framework;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Jobs G1–G3, G7–G13: a stage played from RoleSelectPanel's GameStart to its result pages and back.
+    // The tutorial stage (0) and stage 1 begin with the same board (Patterns.csv p1, bottom row first): column 0 open,
+    // (1,0) dirt, (1,1) coal mine, (1,2) open, (2,0) stamina spring, (2,1) chest; the tutorial's boss stands at (9,1).
+    // Partner skills, which dig by themselves, stay still in the tutorial stage.
+    public class StageTests
+    {
+        private static BaseGameStage Stage
+        {
+            get { return GameStageManager.Instance.GameStage; }
+        }
+
+        private static Block BlockAt(int x, int y)
+        {
+            return Map.Instance.GetBlock(new Vector2(x, y));
+        }
+
+        // Taps block (x,y) where it is now (the board scrolls) and waits for the walk and the dig.
+        private static string Tap(Play play, int x, int y)
+        {
+            Vector3 at = BlockAt(x, y).transform.position;
+            return play.Type(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.y), "wait 1");
+        }
+
+        // Digs a tunnel along row y from column x0 to x1 (a block that holds out is tapped again), ending next to x1.
+        private static void Tunnel(Play play, int inY, int inFromX, int inToX)
+        {
+            for (int x = inFromX; x <= inToX; x++)
+            {
+                for (int tries = 0; tries < 5 && BlockAt(x, inY) != null && BlockAt(x, inY).GridNode.IsBlocked; tries++)
+                {
+                    Tap(play, x, inY);
+                }
+            }
+        }
+
+        // In the tutorial stage: along row 3 until the boss (column 9) comes forward, then taps until it falls.
+        private static void BeatTheTutorialBoss(Play play)
+        {
+            Tunnel(play, 3, 1, 6);
+            play.Type("wait 5");
+            for (int i = 0; i < 120 && !Stage.BossRole.IsDead; i++)
+            {
+                play.Type("tap 540 -60");
+            }
+            play.Type("wait 8");
+        }
+
+        private static Account ServerAccount(Play play)
+        {
+            return play.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id];
+        }
+
+        // A new process as far as the stage's statics go: a run left half-way by an earlier test leaves its result flags
+        // set and the stage manager of the engine it ran in cached (in the game both live as long as the process).
+        private static void FreshProcess()
+        {
+            typeof(GameStageManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            BaseGameResultProcessor.IsEnforceGetItem = false;
+            BaseGameResultProcessor.IsEnforceMove = false;
+            Time.timeScale = 1f;
+        }
+
+        // The first launch, then (unless the tutorial stage is wanted) the tutorial counted as done and the game relaunched.
+        private static Play Launch(bool inTutorialDone = true)
+        {
+            FreshProcess();
+            Play play = new Play();
+            play.FirstLogin();
+            if (inTutorialDone)
+            {
+                play.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id].Data.Tutorial.TutorialFinished = true;
+                play.Relaunch();
+                play.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2");
+            }
+            return play;
+        }
+
+        // From the main menu into the n-th stage of chapter 1 with the Crusader leading the Thief, past the party's jump-in.
+        private static string EnterStage(Play play, int inStage = 0)
+        {
+            play.Type("MainPanel.StartGame", "StageSelectPanel.OnSelect 1", "StageInfoPanel.OnEnter StageListItemUI#" + inStage, "RoleSelectPanel.OnEditorTeam");
+            foreach (string role in new[] { "1", "2" })
+            {
+                int n = TypedInput.Active("RoleIconUI").FindIndex(x => ((RoleIconUI)x).Role != null && ((RoleIconUI)x).Role.Type == role && x.GetComponentInParent<GameHUD>() == null);
+                play.Type("EditorialTeamPanel.OnRoleSelect RoleIconUI#" + n);
+            }
+            return play.Type("EditorialTeamPanel.OnConfirmClicked", "RoleSelectPanel.GameStart", "wait 5");
+        }
+
+        [Fact]
+        public void StartingAStageBuildsTheBoardSpawnsThePartyAndShowsTheHud()
+        {
+            using (Play play = Launch())
+            {
+                EnterStage(play);
+
+                Assert.IsType<NormalGameStage>(Stage);
+                Assert.Equal(32 * 5, Map.Instance.Generator.RealBlocksMap.Count);
+                Assert.Equal("2", BlockAt(1, 0).BlockTableData.Id);
+                Assert.Equal(Map.GameState.RUNNING, Map.Instance.State);
+                Assert.Equal("1", Stage.LeaderRole.RoleData.RoleInfo.Type);
+                Assert.Single(Stage.PartnerRoles);
+                Assert.Equal(new Vector2(0, 0), Stage.NowNode.Coordinate);
+                string screen = play.Type("screen");
+                Assert.Contains("StageText: Mossy Tunnel 1-1", screen);
+                Assert.Contains("NameText: Thief", screen);
+                Assert.Equal(30 - 4, play.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id].Data.Player.Energy);
+            }
+        }
+
+        [Fact]
+        public void TappingABlockWalksNextToItAndDigsItForItsStaminaCost()
+        {
+            using (Play play = Launch(false))
+            {
+                EnterStage(play);
+                int stamina = Stage.CurrentDigSta;
+
+                Tap(play, 1, 0);
+
+                Assert.True(BlockAt(1, 0).IsBroken);
+                Assert.False(BlockAt(1, 0).GridNode.IsBlocked);
+                Assert.Equal(stamina - 2, Stage.CurrentDigSta);
+                Assert.False(BlockAt(2, 0).Mist);
+            }
+        }
+
+        [Fact]
+        public void ANuggetOfABrokenMineIsPickedUpIntoTheRunsCoins()
+        {
+            using (Play play = Launch(false))
+            {
+                EnterStage(play);
+
+                Tap(play, 1, 1);
+
+                Assert.Equal(new Vector2(0, 1), Stage.NowNode.Coordinate);
+                Assert.Equal(10, GameStageManager.Instance.Currency.Coin);
+            }
+        }
+    
+        [Fact]
+        public void LeavingThroughThePausePanelShowsTheFailurePageWithTwoTipsAndItsExitsWork()
+        {
+            using (Play play = Launch())
+            {
+                EnterStage(play);
+
+                string paused = play.Type("GameHUD.Pause", "screen");
+                Assert.Contains("[PausePanel(Clone)]", paused);
+                Assert.Equal(0f, Time.timeScale);
+                string failed = play.Type("PausePanel.BackToMain", "wait 3", "screen");
+
+                Assert.Contains("[ResultFailedPanel(Clone)]", failed);
+                Assert.Contains("LeftTipTitle: ", failed);
+                Assert.DoesNotContain("LeftTipTitle: TIPS_NAME", failed);
+                BaseGameStage failedStage = Stage;
+                play.Type("ResultFailedPanel.Restart", "wait 5");
+                Assert.NotSame(failedStage, Stage);
+                Assert.Equal(30 - 4 - 4, ServerAccount(play).Player.Energy);
+                string main = play.Type("GameHUD.Pause", "PausePanel.BackToMain", "wait 3", "ResultFailedPanel.BackToMain", "wait 3", "screen");
+                Assert.Contains("[MainPanel(Clone)]", main);
+            }
+        }
+    
+        [Fact]
+        public void TheBossComesForwardIsBeatenWithinItsTimeAndDropsItsChest()
+        {
+            using (Play play = Launch(false))
+            {
+                EnterStage(play);
+                Tunnel(play, 3, 1, 6);
+                string boss = play.Type("wait 5", "screen");
+                Assert.Contains("NameText: Goblin King  LV:5", boss);
+                Assert.True(Stage.IsBossFightStart);
+
+                BeatTheTutorialBoss(play);
+
+                Assert.True(Stage.BossRole.IsDead);
+                Assert.Equal(1, GameManager.GetFramework<Drop.DropManager>().GoldBoxCount);
+                string victory = play.Type("screen");
+                Assert.Contains("[ResultVictory(Clone)]", victory);
+                Assert.Contains("[OpenBoxPanel(Clone)]", victory);
+            }
+        }
+
+        [Fact]
+        public void AVictoryOpensAChestClearsTheStageSavesTheRunAndFinishesTheTutorial()
+        {
+            using (Play play = Launch(false))
+            {
+                EnterStage(play);
+                Assert.IsType<TutorialGameStage>(Stage);
+                BeatTheTutorialBoss(play);
+                Account account = play.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id];
+                int coin = account.Player.Coin;
+
+                play.Type("OpenBoxPanel.OnBoxClicked BoxUI#0", "MessageBox.OnOkButtonClicked", "wait 2");
+                Assert.Contains("[GetItemPanel(Clone)]", play.Type("screen"));
+                string clear = play.Type("GetItemPanel.ClosePanel", "OpenBoxPanel.OnCloseButtonClicked", "wait 2", "screen");
+                Assert.Contains("[ClearStagePanel(Clone)]", clear);
+                play.Type("ClearStagePanel.OnCloseButtonClicked", "wait 5");
+
+                Assert.Equal(100 - 30, account.Player.Cash);
+                Assert.True(account.Player.Coin >= coin + 50);
+                Assert.Equal(0, account.Player.PassedAdventureStageId);
+                Assert.True(account.Data.Tutorial.TutorialFinished);
+                Assert.Contains("[MainPanel(Clone)]", play.Type("ResultPanel.BackToMain", "wait 3", "screen"));
+            }
+        }
+
+        [Fact]
+        public void FallingBehindTheScrollingScreenInTheTutorialPausesAndRestartsIt()
+        {
+            using (Play play = Launch(false))
+            {
+                EnterStage(play);
+                BaseGameStage first = Stage;
+
+                string paused = play.Type("wait 15", "screen");
+
+                Assert.Contains("[TutorialPausePanel(Clone)]", paused);
+                Assert.Contains("Do not fall behind!", paused);
+                Assert.Equal(0f, Time.timeScale);
+                play.Type("TutorialPausePanel.OnConfirmClicked", "wait 5");
+                Assert.NotSame(first, Stage);
+                Assert.Equal(1f, Time.timeScale);
+            }
+        }
+    
+        [Fact]
+        public void ThePausePanelMutesTheMusicAndContinues()
+        {
+            using (Play play = Launch())
+            {
+                EnterStage(play);
+
+                play.Type("GameHUD.Pause");
+                SyreVik.UUI.CanvasControl.Instance.FindPanel<PausePanel>().BgmToggle.isOn = false; // the touch on the music toggle, then its handler
+                play.Type("PausePanel.ToggleMusic");
+                Assert.True(GameManager.GetFramework<AudioPlayer>().IsMusicMute);
+                string resumed = play.Type("PausePanel.Continue", "screen");
+
+                Assert.DoesNotContain("[PausePanel(Clone)]", resumed);
+                Assert.Equal(1f, Time.timeScale);
+            }
+        }
+
+        [Fact]
+        public void APortalLeadsToTheNextSectionAndTheExitPortalAsksBeforeLeaving()
+        {
+            using (Play play = Launch())
+            {
+                EnterStage(play, 0);
+                Tunnel(play, 3, 1, 14);
+                Tunnel(play, 4, 14, 14);
+
+                string asked = Tap(play, 15, 4);
+
+                Assert.Contains("Leave the stage now?", asked);
+                play.Type("MessageBox.OnCancelButtonClicked");
+                Tap(play, 15, 3);
+                string changed = play.Type("wait 5", "screen");
+
+                Assert.Contains("StageText: Mossy Tunnel 2-1", changed);
+                Assert.Equal("2", Map.Instance.GameStartDatas.StageBlockData.NowSection);
+                Assert.Equal(Map.GameState.RUNNING, Map.Instance.State);
+            }
+        }
+
+        [Fact]
+        public void TheExitPortalEndsTheRunAsQuitWhichStillGivesTheStagesExperience()
+        {
+            using (Play play = Launch())
+            {
+                EnterStage(play, 0);
+                Tunnel(play, 3, 1, 14);
+                Tunnel(play, 4, 14, 14);
+                int exp = ServerAccount(play).Player.Exp;
+
+                Tap(play, 15, 4);
+                play.Type("MessageBox.OnOkButtonClicked", "wait 5");
+
+                Assert.Equal(Map.GameState.STOP, Map.Instance.State);
+                play.Type("OpenBoxPanel.OnCloseButtonClicked", "MessageBox.OnOkButtonClicked", "wait 3", "ClearStagePanel.OnCloseButtonClicked", "wait 5");
+                Assert.Equal(exp + 4, ServerAccount(play).Player.Exp);
+                Assert.Equal(-1, ServerAccount(play).Player.PassedAdventureStageId);
+            }
+        }
+    
+        [Fact]
+        public void TheRunFailsWhenTheBossOutlastsItsTwentySeconds()
+        {
+            using (Play play = Launch())
+            {
+                EnterStage(play, 0);
+                Tunnel(play, 2, 1, 22);
+                play.Type("wait 12");
+                Assert.True(Stage.IsBossFightStart);
+
+                string failed = play.Type("wait 25", "screen");
+
+                Assert.True(Stage.LeaderRole.IsDead);
+                Assert.Contains("[ResultFailedPanel(Clone)]", failed);
+            }
+        }
+
+        [Fact]
+        public void APathLeadsAroundBlockedCellsAndWalkingCostsNoStamina()
+        {
+            using (Play play = Launch(false))
+            {
+                EnterStage(play);
+                int stamina = Stage.CurrentDigSta;
+
+                Tap(play, 1, 2);
+
+                Assert.Equal(new Vector2(1, 2), Stage.NowNode.Coordinate);
+                Assert.True(BlockAt(1, 0).GridNode.IsBlocked);
+                Assert.True(BlockAt(1, 1).GridNode.IsBlocked);
+                Assert.Equal(stamina, Stage.CurrentDigSta);
+            }
+        }
+
+        [Fact]
+        public void ADigNeedsTheStaminaItCostsElseTheBlockHolds()
+        {
+            using (Play play = Launch(false))
+            {
+                EnterStage(play);
+                Stage.CurrentDigSta = 1;
+
+                Tap(play, 1, 0);
+
+                Assert.True(BlockAt(1, 0).GridNode.IsBlocked);
+                Assert.Equal(1, Stage.CurrentDigSta);
+                Assert.Contains(GameManager.GetFramework<AudioPlayer>().GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == "rrd_sta_not_enough");
+            }
+        }
+
+        [Fact]
+        public void AStaminaSpringGivesBackHalfTheTeamsStamina()
+        {
+            using (Play play = Launch(false))
+            {
+                EnterStage(play);
+                Tap(play, 1, 0);
+                int stamina = Stage.CurrentDigSta;
+
+                Tap(play, 2, 0);
+
+                Assert.Equal(stamina + Stage.TotalDigSta * 50 / 100, Stage.CurrentDigSta);
+                Assert.False(BlockAt(2, 0).GridNode.IsBlocked);
+            }
+        }
+
+        [Fact]
+        public void TheServerLaysTheBoardOutFromTheStagesPatternsGroupsAndBoss()
+        {
+            Server server = Server.Start(0);
+            try
+            {
+                StageBlockData board = new StageHandler(server).LayOut("1");
+
+                Assert.Equal("1", board.StageFirstSection);
+                Assert.Equal(32 * 5, board.AllBlockInfoData["1"].Count);
+                Assert.Equal(16 * 5, board.AllBlockInfoData["2"].Count);
+                System.Collections.Generic.List<BlockInfoData> blocks = board.AllBlockInfoData["1"];
+                Assert.Equal("2", blocks[1 * 5 + 0].BlockID);
+                Assert.Contains(blocks[2 * 5 + 3].BlockID, new[] { "2", "3", "5" });
+                BlockInfoData boss = Assert.Single(blocks, b => b.IsBossBox);
+                Assert.Equal(25 * 5 + 1, blocks.IndexOf(boss));
+                Assert.Contains(boss.DropList, d => d.Id == "613");
+                Assert.Equal("20", blocks[15 * 5 + 3].BlockID);
+                Assert.Throws<ServerError>(() => new StageHandler(server).LayOut("99"));
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
+        [Fact]
+        public void TheEndOfARunAddsItsLootAndGivesExperienceUnlessItFailed()
+        {
+            using (Play play = Launch())
+            {
+                Account account = ServerAccount(play);
+                int coin = account.Player.Coin;
+                account.Player.Exp = 98;
+                GameResultData dead = new GameResultData { PlayerId = account.Player._id, StageId = "3", ResultState = EResultState.Dead, Currency = new Currency { Coin = 7 } };
+                dead.Items.Add(new Item.ItemData("302", 2));
+                EndRun(play, dead);
+
+                Assert.Equal(coin + 7, account.Player.Coin);
+                Assert.Equal(2, account.Data.ItemDatas.Find(x => x.Id == "302").Count);
+                Assert.Equal(98, account.Player.Exp);
+                Assert.Equal(-1, account.Player.PassedAdventureStageId);
+
+                ResponseEndGameStage finished = EndRun(play, new GameResultData { PlayerId = account.Player._id, StageId = "3", ResultState = EResultState.Finish });
+
+                Assert.True(finished.IsLevelUp);
+                Assert.Equal(2, account.Player.Level);
+                Assert.Equal(98 + 6 - 100, account.Player.Exp);
+                Assert.Equal(3, account.Player.PassedAdventureStageId);
+            }
+        }
+
+        [Fact]
+        public void AChestOpensWithItsKeysElseWithDiamondsElseNot()
+        {
+            using (Play play = Launch())
+            {
+                Account account = ServerAccount(play);
+
+                Assert.Equal(4 - 3, OpenBox(play, Item.EItemType.GoldBox, 4).UpdateKeys);
+                Assert.Equal(100, account.Player.Cash);
+                ResponseOpenBox paid = OpenBox(play, Item.EItemType.SliverBox, 1);
+                Assert.Equal(1, paid.UpdateKeys);
+                Assert.Equal(100 - 20, account.Player.Cash);
+                Assert.Contains(paid.RewardItem.Id, new[] { "301", "311" });
+                account.Player.Cash = 5;
+                Assert.Throws<ServerError>(() => OpenBox(play, Item.EItemType.BronzeBox, 0));
+            }
+        }
+
+        private static ResponseEndGameStage EndRun(Play play, GameResultData inResult)
+        {
+            SimpleJson.JsonObject answer = play.Server.Routes["StageHandler.RequestEndGameStage"](SyreVik.Util.JsonSerializer.s_JsonSerializer.SerializeToJson(new RequestEndGameStage { ResultData = inResult }));
+            return SyreVik.Util.JsonSerializer.s_JsonSerializer.Deserialize<ResponseEndGameStage>(answer);
+        }
+
+        private static ResponseOpenBox OpenBox(Play play, Item.EItemType inType, int inKeys)
+        {
+            RequestOpenBox request = new RequestOpenBox { PlayerId = ServerAccount(play).Player._id, Type = inType, CurrentKeys = inKeys };
+            SimpleJson.JsonObject answer = play.Server.Routes["StageHandler.RequestOpenBox"](SyreVik.Util.JsonSerializer.s_JsonSerializer.SerializeToJson(request));
+            return SyreVik.Util.JsonSerializer.s_JsonSerializer.Deserialize<ResponseOpenBox>(answer);
+        }
+    }
+}
