@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using GameServer;
 using Player;
@@ -7,6 +8,7 @@ using SimpleJson;
 using SyreVik;
 using SyreVik.Framework;
 using SyreVik.Util;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -247,14 +249,28 @@ namespace Game.Tests
             }
         }
 
+        // Taps block (x, y) of the PvP board where it is now (the board scrolls left until its end is on screen).
+        private static string TapBlock(Play inPlay, int inX, int inY)
+        {
+            Vector3 at = Map.Instance.GetBlock(new Vector2(inX, inY)).transform.position;
+            return inPlay.Type(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.y));
+        }
+
         [Fact]
-        public void V7_TheCastleFallsTheAttackerWinsAndSeesTheRankUp()
+        public void V7_TheAttackerDigsToTheCastleBreaksItWinsAndSeesTheRankUp()
         {
             using (Play play = OpenPvp())
             {
                 SearchToMatchPanel(play);
                 PvpAccount(play).Data.PvpRankData.Score = 980;
-                string shown = play.Type("PvpMatchPanel.OnBattleButtonClicked", "PvpGameStage.OnPvpObjectDead PvpMainCastleControl#0", "wait 3", "screen");
+                play.Type("PvpMatchPanel.OnBattleButtonClicked", "wait 1");
+                // Bottom row: the defender's stone block at column 6 (two digs), a container at 7, open cells up to the castle at (12, 2).
+                string shown = TapBlock(play, 6, 0) + TapBlock(play, 6, 0) + TapBlock(play, 7, 0) + TapBlock(play, 7, 0);
+                for (int i = 0; i < 5 && !shown.Contains("PvpMatchHandler.RequestPvpEndMatch"); i++)
+                {
+                    shown += TapBlock(play, 12, 2);
+                }
+                shown += play.Type("wait 3", "screen");
                 Assert.Contains("PvpMatchHandler.RequestPvpEndMatch", shown);
                 Assert.Contains("[ResultPanel(Clone)]", shown);
                 Assert.Equal(1000, PvpAccount(play).Data.PvpRankData.Score); // the stronger side wins: +20
