@@ -30,7 +30,7 @@ namespace Game.Tests
 
                 string name = GameManager.GetFramework<PlayerManager>().InfoHelper.GetName();
                 Assert.False(string.IsNullOrEmpty(name));
-                Assert.Equal(name, play.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id].Data.Player.Name);
+                Assert.Equal(name, play.Account.Data.Player.Name);
                 string screen = play.Type("screen");
                 Assert.Contains("[MainPanel(Clone)]", screen);
                 Assert.Contains("NameText: " + name, screen);

@@ -11,24 +11,19 @@ namespace Game.Tests
     // and its end through "PlayerHandler.RequestFinishTutorial").
     public class DebugTutorialTests
     {
-        private static Account ServerAccount(Play play)
-        {
-            return play.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id];
-        }
-
         [Fact]
         public void TheTestMenusAddAnItemCurrencyALevelEveryRoleAndShowATalk()
         {
             using (var play = new Play())
             {
                 play.FirstLogin();
-                ItemData had = ServerAccount(play).Data.ItemDatas.Find(x => x.Id == "101");
+                ItemData had = play.Account.Data.ItemDatas.Find(x => x.Id == "101");
                 int count = (had == null ? 0 : had.Count) + 3;
-                int coin = ServerAccount(play).Player.Coin + 25;
+                int coin = play.Account.Player.Coin + 25;
                 play.Type("TalkPanel.OnSkipClicked", "gui TestGame", "gui #0 101", "gui #1 3", "gui Add Item",
                     "gui #2 25", "gui Add Currency", "gui #3 5", "gui Player Level", "gui Summon All", "gui Refresh Currency");
 
-                Account account = ServerAccount(play);
+                Account account = play.Account;
                 Assert.Equal(count, account.Data.ItemDatas.Find(x => x.Id == "101").Count);
                 Assert.Equal(count, GameManager.GetFramework<ItemManager>().GetItemCount("101"));
                 Assert.Equal(coin, account.Player.Coin);
@@ -50,7 +45,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                int items = ServerAccount(play).Data.ItemDatas.Count;
+                int items = play.Account.Data.ItemDatas.Count;
 
                 string shown = play.Type("gui TestGame", "gui #1 3", "gui Add Item", "gui #0 999", "gui #1 3", "gui Add Item",
                     "gui #3 99", "gui Player Level");
@@ -59,8 +54,8 @@ namespace Game.Tests
                 Assert.Contains("ITEM_NOT_EXISTS", shown);
                 Assert.Contains("PLAYER_LEVEL_NOT_EXISTS", shown);
                 Assert.DoesNotContain("Exception", shown);
-                Assert.Equal(items, ServerAccount(play).Data.ItemDatas.Count);
-                Assert.Equal(1, ServerAccount(play).Player.Level);
+                Assert.Equal(items, play.Account.Data.ItemDatas.Count);
+                Assert.Equal(1, play.Account.Player.Level);
                 Assert.Equal(1, GameManager.GetFramework<PlayerManager>().PlayerInfo.Level);
             }
         }
@@ -79,10 +74,9 @@ namespace Game.Tests
                 GameManager.Instance.SendMessage("EventTutorialSaveDataToServer");
                 play.Type("wait 1");
 
-                Assert.True(ServerAccount(play).Data.Tutorial.TutorialFinished);
+                Assert.True(play.Account.Data.Tutorial.TutorialFinished);
                 Assert.True(GameManager.GetFramework<TutorialManager>().IsTutorialFinished);
-                play.Relaunch();
-                Assert.DoesNotContain("[TalkPanel(Clone)]", play.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2", "screen"));
+                Assert.DoesNotContain("[TalkPanel(Clone)]", play.RelaunchAndLogIn() + play.Type("screen"));
             }
         }
 
@@ -97,7 +91,7 @@ namespace Game.Tests
                 GameManager.Instance.SendMessage("EventTutorialSaveDataToServer");
                 string shown = play.Type("wait 1", "TalkPanel.OnSkipClicked", "MainPanel.StartGame", "StageSelectPanel.OnSelect 1", "screen");
 
-                Assert.False(ServerAccount(play).Data.Tutorial.TutorialFinished);
+                Assert.False(play.Account.Data.Tutorial.TutorialFinished);
                 Assert.False(GameManager.GetFramework<TutorialManager>().IsTutorialFinished);
                 Assert.Contains("MessageText: Your first dig is the tutorial stage.", shown);
             }

@@ -1,9 +1,5 @@
-using System.Collections.Generic;
 using System.Linq;
-using GameServer;
 using GameStage;
-using Player;
-using SyreVik.Framework;
 using UnityEngine;
 using Xunit;
 
@@ -17,68 +13,6 @@ namespace Game.Tests
         public void Dispose()
         {
             AttackData.Rand = new System.Random();
-        }
-
-        private static BaseGameStage Stage
-        {
-            get { return GameStageManager.Instance.GameStage; }
-        }
-
-        private static Block BlockAt(int x, int y)
-        {
-            return Map.Instance.GetBlock(new Vector2(x, y));
-        }
-
-        private static string Tap(Play play, int x, int y)
-        {
-            Vector3 at = BlockAt(x, y).transform.position;
-            return play.Type(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.y), "wait 1");
-        }
-
-        private static Account ServerAccount(Play play)
-        {
-            return play.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id];
-        }
-
-        // The first launch, then the tutorial counted as done and the game relaunched.
-        private static Play Launch()
-        {
-            typeof(GameStageManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-            BaseGameResultProcessor.IsEnforceGetItem = false;
-            BaseGameResultProcessor.IsEnforceMove = false;
-            Time.timeScale = 1f;
-            Play play = new Play();
-            play.FirstLogin();
-            ServerAccount(play).Data.Tutorial.TutorialFinished = true;
-            play.Relaunch();
-            play.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2");
-            return play;
-        }
-
-        // The active RoleIconUI showing that hero, as the typed input names it: on the team panel, or on the HUD.
-        private static string Icon(string inType)
-        {
-            List<MonoBehaviour> icons = TypedInput.Active("RoleIconUI");
-            int n = icons.FindIndex(x => ((RoleIconUI)x).Role != null && ((RoleIconUI)x).Role.Type == inType && x.GetComponentInParent<GameHUD>() == null);
-            return "RoleIconUI#" + n;
-        }
-
-        private static string HudIcon(string inType)
-        {
-            List<MonoBehaviour> icons = TypedInput.Active("RoleIconUI");
-            int n = icons.FindIndex(x => ((RoleIconUI)x).Role != null && ((RoleIconUI)x).Role.Type == inType && x.GetComponentInParent<GameHUD>() != null);
-            return "RoleIconUI#" + n;
-        }
-
-        // From the main menu into stage 1 with these heroes, the first as leader.
-        private static string EnterStage(Play play, params string[] inRoles)
-        {
-            string shown = play.Type("MainPanel.StartGame", "StageSelectPanel.OnSelect 1", "StageInfoPanel.OnEnter StageListItemUI#0", "RoleSelectPanel.OnEditorTeam");
-            foreach (string role in inRoles)
-            {
-                shown += play.Type("EditorialTeamPanel.OnRoleSelect " + Icon(role));
-            }
-            return shown + play.Type("EditorialTeamPanel.OnConfirmClicked", "RoleSelectPanel.GameStart", "wait 5");
         }
 
         // Stage 1's monster group (its two monsters, at (3,0) and (5,1)) made of the monster of block inBlockId.
@@ -96,16 +30,16 @@ namespace Game.Tests
         // Digs to (2,0), beside the monster at (3,0).
         private static void ToTheMonster(Play play)
         {
-            Tap(play, 1, 0);
-            for (int i = 0; i < 3 && Stage.NowNode.Coordinate != new Vector2(2, 0); i++)
+            play.Tap(1, 0);
+            for (int i = 0; i < 3 && play.Stage.NowNode.Coordinate != new Vector2(2, 0); i++)
             {
-                Tap(play, 2, 0);
+                play.Tap(2, 0);
             }
         }
 
         private static MonsterRoleControl Monster
         {
-            get { return (MonsterRoleControl)BlockAt(3, 0).HoldControl; }
+            get { return (MonsterRoleControl)Map.Instance.GetBlock(new Vector2(3, 0)).HoldControl; }
         }
 
         // A crit roll that always comes out the same: 0 crits at any rate above 0, 9999 never.
@@ -127,24 +61,24 @@ namespace Game.Tests
         [Fact]
         public void TappingAMonsterHitsItWithTheLeadersDamageUntilItDiesAndGivesItsExperience()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
-                EnterStage(play, "1", "2");
+                play.EnterStage("1", "2");
                 ToTheMonster(play);
                 MonsterRoleControl slime = Monster;
                 int hp = slime.Hp;
                 AttackData.Rand = new FixedRandom(9999);
-                int damage = new AttackData(Stage.LeaderRole, slime).FinalDamage;
+                int damage = new AttackData(play.Stage.LeaderRole, slime).FinalDamage;
 
                 play.Type("tap 360 -180");
 
                 Assert.True(damage > 0);
-                Assert.True(slime.Hp <= System.Math.Max(0, hp - damage), "hp " + hp + " -> " + slime.Hp + " damage " + damage + " at " + Stage.NowNode.Coordinate);
-                for (int i = 0; i < 10 && BlockAt(3, 0).HoldControl != null; i++)
+                Assert.True(slime.Hp <= System.Math.Max(0, hp - damage), "hp " + hp + " -> " + slime.Hp + " damage " + damage + " at " + play.Stage.NowNode.Coordinate);
+                for (int i = 0; i < 10 && play.BlockAt(3, 0).HoldControl != null; i++)
                 {
                     play.Type("tap 360 -180");
                 }
-                Assert.Null(BlockAt(3, 0).HoldControl);
+                Assert.Null(play.BlockAt(3, 0).HoldControl);
                 Assert.Equal(5, GameStageManager.Instance.Exp);
                 Assert.Contains("Slime(Clone) ProcessDeath", play.Output);
             }
@@ -153,12 +87,12 @@ namespace Game.Tests
         [Fact]
         public void TheDamageFormulaTakesArmourResistanceCritsAndTheElementThatBeatsTheDefenders()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
                 MonstersOfStage1(play, "63"); // Shadow Bat: Dark, which the Crusader's Light beats
-                EnterStage(play, "1", "2");
+                play.EnterStage("1", "2");
                 ToTheMonster(play);
-                BaseRoleControl leader = Stage.LeaderRole;
+                BaseRoleControl leader = play.Stage.LeaderRole;
                 MonsterRoleControl bat = Monster;
                 Attrib.AttribTableData a = leader.CurrentAttrib;
                 Attrib.AttribTableData d = bat.CurrentAttrib;
@@ -175,7 +109,7 @@ namespace Game.Tests
                 Assert.Equal(Mathf.FloorToInt((physic + magic) * lightBeatsDark), new AttackData(leader, bat, Skill.EAttackType.Normal, 1.5f, 10f).FinalDamage);
                 Assert.Equal(Mathf.FloorToInt((Mathf.Max(a.Attack, a.MAttack) * 1.5f + 10f) * lightBeatsDark), new AttackData(leader, bat, Skill.EAttackType.Holy, 1.5f, 10f).FinalDamage);
                 // Dark beats Light too; against the Thief (Dark) the bat's hit is not amplified, and armour cuts it.
-                BaseRoleControl thief = Stage.PartnerRoles[0];
+                BaseRoleControl thief = play.Stage.PartnerRoles[0];
                 float batHit = d.Attack;
                 float onThief = batHit * batHit / (8f * thief.CurrentAttrib.Armor + batHit);
                 Assert.Equal(Mathf.FloorToInt(onThief), new AttackData(bat, thief, Skill.EAttackType.Physic, 1f, 0f).FinalDamage);
@@ -195,107 +129,107 @@ namespace Game.Tests
         [Fact]
         public void AnAttackingWaterMonstersFourBallsHitTheLeaderBesideIt()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
                 MonstersOfStage1(play, "60"); // Water Spitter: Attack, Water; four balls out (FourWayCross), magic
-                EnterStage(play, "1", "2");
+                play.EnterStage("1", "2");
                 ToTheMonster(play);
-                int hp = Stage.LeaderRole.Hp;
+                int hp = play.Stage.LeaderRole.Hp;
 
                 int balls = 0;
-                for (int i = 0; i < 50 && Stage.LeaderRole.Hp == hp; i++)
+                for (int i = 0; i < 50 && play.Stage.LeaderRole.Hp == hp; i++)
                 {
                     play.Type("wait 0.2");
-                    balls = Mathf.Max(balls, Stage.EnemySpellItmeList.Count);
+                    balls = Mathf.Max(balls, play.Stage.EnemySpellItmeList.Count);
                 }
 
                 Assert.Equal(4, balls);
-                Assert.True(Stage.LeaderRole.Hp < hp);
+                Assert.True(play.Stage.LeaderRole.Hp < hp);
             }
         }
 
         [Fact]
         public void AnObstacleFireMonsterSetsTheBlocksAroundItOnFireAndTheFireBurnsTheLeaderStandingThere()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
                 MonstersOfStage1(play, "68"); // Ember Golem: Obstacle, Fire
-                EnterStage(play, "1", "2");
+                play.EnterStage("1", "2");
                 ToTheMonster(play);
-                for (int i = 0; i < 40 && !Stage.NowNode.Block.IsFire; i++)
+                for (int i = 0; i < 40 && !play.Stage.NowNode.Block.IsFire; i++)
                 {
                     play.Type("wait 0.2");
                 }
-                int hp = Stage.LeaderRole.Hp;
+                int hp = play.Stage.LeaderRole.Hp;
 
-                Assert.True(Stage.NowNode.Block.IsFire);
+                Assert.True(play.Stage.NowNode.Block.IsFire);
                 Assert.True(Map.Instance.Generator.RealBlocksMap.Count(x => x.IsFire) > 1);
                 play.Type("wait 2");
-                Assert.True(Stage.LeaderRole.Hp < hp);
+                Assert.True(play.Stage.LeaderRole.Hp < hp);
             }
         }
 
         [Fact]
         public void VinesOfAnObstacleWoodMonsterHoldTheLeaderWhoStepsOnThemUntilTheirBuffEnds()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
                 MonstersOfStage1(play, "33"); // Vine Golem: Obstacle, Wood; its vines give buff D05 (no moving, 2 s)
-                EnterStage(play, "1", "2");
+                play.EnterStage("1", "2");
                 ToTheMonster(play);
-                for (int i = 0; i < 40 && !BlockAt(1, 0).IsVined; i++)
+                for (int i = 0; i < 40 && !play.BlockAt(1, 0).IsVined; i++)
                 {
                     play.Type("wait 0.2");
                 }
-                Assert.True(BlockAt(1, 0).IsVined);
+                Assert.True(play.BlockAt(1, 0).IsVined);
 
-                Tap(play, 1, 0);
+                play.Tap(1, 0);
 
-                Assert.Equal(new Vector2(1, 0), Stage.NowNode.Coordinate);
-                Assert.Contains("D05", Stage.LeaderRole.Buffs.BuffControls.Select(x => x.BuffData.Id));
-                Assert.False(Stage.LeaderRole.CanMove);
+                Assert.Equal(new Vector2(1, 0), play.Stage.NowNode.Coordinate);
+                Assert.Contains("D05", play.Stage.LeaderRole.Buffs.BuffControls.Select(x => x.BuffData.Id));
+                Assert.False(play.Stage.LeaderRole.CanMove);
                 Assert.Contains("LeaderRole BuffControl.CanMove is false!", play.Type("tap 0 -180"));
-                Assert.Equal(new Vector2(1, 0), Stage.NowNode.Coordinate);
+                Assert.Equal(new Vector2(1, 0), play.Stage.NowNode.Coordinate);
                 play.Type("wait 2");
-                Assert.True(Stage.LeaderRole.CanMove);
+                Assert.True(play.Stage.LeaderRole.CanMove);
             }
         }
 
         [Fact]
         public void WithFullSpTheCrusadersActiveSkillShowsItsBoardThenHitsTheMonsterAhead()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
                 MonstersOfStage1(play, "71"); // Shade Golem: Obstacle, Dark, which does nothing but stand
-                EnterStage(play, "1", "2");
-                string early = play.Type("GameHUD.UseSkill " + HudIcon("1"));
+                play.EnterStage("1", "2");
+                string early = play.Type("GameHUD.UseSkill " + play.RoleIcon("1", onTheHud: true));
                 Assert.DoesNotContain("RunActiveSkill", early);
                 play.Type("wait 20");
                 ToTheMonster(play);
-                Assert.Equal(MiscSetting.Instance.MaxSP, Stage.LeaderRole.Sp);
+                Assert.Equal(MiscSetting.Instance.MaxSP, play.Stage.LeaderRole.Sp);
                 AttackData.Rand = new FixedRandom(9999);
-                int damage = new AttackData(Stage.LeaderRole, Monster, Stage.LeaderRole.RoleSkill.ActiveSkill).FinalDamage;
+                int damage = new AttackData(play.Stage.LeaderRole, Monster, play.Stage.LeaderRole.RoleSkill.ActiveSkill).FinalDamage;
 
-                string board = play.Type("GameHUD.UseSkill " + HudIcon("1"), "screen");
+                string board = play.Type("GameHUD.UseSkill " + play.RoleIcon("1", onTheHud: true), "screen");
 
                 Assert.Contains("SkillNameText: Crusader Active", board);
-                Assert.True(Stage.LeaderRole.IsActiveSkillUsing);
+                Assert.True(play.Stage.LeaderRole.IsActiveSkillUsing);
                 int hp = Monster.Hp;
                 play.Type("PlayerActiveSkillBoardUI.OnAnimationEnd", "wait 1");
                 Assert.True(Monster.Hp <= hp - damage, "hp " + hp + " -> " + Monster.Hp + " damage " + damage);
                 play.Type("wait 2");
-                Assert.False(Stage.LeaderRole.IsActiveSkillUsing);
-                Assert.True(Stage.LeaderRole.Sp < MiscSetting.Instance.MaxSP / 2);
+                Assert.False(play.Stage.LeaderRole.IsActiveSkillUsing);
+                Assert.True(play.Stage.LeaderRole.Sp < MiscSetting.Instance.MaxSP / 2);
             }
         }
 
         [Fact]
         public void PartnerSkillsHitTheMonsterAheadOnTheirCooldownWithoutATap()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
                 MonstersOfStage1(play, "71"); // Shade Golem: Obstacle, Dark, which does nothing but stand
-                EnterStage(play, "1", "2");
+                play.EnterStage("1", "2");
                 ToTheMonster(play);
                 int hp = Monster.Hp;
 
@@ -308,12 +242,12 @@ namespace Game.Tests
         [Fact]
         public void TheDebugMenusSleepDebuffKeepsThePartnersFromAttackingUntilItWearsOff()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
                 MonstersOfStage1(play, "71");
-                EnterStage(play, "2", "1"); // the Thief leads; the Crusader follows
+                play.EnterStage("2", "1"); // the Thief leads; the Crusader follows
                 ToTheMonster(play);
-                PartnerRoleControl crusader = Stage.PartnerRoles[0];
+                PartnerRoleControl crusader = play.Stage.PartnerRoles[0];
 
                 play.Type("gui DailyQuest", "gui Add Debuff sleep");
 

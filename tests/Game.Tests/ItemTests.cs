@@ -10,12 +10,6 @@ namespace Game.Tests
     // Jobs I1–I6: the bag, the item detail, compose, enhance, use, get item; and the compose, enhance and equip rules they rest on.
     public class ItemTests
     {
-        // The player's account on the server.
-        private static GameServer.Account Account(Play inPlay)
-        {
-            return inPlay.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id];
-        }
-
         private static int Count(GameServer.Account inAccount, string inItemId)
         {
             ItemData item = inAccount.Data.ItemDatas.Find(x => x.Id == inItemId);
@@ -62,7 +56,7 @@ namespace Game.Tests
             using (Play play = new Play())
             {
                 play.FirstLogin();
-                GameServer.Account account = Account(play);
+                GameServer.Account account = play.Account;
 
                 string empty = play.Type("MainPanel.OpenRolePanel", "RoleIconUI#0.OnButtonClicked", "EquipSlotUI#2.OnSlotClicked", "screen");
                 Assert.Contains("ItemAttribPanel SetMode :EquipEmpty", empty);
@@ -87,7 +81,7 @@ namespace Game.Tests
             using (Play play = new Play())
             {
                 play.FirstLogin();
-                GameServer.Account account = Account(play);
+                GameServer.Account account = play.Account;
 
                 string formula = play.Type("MainPanel.OpenItemPanel", "ItemUI#2.OnButtonClicked", "ItemAttribPanel.OnButtonEquipComposeClicked", "screen");
                 Assert.Contains("TextItemAmounts0: 2/1", formula);
@@ -117,7 +111,7 @@ namespace Game.Tests
             using (Play play = new Play())
             {
                 play.FirstLogin();
-                GameServer.Account account = Account(play);
+                GameServer.Account account = play.Account;
                 EquipFirstSlot(play);
 
                 play.Type("MainPanel.OpenEnhance", "RoleIconUI#0.OnButtonClicked", "ItemUI#0.OnButtonClicked");
@@ -146,7 +140,7 @@ namespace Game.Tests
             using (Play play = new Play())
             {
                 play.FirstLogin();
-                GameServer.Account account = Account(play);
+                GameServer.Account account = play.Account;
 
                 string bag = play.Type("MainPanel.OpenItemPanel", "ItemFilterButtonsUI.OnButtonConsumablesClicked", "ItemUI#0.OnButtonClicked",
                     "ItemAttribPanel.OnButtonUseClicked", "RoleIconUI#1.OnButtonClicked", "screen");
@@ -164,11 +158,9 @@ namespace Game.Tests
             using (Play play = new Play())
             {
                 play.FirstLogin();
-                Account(play).Data.Tutorial.TutorialFinished = true;
                 play.Server.Tables.GetOwn<GameServer.SummonPoolRow>("SummonPool", GameServer.SummonPoolRow.GetKey).Datas
                     .RemoveAll(x => x.Type == EMailAttachmentType.Role);
-                play.Relaunch();
-                play.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2");
+                play.ChangeAccount(account => account.Data.Tutorial.TutorialFinished = true);
 
                 string shown = play.Type("MainPanel.OpenSummon", "SummonPanel.OnSummonUIClicked SummonUI#0", "MessageBox.OnOkButtonClicked", "screen");
                 Assert.Contains("[GetItemPanel(Clone)]\n  CountText: x", shown.Replace("\r", ""));

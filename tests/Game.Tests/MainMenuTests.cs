@@ -1,10 +1,8 @@
 using System.Linq;
-using System.Reflection;
 using Evvovex;
 using GameServer;
 using Main;
 using MailSystem;
-using Player;
 using Quest;
 using SyreVik.Framework;
 using UnityEngine;
@@ -15,27 +13,6 @@ namespace Game.Tests
     // Jobs B6 and M1–M11: the settings, the main menu and the player's profile.
     public class MainMenuTests
     {
-        private static Account AccountOf(Play inPlay)
-        {
-            return inPlay.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id];
-        }
-
-        // A player whose tutorial is done comes back to the main menu, in a fresh game (its first entry to the main panel).
-        private static void ReturnWithTutorialDone(Play inPlay)
-        {
-            inPlay.FirstLogin();
-            AccountOf(inPlay).Data.Tutorial.TutorialFinished = true;
-            Relaunch(inPlay);
-        }
-
-        private static void Relaunch(Play inPlay)
-        {
-            inPlay.Relaunch();
-            // a relaunch is a new process: MainPanel's static first-entry flag starts again
-            typeof(MainPanel).GetField("_isFirstEntry", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-            inPlay.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2");
-        }
-
         [Fact]
         public void TheSettingsShowTheirMainMenuPartOnlyFromTheMainMenu()
         {
@@ -59,7 +36,7 @@ namespace Game.Tests
                 string shown = play.FirstLogin() + play.Type("screen");
 
                 var walkers = TypedInput.Active("WalkingRole").Select(x => ((WalkingRole)x).ID).OrderBy(x => x);
-                Assert.Equal(AccountOf(play).Data.Roles.Select(x => x.Type).OrderBy(x => x), walkers);
+                Assert.Equal(play.Account.Data.Roles.Select(x => x.Type).OrderBy(x => x), walkers);
                 Assert.Contains("LockText: Unlocks at level 5", shown);
                 Assert.False(LockUI().Button.interactable);
                 Assert.Contains("Request MailHandler.RequestMailBoxSync", shown);
@@ -88,7 +65,7 @@ namespace Game.Tests
                 try
                 {
                     Assert.Contains("Purchase complete.", play.Type("MainPanel.OpenShop"));
-                    AccountOf(play).Player.Cash += 500; // the billing side credits the account
+                    play.Account.Player.Cash += 500; // the billing side credits the account
                     Assert.Contains("CashText: 600", play.Type("MessageBox.OnOkButtonClicked", "screen"));
                 }
                 finally
@@ -104,7 +81,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                MailBox mailBox = AccountOf(play).MailBox;
+                MailBox mailBox = play.Account.MailBox;
 
                 play.Type("MainPanel.OnGetFreeGift", "MessageBox.OnCancelButtonClicked");
                 Assert.Single(mailBox.Mails);
@@ -131,16 +108,15 @@ namespace Game.Tests
         [Fact]
         public void TheDaysFirstEntryShowsTheDailyLoginThenTheNewsAndALaterOneOnlyTheNews()
         {
-            using (var play = new Play())
+            using (var play = Play.PastTheTutorial())
             {
-                ReturnWithTutorialDone(play);
 
                 string daily = play.Type("MainPanel.OnShowAnimationEnd", "screen");
                 Assert.Contains("[DailyLoginPanel(Clone)]", daily);
                 Assert.Contains("LastLoginDayText: " + System.DateTime.Now.Day, daily);
                 Assert.Contains("[BulletinPanel(Clone)]", play.Type("DailyLoginPanel.OnCloseButtonClicked", "screen"));
 
-                Relaunch(play);
+                play.RelaunchAndLogIn();
                 string again = play.Type("MainPanel.OnShowAnimationEnd", "screen");
                 Assert.DoesNotContain("[DailyLoginPanel(Clone)]", again);
                 Assert.Contains("[BulletinPanel(Clone)]", again);
@@ -150,9 +126,8 @@ namespace Game.Tests
         [Fact]
         public void TheNewsListNewestFirstMarkedNewUntilRead()
         {
-            using (var play = new Play())
+            using (var play = Play.PastTheTutorial())
             {
-                ReturnWithTutorialDone(play);
                 play.Type("MainPanel.OnShowAnimationEnd", "DailyLoginPanel.OnCloseButtonClicked");
 
                 string first = play.Type("screen");
@@ -163,7 +138,7 @@ namespace Game.Tests
                 Assert.Contains("ContentLabel: Dig deep, gather your heroes", read);
                 Assert.Equal(1, CountOf(read, "NEW"));
 
-                Relaunch(play);
+                play.RelaunchAndLogIn();
                 Assert.Equal(1, CountOf(play.Type("MainPanel.OnShowAnimationEnd", "screen"), "NEW"));
             }
         }
@@ -171,11 +146,10 @@ namespace Game.Tests
         [Fact]
         public void NoNewsIsSaidSo()
         {
-            using (var play = new Play())
+            using (var play = Play.PastTheTutorial())
             {
-                ReturnWithTutorialDone(play);
                 play.Server.Routes["BulletinHandler.RequestNewsSync"] = request => new SimpleJson.JsonObject { { "NewsList", new SimpleJson.JsonArray() } };
-                Relaunch(play);
+                play.RelaunchAndLogIn();
 
                 string shown = play.Type("MainPanel.OnShowAnimationEnd", "DailyLoginPanel.OnCloseButtonClicked", "screen");
                 Assert.Contains("There is no news.", shown);
@@ -193,14 +167,14 @@ namespace Game.Tests
                 string renamed = play.Type("PlayerInfoHUD.OnNameClicked", "type InputField Digger Joe", "EnterPlayerInfoPanel.OnOk", "MessageBox.OnOkButtonClicked", "screen");
                 Assert.Contains("Your name has been changed.", renamed);
                 Assert.Contains("NameText: Digger Joe", renamed);
-                Assert.Equal("Digger Joe", AccountOf(play).Player.Name);
+                Assert.Equal("Digger Joe", play.Account.Player.Name);
 
                 play.Type("MessageBox.OnOkButtonClicked", "PlayerInfoHUD.OnIconClicked", "RoleHeadImage#2.OnClicked", "ChangePlayerImagePanel.OnCancel");
-                Assert.Equal(string.Empty, AccountOf(play).Player.Icon);
+                Assert.Equal(string.Empty, play.Account.Player.Icon);
                 play.Type("PlayerInfoHUD.OnIconClicked", "RoleHeadImage#2.OnClicked");
                 int chosen = ((RoleHeadImage)TypedInput.Active("RoleHeadImage")[2]).Id;
                 play.Type("ChangePlayerImagePanel.OnOk");
-                Assert.Equal(chosen.ToString(), AccountOf(play).Player.Icon);
+                Assert.Equal(chosen.ToString(), play.Account.Player.Icon);
                 Assert.NotEqual(0, chosen);
             }
         }
@@ -214,10 +188,10 @@ namespace Game.Tests
                 play.Type("MainPanel.OnSettingClicked", "SettingPanel.OnReportMailClicked");
 
                 Assert.Contains("Please don't send the blank email.", play.Type("ReportMailPanel.OnSendClicked", "MessageBox.OnOkButtonClicked"));
-                Assert.Empty(AccountOf(play).ReportMails);
+                Assert.Empty(play.Account.ReportMails);
 
                 Assert.Contains("Send Success!", play.Type("type InputField The boss ate my miner", "ReportMailPanel.OnSendClicked"));
-                Assert.Equal(new[] { "The boss ate my miner" }, AccountOf(play).ReportMails);
+                Assert.Equal(new[] { "The boss ate my miner" }, play.Account.ReportMails);
             }
         }
 
@@ -233,7 +207,7 @@ namespace Game.Tests
 
                 string shown = play.Type("MainPanel.OnSettingClicked", "SettingPanel.OnRankingClicked", "screen");
                 string list = shown.Substring(shown.IndexOf("[UIRankingPanel(Clone)]"));
-                Assert.True(list.IndexOf("Name: Rival") < list.IndexOf("Name: " + AccountOf(play).Player.Name));
+                Assert.True(list.IndexOf("Name: Rival") < list.IndexOf("Name: " + play.Account.Player.Name));
                 Assert.Equal(2, ((UIRankingPanel)TypedInput.Active("UIRankingPanel").Single()).SelfRankDataUI.RankData.Rank);
             }
         }
@@ -244,7 +218,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Account account = AccountOf(play);
+                Account account = play.Account;
                 account.Player.Exp = 1100; // with the quest's 100: the exp of levels 1 to 4
                 QuestHandler.CountEvent(play.Server.Tables, account, EQuestEvent.HeroGetNew, string.Empty, 1);
 

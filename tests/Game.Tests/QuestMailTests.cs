@@ -14,15 +14,9 @@ namespace Game.Tests
     // Jobs Q1–Q5, L1–L5, P1: quests, the mailbox and present codes; and the quest kinds, mail and present rules they rest on.
     public class QuestMailTests
     {
-        // The player's account on the server.
-        private static Account AccountOf(Play inPlay)
-        {
-            return inPlay.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id];
-        }
-
         private static void Count(Play inPlay, EQuestEvent inEvent, int inValue)
         {
-            QuestHandler.CountEvent(inPlay.Server.Tables, AccountOf(inPlay), inEvent, string.Empty, inValue);
+            QuestHandler.CountEvent(inPlay.Server.Tables, inPlay.Account, inEvent, string.Empty, inValue);
         }
 
         // The message key of the server's refusal of that request.
@@ -62,7 +56,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Account account = AccountOf(play);
+                Account account = play.Account;
                 Count(play, EQuestEvent.HeroGetNew, 1);
 
                 string shown = play.Type("MainPanel.OpenQuestPanel", "QuestPanel.OnQuestButtonClicked", "QuestUI#0.OnClicked", "screen");
@@ -133,13 +127,11 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                AccountOf(play).Data.Roles[0].Level = 3;
-                play.Relaunch();
-                play.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2");
+                play.ChangeAccount(account => account.Data.Roles[0].Level = 3);
                 play.Type("MainPanel.OpenRolePanel", "RolePanel.SelectRole 1", "RolePanel.ShowCurrentRoleDetail", "RoleDetailPanel.SkillLevelup SkillUI#0");
 
                 Assert.Equal("1", GameManager.GetFramework<QuestManager>().GetQuest(5, 3).CurrentValue);
-                Assert.Equal("1", AccountOf(play).Quests.Query(5, 3).CurrentValue);
+                Assert.Equal("1", play.Account.Quests.Query(5, 3).CurrentValue);
                 string shown = play.Type("RoleDetailPanel.OnCloseButtonClicked", "MainPanel.OpenQuestPanel", "QuestPanel.OnAchievementButtonClicked", "Toggle#1.set_isOn true", "QuestPanel.OnTabValueChanged true", "screen");
                 Assert.Contains("ProgressText: 1/3", shown);
             }
@@ -222,7 +214,7 @@ namespace Game.Tests
                 play.FirstLogin();
                 Mail news = new Mail { Type = EMailType.GroupMail };
                 news.MailDatas["English"] = new MailData { Subject = "Mine news", Sender = "The Guild", Content = "The deep caves are open." };
-                MailHandler.SendMail(AccountOf(play), news);
+                MailHandler.SendMail(play.Account, news);
 
                 string box = play.Type("MainPanel.OpenMailBoxPanel", "screen");
 
@@ -253,7 +245,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Account account = AccountOf(play);
+                Account account = play.Account;
                 string shown = play.Type("MainPanel.OpenMailBoxPanel", "MailUI#0.OnMailClicked", "MailContentUI.OnCollectButtonClicked", "screen");
 
                 Assert.Contains("HeroNameText: Elementalist", shown);
@@ -272,7 +264,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Account account = AccountOf(play);
+                Account account = play.Account;
                 MailHandler.SendMail(account, new Mail { Type = EMailType.SystemMail, FormatId = "WELCOME", Attachments = { new MailAttachment { AttacmentType = EMailAttachmentType.Cash, Count = 50 } } });
 
                 string shown = play.Type("MainPanel.OpenMailBoxPanel", "MailBoxPanel.OnAllReceiveButtonClicked");
@@ -291,7 +283,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Account account = AccountOf(play);
+                Account account = play.Account;
                 MailHandler.SendMail(account, new Mail { Type = EMailType.SystemMail, FormatId = "WELCOME" });
 
                 string shown = play.Type("MainPanel.OpenMailBoxPanel", "MailUI#0.OnMailClicked", "MailContentUI.OnCloseButtonClicked", "MailUI#0.OnDeleteButtonClicked", "screen");
@@ -315,7 +307,7 @@ namespace Game.Tests
 
                 Assert.Contains("MessageBox: You have already used this code.", play.Type("MessageBox.OnOkButtonClicked", "InputField.set_text WELCOME2026", "SettingPanel.OnPresentExchangeClicked"));
                 Assert.Contains("MessageBox: This code is not valid.", play.Type("MessageBox.OnOkButtonClicked", "InputField.set_text NOCODE", "SettingPanel.OnPresentExchangeClicked"));
-                Assert.Equal(2, AccountOf(play).MailBox.Mails.Count);
+                Assert.Equal(2, play.Account.MailBox.Mails.Count);
             }
         }
 

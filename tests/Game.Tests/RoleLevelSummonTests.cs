@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Item;
 using Role;
@@ -25,7 +24,7 @@ namespace Game.Tests
 
                 Assert.Contains("[RolePanel(Clone)]\n  LVText: 2\n  NameText: Crusader", shown.Replace("\r", ""));
                 Assert.False(CrusaderIcon().LevelUpButton.activeSelf);
-                RoleInfo role = ServerAccount(play).Data.Roles.Find(x => x.Type == "1");
+                RoleInfo role = play.Account.Data.Roles.Find(x => x.Type == "1");
                 Assert.Equal(2, role.Level);
                 Assert.Equal(0, role.Exp);
             }
@@ -37,7 +36,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Setup(play, account => account.Data.ItemDatas.Add(new ItemData("504", 12)));
+                play.ChangeAccount(account => account.Data.ItemDatas.Add(new ItemData("504", 12)));
 
                 string shown = play.Type("MainPanel.OpenItemPanel", "ItemFilterButtonsUI.OnButtonSoulstoneClicked", "ItemUI#1.OnButtonClicked",
                     "ItemAttribPanel.OnButtonSummonClicked", "screen");
@@ -45,8 +44,8 @@ namespace Game.Tests
                 Assert.Contains("[GetRolePanel(Clone)]", shown);
                 Assert.Contains("HeroNameText: Elementalist", shown);
                 Assert.Contains("CountText: x2", shown);
-                Assert.NotNull(ServerAccount(play).Data.Roles.Find(x => x.Type == "4"));
-                Assert.Equal(2, ServerAccount(play).Data.ItemDatas.Find(x => x.Id == "504").Count);
+                Assert.NotNull(play.Account.Data.Roles.Find(x => x.Type == "4"));
+                Assert.Equal(2, play.Account.Data.ItemDatas.Find(x => x.Id == "504").Count);
                 Assert.NotNull(GameManager.GetFramework<RoleManager>().GetRole("4"));
             }
         }
@@ -58,7 +57,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Setup(play, account =>
+                play.ChangeAccount(account =>
                 {
                     account.Data.Roles.Find(x => x.Type == "2").Level = 10;
                     account.Data.Roles.Find(x => x.Type == "2").Exp = 6000;
@@ -75,7 +74,7 @@ namespace Game.Tests
                 Assert.Contains("ROLE_SUMMON_NOT_ALLOWED", summons);
                 Assert.Contains("NOT_ENOUGH_MATERIAL", summons);
                 Assert.DoesNotContain("[GetRolePanel(Clone)]", summons);
-                GameServer.Account account = ServerAccount(play);
+                GameServer.Account account = play.Account;
                 Assert.Equal(new[] { 1, 10, 1 }, account.Data.Roles.Select(x => x.Level));
                 Assert.Equal(3, account.Data.ItemDatas.Find(x => x.Id == "501").Count);
                 Assert.Equal(9, account.Data.ItemDatas.Find(x => x.Id == "504").Count);
@@ -86,18 +85,6 @@ namespace Game.Tests
         private static RoleIconUI CrusaderIcon()
         {
             return TypedInput.Active("RoleIconUI").Cast<RoleIconUI>().Single(x => x.Role.Type == "1");
-        }
-
-        private static void Setup(Play play, Action<GameServer.Account> change)
-        {
-            change(ServerAccount(play));
-            play.Relaunch();
-            play.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2");
-        }
-
-        private static GameServer.Account ServerAccount(Play play)
-        {
-            return play.Server.Accounts.Values.Single();
         }
     }
 }

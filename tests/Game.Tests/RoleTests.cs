@@ -65,12 +65,12 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Setup(play, account => account.Data.Roles[0].Level = 3);
+                play.ChangeAccount(account => account.Data.Roles[0].Level = 3);
 
                 string shown = play.Type("MainPanel.OpenRolePanel", OpenCrusader, "RolePanel.ShowCurrentRoleDetail", "RoleDetailPanel.SkillLevelup SkillUI#0", "screen");
 
                 Assert.Contains("LevelText: LV:2", shown);
-                GameServer.Account server = ServerAccount(play);
+                GameServer.Account server = play.Account;
                 Assert.Equal(2, server.Data.Roles[0].SkillList.Find(x => x.ID == "101").Level);
                 Assert.Equal(4500, server.Player.Coin);
                 Assert.Equal(4500, GameManager.GetFramework<PlayerManager>().PlayerInfo.Coin);
@@ -87,7 +87,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Setup(play, account =>
+                play.ChangeAccount(account =>
                 {
                     account.Data.Roles[0].Level = roleLevel;
                     account.Data.Roles[0].SkillList.Find(x => x.ID == "101").Level = skillLevel;
@@ -98,7 +98,7 @@ namespace Game.Tests
 
                 Assert.DoesNotContain("input error", shown);
                 Assert.DoesNotContain("Request RoleHandler.SkillLevelup", shown);
-                Assert.Equal(skillLevel, ServerAccount(play).Data.Roles[0].SkillList.Find(x => x.ID == "101").Level);
+                Assert.Equal(skillLevel, play.Account.Data.Roles[0].SkillList.Find(x => x.ID == "101").Level);
             }
         }
 
@@ -108,7 +108,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Setup(play, account =>
+                play.ChangeAccount(account =>
                 {
                     for (int slot = 0; slot < RoleInfo.MaxRoleEquipItmes; slot++)
                     {
@@ -119,7 +119,7 @@ namespace Game.Tests
                 string shown = play.Type("MainPanel.OpenRolePanel", OpenCrusader, "RolePanel.ShowCurrentRoleDetail", "RoleDetailPanel.OnButtonRankUpClicked", "screen");
 
                 Assert.Contains("[RoleRankUpPanel(Clone)]", shown);
-                RoleInfo role = ServerAccount(play).Data.Roles[0];
+                RoleInfo role = play.Account.Data.Roles[0];
                 Assert.Equal(1, role.Rank);
                 Assert.Empty(role.Equippeds);
                 Assert.Equal(1, GameManager.GetFramework<RoleManager>().GetRole("1").Rank);
@@ -132,12 +132,12 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Setup(play, account => account.Data.ItemDatas.Find(x => x.Id == "501").Count = 25);
+                play.ChangeAccount(account => account.Data.ItemDatas.Find(x => x.Id == "501").Count = 25);
 
                 string shown = play.Type("MainPanel.OpenRolePanel", OpenCrusader, "RolePanel.ShowCurrentRoleDetail", "RoleDetailPanel.OnButtonRarityUpClicked", "screen");
 
                 Assert.Contains("[RoleRarityUpPanel(Clone)]", shown);
-                Assert.Equal(2, ServerAccount(play).Data.Roles[0].Rarity);
+                Assert.Equal(2, play.Account.Data.Roles[0].Rarity);
                 Assert.Equal(5, GameManager.GetFramework<ItemManager>().GetItemCount("501"));
                 Assert.Contains("ProgressText: 5/50", shown);
             }
@@ -154,10 +154,10 @@ namespace Game.Tests
 
                 Assert.Contains("NOT_ENOUGH_MATERIAL", shown);
                 Assert.Contains("ROLE_RANK_UP_NEED_EQUIPMENT", shown);
-                RoleInfo role = ServerAccount(play).Data.Roles[0];
+                RoleInfo role = play.Account.Data.Roles[0];
                 Assert.Equal(1, role.Rarity);
                 Assert.Equal(0, role.Rank);
-                Assert.Equal(3, ServerAccount(play).Data.ItemDatas.Find(x => x.Id == "501").Count);
+                Assert.Equal(3, play.Account.Data.ItemDatas.Find(x => x.Id == "501").Count);
             }
         }
 
@@ -167,15 +167,15 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Setup(play, account => SetItem(account, "104", 1));
+                play.ChangeAccount(account => SetItem(account, "104", 1));
                 play.Type("MainPanel.OpenRolePanel", OpenCrusader, "RolePanel.ShowCurrentRoleDetail");
 
                 play.Type("EquipSlotUI#0.OnSlotClicked", "ItemAttribPanel.OnButtonEquipClicked");
                 string tooLow = play.Type("EquipSlotUI#3.OnSlotClicked", "ItemAttribPanel.OnButtonEquipClicked");
 
-                RoleInfo role = ServerAccount(play).Data.Roles[0];
+                RoleInfo role = play.Account.Data.Roles[0];
                 Assert.Equal("101", role.Equippeds.Single().ItemId);
-                Assert.Equal(0, ServerAccount(play).Data.ItemDatas.Find(x => x.Id == "101").Count);
+                Assert.Equal(0, play.Account.Data.ItemDatas.Find(x => x.Id == "101").Count);
                 Assert.NotNull(GameManager.GetFramework<RoleManager>().GetRole("1").GetEquippedAtSlot(0));
                 Assert.Contains("The hero's level is too low.", tooLow);
                 Assert.DoesNotContain("Request ItemHandler.EquipItem", tooLow);
@@ -188,7 +188,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Setup(play, account =>
+                play.ChangeAccount(account =>
                 {
                     account.Data.Roles.Add(GameServer.Account.NewRole(play.Server.Tables, "4"));
                     account.Data.Roles.Add(GameServer.Account.NewRole(play.Server.Tables, "5"));
@@ -249,15 +249,12 @@ namespace Game.Tests
         [Fact]
         public void AStageIsNotStartedWithoutTheEnergyItTakes()
         {
-            using (var play = new Play())
+            using (var play = Play.PastTheTutorial(account =>
             {
-                play.FirstLogin();
-                Setup(play, account =>
-                {
-                    account.Player.Energy = 0;
-                    account.Player.EnergyTime = SyreVik.DateTimeHelper.GetCurrentDateTime();
-                    account.Data.Tutorial.TutorialFinished = true;
-                });
+                account.Player.Energy = 0;
+                account.Player.EnergyTime = SyreVik.DateTimeHelper.GetCurrentDateTime();
+            }))
+            {
 
                 string shown = play.Type("MainPanel.StartGame", "StageSelectPanel.OnSelect 1", "StageInfoPanel.OnEnter StageListItemUI#0",
                     "RoleSelectPanel.OnEditorTeam", "EditorialTeamPanel.OnRoleSelect RoleIconUI#0", "EditorialTeamPanel.OnConfirmClicked", "RoleSelectPanel.GameStart");
@@ -265,19 +262,6 @@ namespace Game.Tests
                 Assert.Contains("Not enough energy.", shown);
                 Assert.DoesNotContain("StageHandler.RequestStartGameStage", shown);
             }
-        }
-
-        // The server's copy of the account changed as a test needs, then the game logs in again to load it.
-        private static void Setup(Play play, Action<GameServer.Account> change)
-        {
-            change(ServerAccount(play));
-            play.Relaunch();
-            play.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2");
-        }
-
-        private static GameServer.Account ServerAccount(Play play)
-        {
-            return play.Server.Accounts.Values.Single();
         }
 
         private static void SetItem(GameServer.Account account, string id, int count)

@@ -32,10 +32,8 @@ namespace Game.Tests
         [Fact]
         public void AfterTheTutorialTheStagesShowBossesClearMarksAndLocksByTheLastPassedStage()
         {
-            using (var play = new Play())
+            using (var play = Play.PastTheTutorial(account => account.Player.PassedAdventureStageId = 1))
             {
-                play.FirstLogin();
-                Setup(play, account => { account.Data.Tutorial.TutorialFinished = true; account.Player.PassedAdventureStageId = 1; });
 
                 string stages = play.Type("MainPanel.StartGame", "StageSelectPanel.OnSelect 1", "screen");
                 Assert.DoesNotContain("Training Mine", stages);
@@ -48,7 +46,7 @@ namespace Game.Tests
                 // Chapter 2 opens only once the last stage of chapter 1 is passed.
                 play.Type("StageSelectPanel.OnSelect 2");
                 Assert.Equal("Mossy Tunnel", StageItems()[0].StageName.text);
-                Setup(play, account => account.Player.PassedAdventureStageId = 3);
+                play.ChangeAccount(account => account.Player.PassedAdventureStageId = 3);
                 play.Type("MainPanel.StartGame", "StageSelectPanel.OnSelect 2");
                 Assert.Equal(new[] { "Frozen Cavern", "Dragon Lair" }, StageItems().Select(x => x.StageName.text));
                 Assert.Equal(new[] { true, false }, StageItems().Select(x => x.EnterButton.interactable));
@@ -58,10 +56,8 @@ namespace Game.Tests
         [Fact]
         public void TheStageDetailShowsTheStageAndItsDropsAndStartsOrCloses()
         {
-            using (var play = new Play())
+            using (var play = Play.PastTheTutorial())
             {
-                play.FirstLogin();
-                Setup(play, account => account.Data.Tutorial.TutorialFinished = true);
 
                 string detail = play.Type("MainPanel.StartGame", "StageSelectPanel.OnSelect 1", "StageInfoPanel.OnStageDetail StageListItemUI#0", "screen");
                 Assert.Contains("[StageDetailPanel(Clone)]", detail);
@@ -108,7 +104,7 @@ namespace Game.Tests
                 Assert.Contains("StageNameLabel: " + (IsOpenToday(1, 3, 5, 0) ? "Fire Shrine I" : "Water Shrine I"), started);
 
                 // Level 10 opens "Hard"; a dungeon closed today cannot be picked.
-                Setup(play, account => account.Player.Level = 10);
+                play.ChangeAccount(account => account.Player.Level = 10);
                 string hard = play.Type("MainPanel.OpenChaosShrine", "ChaosShrinePanel.OnDungeonUIClicked ChaosShrineDungeonUI#1",
                     "ChaosShrinePanel.OnDifficultyUIClicked ChaosShrineDifficultyUI#1", "ChaosShrinePanel.OnStageButtonClicked", "screen");
                 Assert.Contains("StageNameLabel: " + (IsOpenToday(2, 4, 6, 0) ? "Water Shrine II" : "Fire Shrine II"), hard);
@@ -118,10 +114,8 @@ namespace Game.Tests
         [Fact]
         public void AfterATrialStageTheChaosShrineComesBack()
         {
-            using (var play = new Play())
+            using (var play = Play.PastTheTutorial())
             {
-                play.FirstLogin();
-                Setup(play, account => account.Data.Tutorial.TutorialFinished = true);
 
                 play.Type("MainPanel.OpenChaosShrine", "ChaosShrinePanel.OnStageButtonClicked", "RoleSelectPanel.OnEditorTeam",
                     "EditorialTeamPanel.OnRoleSelect RoleIconUI#0", "EditorialTeamPanel.OnConfirmClicked", "RoleSelectPanel.GameStart", "wait 5");
@@ -136,13 +130,13 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Setup(play, account => account.Data.ChaosShrineProfileData.AllowChallengeNum = 0);
+                play.ChangeAccount(account => account.Data.ChaosShrineProfileData.AllowChallengeNum = 0);
                 string refused = play.Type("MainPanel.OpenChaosShrine", "ChaosShrinePanel.OnStageButtonClicked", "screen");
                 Assert.Contains("ChallengeNumText: Challenges: 0/3", refused);
                 Assert.Contains("No challenges left today.", refused);
                 Assert.DoesNotContain("[RoleSelectPanel(Clone)]", refused);
 
-                Setup(play, account => account.Data.ChaosShrineProfileData.Date = DateTime.Now.AddDays(-1).ToString("yyyy/MM/dd"));
+                play.ChangeAccount(account => account.Data.ChaosShrineProfileData.Date = DateTime.Now.AddDays(-1).ToString("yyyy/MM/dd"));
                 Assert.Contains("ChallengeNumText: Challenges: 3/3", play.Type("MainPanel.OpenChaosShrine", "screen"));
             }
         }
@@ -153,7 +147,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Setup(play, account => account.Data.ChaosShrineProfileData.AllowChallengeNum = 0);
+                play.ChangeAccount(account => account.Data.ChaosShrineProfileData.AllowChallengeNum = 0);
 
                 string shown = play.Type("MainPanel.OpenHeroicTrial", "screen");
                 Assert.Contains("DungeonNameText: Trial of Light", shown);
@@ -169,11 +163,11 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 play.FirstLogin();
-                Setup(play, account => account.Data.EndlessProfileData.GetAllowData(1).AllowChallengeNum = 0);
+                play.ChangeAccount(account => account.Data.EndlessProfileData.GetAllowData(1).AllowChallengeNum = 0);
 
                 string shown = play.Type("MainPanel.StartGame", "StageSelectPanel.OnSelect 1", "StageInfoPanel.ProcessRecharge 1");
                 Assert.Contains("MessageBox: Challenges recharged.", shown);
-                EndlessAllow allow = ServerAccount(play).Data.EndlessProfileData.GetAllowData(1);
+                EndlessAllow allow = play.Account.Data.EndlessProfileData.GetAllowData(1);
                 Assert.Equal(3, allow.AllowChallengeNum);
                 Assert.Equal(1, allow.RechargeCount);
                 Assert.Equal(3, GameManager.GetFramework<PlayerManager>().AccountData.EndlessProfileData.GetAllowData(1).AllowChallengeNum);
@@ -195,18 +189,6 @@ namespace Game.Tests
         private static StageListItemUI[] StageItems()
         {
             return FindPanel<StageInfoPanel>().ListContainer.GetComponentsInChildren<StageListItemUI>();
-        }
-
-        private static void Setup(Play play, Action<GameServer.Account> change)
-        {
-            change(ServerAccount(play));
-            play.Relaunch();
-            play.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2");
-        }
-
-        private static GameServer.Account ServerAccount(Play play)
-        {
-            return play.Server.Accounts.Values.Single();
         }
     }
 }

@@ -1,7 +1,5 @@
-using System.Linq;
 using GameServer;
 using GameStage;
-using Player;
 using SyreVik.Framework;
 using UnityEngine;
 using Xunit;
@@ -14,31 +12,14 @@ namespace Game.Tests
     // Partner skills, which dig by themselves, stay still in the tutorial stage.
     public class StageTests
     {
-        private static BaseGameStage Stage
-        {
-            get { return GameStageManager.Instance.GameStage; }
-        }
-
-        private static Block BlockAt(int x, int y)
-        {
-            return Map.Instance.GetBlock(new Vector2(x, y));
-        }
-
-        // Taps block (x,y) where it is now (the board scrolls) and waits for the walk and the dig.
-        private static string Tap(Play play, int x, int y)
-        {
-            Vector3 at = BlockAt(x, y).transform.position;
-            return play.Type(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.y), "wait 1");
-        }
-
         // Digs a tunnel along row y from column x0 to x1 (a block that holds out is tapped again), ending next to x1.
         private static void Tunnel(Play play, int inY, int inFromX, int inToX)
         {
             for (int x = inFromX; x <= inToX; x++)
             {
-                for (int tries = 0; tries < 5 && BlockAt(x, inY) != null && BlockAt(x, inY).GridNode.IsBlocked; tries++)
+                for (int tries = 0; tries < 5 && play.BlockAt(x, inY) != null && play.BlockAt(x, inY).GridNode.IsBlocked; tries++)
                 {
-                    Tap(play, x, inY);
+                    play.Tap(x, inY);
                 }
             }
         }
@@ -48,103 +29,63 @@ namespace Game.Tests
         {
             Tunnel(play, 3, 1, 6);
             play.Type("wait 5");
-            for (int i = 0; i < 120 && !Stage.BossRole.IsDead; i++)
+            for (int i = 0; i < 120 && !play.Stage.BossRole.IsDead; i++)
             {
                 play.Type("tap 540 -60");
             }
             play.Type("wait 8");
         }
 
-        private static Account ServerAccount(Play play)
-        {
-            return play.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id];
-        }
-
-        // A new process as far as the stage's statics go: a run left half-way by an earlier test leaves its result flags
-        // set and the stage manager of the engine it ran in cached (in the game both live as long as the process).
-        private static void FreshProcess()
-        {
-            typeof(GameStageManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-            BaseGameResultProcessor.IsEnforceGetItem = false;
-            BaseGameResultProcessor.IsEnforceMove = false;
-            Time.timeScale = 1f;
-        }
-
-        // The first launch, then (unless the tutorial stage is wanted) the tutorial counted as done and the game relaunched.
-        private static Play Launch(bool inTutorialDone = true)
-        {
-            FreshProcess();
-            Play play = new Play();
-            play.FirstLogin();
-            if (inTutorialDone)
-            {
-                play.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id].Data.Tutorial.TutorialFinished = true;
-                play.Relaunch();
-                play.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2");
-            }
-            return play;
-        }
-
-        // From the main menu into the n-th stage of chapter 1 with the Crusader leading the Thief, past the party's jump-in.
-        private static string EnterStage(Play play, int inStage = 0)
-        {
-            play.Type("MainPanel.StartGame", "StageSelectPanel.OnSelect 1", "StageInfoPanel.OnEnter StageListItemUI#" + inStage, "RoleSelectPanel.OnEditorTeam");
-            foreach (string role in new[] { "1", "2" })
-            {
-                int n = TypedInput.Active("RoleIconUI").FindIndex(x => ((RoleIconUI)x).Role != null && ((RoleIconUI)x).Role.Type == role && x.GetComponentInParent<GameHUD>() == null);
-                play.Type("EditorialTeamPanel.OnRoleSelect RoleIconUI#" + n);
-            }
-            return play.Type("EditorialTeamPanel.OnConfirmClicked", "RoleSelectPanel.GameStart", "wait 5");
-        }
-
         [Fact]
         public void StartingAStageBuildsTheBoardSpawnsThePartyAndShowsTheHud()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
-                EnterStage(play);
+                play.EnterStage("1", "2");
 
-                Assert.IsType<NormalGameStage>(Stage);
+                Assert.IsType<NormalGameStage>(play.Stage);
                 Assert.Equal(32 * 5, Map.Instance.Generator.RealBlocksMap.Count);
-                Assert.Equal("2", BlockAt(1, 0).BlockTableData.Id);
+                Assert.Equal("2", play.BlockAt(1, 0).BlockTableData.Id);
                 Assert.Equal(Map.GameState.RUNNING, Map.Instance.State);
-                Assert.Equal("1", Stage.LeaderRole.RoleData.RoleInfo.Type);
-                Assert.Single(Stage.PartnerRoles);
-                Assert.Equal(new Vector2(0, 0), Stage.NowNode.Coordinate);
+                Assert.Equal("1", play.Stage.LeaderRole.RoleData.RoleInfo.Type);
+                Assert.Single(play.Stage.PartnerRoles);
+                Assert.Equal(new Vector2(0, 0), play.Stage.NowNode.Coordinate);
                 string screen = play.Type("screen");
                 Assert.Contains("StageText: Mossy Tunnel 1-1", screen);
                 Assert.Contains("NameText: Thief", screen);
-                Assert.Equal(30 - 4, play.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id].Data.Player.Energy);
+                Assert.Equal(30 - 4, play.Account.Data.Player.Energy);
             }
         }
 
         [Fact]
         public void TappingABlockWalksNextToItAndDigsItForItsStaminaCost()
         {
-            using (Play play = Launch(false))
+            using (Play play = new Play())
             {
-                EnterStage(play);
-                int stamina = Stage.CurrentDigSta;
+                play.FirstLogin();
+                play.EnterStage("1", "2");
+                int stamina = play.Stage.CurrentDigSta;
 
-                Tap(play, 1, 0);
+                play.Tap(1, 0);
 
-                Assert.True(BlockAt(1, 0).IsBroken);
-                Assert.False(BlockAt(1, 0).GridNode.IsBlocked);
-                Assert.Equal(stamina - 2, Stage.CurrentDigSta);
-                Assert.False(BlockAt(2, 0).Mist);
+                Assert.True(play.BlockAt(1, 0).IsBroken);
+                Assert.False(play.BlockAt(1, 0).GridNode.IsBlocked);
+                Assert.Equal(stamina - 2, play.Stage.CurrentDigSta);
+                Assert.False(play.BlockAt(2, 0).Mist);
             }
         }
 
         [Fact]
         public void ANuggetOfABrokenMineIsPickedUpIntoTheRunsCoins()
         {
-            using (Play play = Launch(false))
+            using (Play play = new Play())
             {
-                EnterStage(play);
+                play.FirstLogin();
+                play.EnterStage("1", "2");
 
-                Tap(play, 1, 1);
+                play.Tap(1, 1);
 
-                Assert.Equal(new Vector2(0, 1), Stage.NowNode.Coordinate);
+                Assert.Equal(new Vector2(0, 1), play.Stage.NowNode.Coordinate);
                 Assert.Equal(10, GameStageManager.Instance.Currency.Coin);
             }
         }
@@ -152,9 +93,9 @@ namespace Game.Tests
         [Fact]
         public void LeavingThroughThePausePanelShowsTheFailurePageWithTwoTipsAndItsExitsWork()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
-                EnterStage(play);
+                play.EnterStage("1", "2");
 
                 string paused = play.Type("GameHUD.Pause", "screen");
                 Assert.Contains("[PausePanel(Clone)]", paused);
@@ -164,10 +105,10 @@ namespace Game.Tests
                 Assert.Contains("[ResultFailedPanel(Clone)]", failed);
                 Assert.Contains("LeftTipTitle: ", failed);
                 Assert.DoesNotContain("LeftTipTitle: TIPS_NAME", failed);
-                BaseGameStage failedStage = Stage;
+                BaseGameStage failedStage = play.Stage;
                 play.Type("ResultFailedPanel.Restart", "wait 5");
-                Assert.NotSame(failedStage, Stage);
-                Assert.Equal(30 - 4 - 4, ServerAccount(play).Player.Energy);
+                Assert.NotSame(failedStage, play.Stage);
+                Assert.Equal(30 - 4 - 4, play.Account.Player.Energy);
                 string main = play.Type("GameHUD.Pause", "PausePanel.BackToMain", "wait 3", "ResultFailedPanel.BackToMain", "wait 3", "screen");
                 Assert.Contains("[MainPanel(Clone)]", main);
             }
@@ -176,17 +117,18 @@ namespace Game.Tests
         [Fact]
         public void TheBossComesForwardIsBeatenWithinItsTimeAndDropsItsChest()
         {
-            using (Play play = Launch(false))
+            using (Play play = new Play())
             {
-                EnterStage(play);
+                play.FirstLogin();
+                play.EnterStage("1", "2");
                 Tunnel(play, 3, 1, 6);
                 string boss = play.Type("wait 5", "screen");
                 Assert.Contains("NameText: Goblin King  LV:5", boss);
-                Assert.True(Stage.IsBossFightStart);
+                Assert.True(play.Stage.IsBossFightStart);
 
                 BeatTheTutorialBoss(play);
 
-                Assert.True(Stage.BossRole.IsDead);
+                Assert.True(play.Stage.BossRole.IsDead);
                 Assert.Equal(1, GameManager.GetFramework<Drop.DropManager>().GoldBoxCount);
                 string victory = play.Type("screen");
                 Assert.Contains("[ResultVictory(Clone)]", victory);
@@ -197,12 +139,13 @@ namespace Game.Tests
         [Fact]
         public void AVictoryOpensAChestClearsTheStageSavesTheRunAndFinishesTheTutorial()
         {
-            using (Play play = Launch(false))
+            using (Play play = new Play())
             {
-                EnterStage(play);
-                Assert.IsType<TutorialGameStage>(Stage);
+                play.FirstLogin();
+                play.EnterStage("1", "2");
+                Assert.IsType<TutorialGameStage>(play.Stage);
                 BeatTheTutorialBoss(play);
-                Account account = play.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id];
+                Account account = play.Account;
                 int coin = account.Player.Coin;
 
                 play.Type("OpenBoxPanel.OnBoxClicked BoxUI#0", "MessageBox.OnOkButtonClicked", "wait 2");
@@ -222,10 +165,11 @@ namespace Game.Tests
         [Fact]
         public void FallingBehindTheScrollingScreenInTheTutorialPausesAndRestartsIt()
         {
-            using (Play play = Launch(false))
+            using (Play play = new Play())
             {
-                EnterStage(play);
-                BaseGameStage first = Stage;
+                play.FirstLogin();
+                play.EnterStage("1", "2");
+                BaseGameStage first = play.Stage;
 
                 string paused = play.Type("wait 15", "screen");
 
@@ -233,7 +177,7 @@ namespace Game.Tests
                 Assert.Contains("Do not fall behind!", paused);
                 Assert.Equal(0f, Time.timeScale);
                 play.Type("TutorialPausePanel.OnConfirmClicked", "wait 5");
-                Assert.NotSame(first, Stage);
+                Assert.NotSame(first, play.Stage);
                 Assert.Equal(1f, Time.timeScale);
             }
         }
@@ -241,9 +185,9 @@ namespace Game.Tests
         [Fact]
         public void ThePausePanelMutesTheMusicAndContinues()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
-                EnterStage(play);
+                play.EnterStage("1", "2");
 
                 play.Type("GameHUD.Pause");
                 SyreVik.UUI.CanvasControl.Instance.FindPanel<PausePanel>().BgmToggle.isOn = false; // the touch on the music toggle, then its handler
@@ -259,17 +203,17 @@ namespace Game.Tests
         [Fact]
         public void APortalLeadsToTheNextSectionAndTheExitPortalAsksBeforeLeaving()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
-                EnterStage(play, 0);
+                play.EnterStage("1", "2");
                 Tunnel(play, 3, 1, 14);
                 Tunnel(play, 4, 14, 14);
 
-                string asked = Tap(play, 15, 4);
+                string asked = play.Tap(15, 4);
 
                 Assert.Contains("Leave the stage now?", asked);
                 play.Type("MessageBox.OnCancelButtonClicked");
-                Tap(play, 15, 3);
+                play.Tap(15, 3);
                 string changed = play.Type("wait 5", "screen");
 
                 Assert.Contains("StageText: Mossy Tunnel 2-1", changed);
@@ -281,36 +225,36 @@ namespace Game.Tests
         [Fact]
         public void TheExitPortalEndsTheRunAsQuitWhichStillGivesTheStagesExperience()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
-                EnterStage(play, 0);
+                play.EnterStage("1", "2");
                 Tunnel(play, 3, 1, 14);
                 Tunnel(play, 4, 14, 14);
-                int exp = ServerAccount(play).Player.Exp;
+                int exp = play.Account.Player.Exp;
 
-                Tap(play, 15, 4);
+                play.Tap(15, 4);
                 play.Type("MessageBox.OnOkButtonClicked", "wait 5");
 
                 Assert.Equal(Map.GameState.STOP, Map.Instance.State);
                 play.Type("OpenBoxPanel.OnCloseButtonClicked", "MessageBox.OnOkButtonClicked", "wait 3", "ClearStagePanel.OnCloseButtonClicked", "wait 5");
-                Assert.Equal(exp + 4, ServerAccount(play).Player.Exp);
-                Assert.Equal(-1, ServerAccount(play).Player.PassedAdventureStageId);
+                Assert.Equal(exp + 4, play.Account.Player.Exp);
+                Assert.Equal(-1, play.Account.Player.PassedAdventureStageId);
             }
         }
     
         [Fact]
         public void TheRunFailsWhenTheBossOutlastsItsTwentySeconds()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
-                EnterStage(play, 0);
+                play.EnterStage("1", "2");
                 Tunnel(play, 2, 1, 22);
                 play.Type("wait 12");
-                Assert.True(Stage.IsBossFightStart);
+                Assert.True(play.Stage.IsBossFightStart);
 
                 string failed = play.Type("wait 25", "screen");
 
-                Assert.True(Stage.LeaderRole.IsDead);
+                Assert.True(play.Stage.LeaderRole.IsDead);
                 Assert.Contains("[ResultFailedPanel(Clone)]", failed);
             }
         }
@@ -318,32 +262,34 @@ namespace Game.Tests
         [Fact]
         public void APathLeadsAroundBlockedCellsAndWalkingCostsNoStamina()
         {
-            using (Play play = Launch(false))
+            using (Play play = new Play())
             {
-                EnterStage(play);
-                int stamina = Stage.CurrentDigSta;
+                play.FirstLogin();
+                play.EnterStage("1", "2");
+                int stamina = play.Stage.CurrentDigSta;
 
-                Tap(play, 1, 2);
+                play.Tap(1, 2);
 
-                Assert.Equal(new Vector2(1, 2), Stage.NowNode.Coordinate);
-                Assert.True(BlockAt(1, 0).GridNode.IsBlocked);
-                Assert.True(BlockAt(1, 1).GridNode.IsBlocked);
-                Assert.Equal(stamina, Stage.CurrentDigSta);
+                Assert.Equal(new Vector2(1, 2), play.Stage.NowNode.Coordinate);
+                Assert.True(play.BlockAt(1, 0).GridNode.IsBlocked);
+                Assert.True(play.BlockAt(1, 1).GridNode.IsBlocked);
+                Assert.Equal(stamina, play.Stage.CurrentDigSta);
             }
         }
 
         [Fact]
         public void ADigNeedsTheStaminaItCostsElseTheBlockHolds()
         {
-            using (Play play = Launch(false))
+            using (Play play = new Play())
             {
-                EnterStage(play);
-                Stage.CurrentDigSta = 1;
+                play.FirstLogin();
+                play.EnterStage("1", "2");
+                play.Stage.CurrentDigSta = 1;
 
-                Tap(play, 1, 0);
+                play.Tap(1, 0);
 
-                Assert.True(BlockAt(1, 0).GridNode.IsBlocked);
-                Assert.Equal(1, Stage.CurrentDigSta);
+                Assert.True(play.BlockAt(1, 0).GridNode.IsBlocked);
+                Assert.Equal(1, play.Stage.CurrentDigSta);
                 Assert.Contains(GameManager.GetFramework<AudioPlayer>().GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == "rrd_sta_not_enough");
             }
         }
@@ -351,16 +297,17 @@ namespace Game.Tests
         [Fact]
         public void AStaminaSpringGivesBackHalfTheTeamsStamina()
         {
-            using (Play play = Launch(false))
+            using (Play play = new Play())
             {
-                EnterStage(play);
-                Tap(play, 1, 0);
-                int stamina = Stage.CurrentDigSta;
+                play.FirstLogin();
+                play.EnterStage("1", "2");
+                play.Tap(1, 0);
+                int stamina = play.Stage.CurrentDigSta;
 
-                Tap(play, 2, 0);
+                play.Tap(2, 0);
 
-                Assert.Equal(stamina + Stage.TotalDigSta * 50 / 100, Stage.CurrentDigSta);
-                Assert.False(BlockAt(2, 0).GridNode.IsBlocked);
+                Assert.Equal(stamina + play.Stage.TotalDigSta * 50 / 100, play.Stage.CurrentDigSta);
+                Assert.False(play.BlockAt(2, 0).GridNode.IsBlocked);
             }
         }
 
@@ -393,9 +340,9 @@ namespace Game.Tests
         [Fact]
         public void TheEndOfARunAddsItsLootAndGivesExperienceUnlessItFailed()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
-                Account account = ServerAccount(play);
+                Account account = play.Account;
                 int coin = account.Player.Coin;
                 account.Player.Exp = 98;
                 GameResultData dead = new GameResultData { PlayerId = account.Player._id, StageId = "3", ResultState = EResultState.Dead, Currency = new Currency { Coin = 7 } };
@@ -419,9 +366,9 @@ namespace Game.Tests
         [Fact]
         public void AChestOpensWithItsKeysElseWithDiamondsElseNot()
         {
-            using (Play play = Launch())
+            using (Play play = Play.PastTheTutorial())
             {
-                Account account = ServerAccount(play);
+                Account account = play.Account;
 
                 Assert.Equal(4 - 3, OpenBox(play, Item.EItemType.GoldBox, 4).UpdateKeys);
                 Assert.Equal(100, account.Player.Cash);
@@ -442,7 +389,7 @@ namespace Game.Tests
 
         private static ResponseOpenBox OpenBox(Play play, Item.EItemType inType, int inKeys)
         {
-            RequestOpenBox request = new RequestOpenBox { PlayerId = ServerAccount(play).Player._id, Type = inType, CurrentKeys = inKeys };
+            RequestOpenBox request = new RequestOpenBox { PlayerId = play.Account.Player._id, Type = inType, CurrentKeys = inKeys };
             SimpleJson.JsonObject answer = play.Server.Routes["StageHandler.RequestOpenBox"](SyreVik.Util.JsonSerializer.s_JsonSerializer.SerializeToJson(request));
             return SyreVik.Util.JsonSerializer.s_JsonSerializer.Deserialize<ResponseOpenBox>(answer);
         }

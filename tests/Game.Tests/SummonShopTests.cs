@@ -15,34 +15,12 @@ namespace Game.Tests
     // Jobs U1–U3: summon, get role, the shop; and the summon profile and shop rules they rest on.
     public class SummonShopTests
     {
-        // The player's account on the server.
-        private static GameServer.Account Account(Play inPlay)
-        {
-            return inPlay.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id];
-        }
-
-        // A first launch, then (the tutorial done on the server) the game started again up to the main menu.
-        private static Play PlayerPastTheTutorial(Action<GameServer.Account> inChangeAccount = null)
-        {
-            Play play = new Play();
-            play.FirstLogin();
-            GameServer.Account account = Account(play);
-            account.Data.Tutorial.TutorialFinished = true;
-            if (inChangeAccount != null)
-            {
-                inChangeAccount(account);
-            }
-            play.Relaunch();
-            play.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2");
-            return play;
-        }
-
         [Fact]
         public void ASummonIsFreeThenPaidAndItsRoleOrItemIsShownAndKept()
         {
-            using (Play play = PlayerPastTheTutorial(x => x.Data.Roles.RemoveAll(r => r.Type != "3")))
+            using (Play play = Play.PastTheTutorial(x => x.Data.Roles.RemoveAll(r => r.Type != "3")))
             {
-                GameServer.Account account = Account(play);
+                GameServer.Account account = play.Account;
                 PlayerManager playerManager = GameManager.GetFramework<PlayerManager>();
                 play.Type("MainPanel.OpenSummon");
 
@@ -68,9 +46,9 @@ namespace Game.Tests
         [Fact]
         public void AnOwnedRoleSummonedAgainTurnsIntoItsSoulstonesANewOneJoins()
         {
-            using (Play play = PlayerPastTheTutorial())
+            using (Play play = Play.PastTheTutorial())
             {
-                GameServer.Account account = Account(play);
+                GameServer.Account account = play.Account;
                 for (int type = 4; type < 20; type++)
                 {
                     account.Data.Roles.Add(GameServer.Account.NewRole(play.Server.Tables, type.ToString()));
@@ -145,7 +123,7 @@ namespace Game.Tests
             using (Play play = new Play())
             {
                 play.FirstLogin();
-                GameServer.Account account = Account(play);
+                GameServer.Account account = play.Account;
                 account.Player.Cash = 269;
                 int roles = account.Data.Roles.Count;
                 string items = string.Join(",", account.Data.ItemDatas.Select(x => x.Id + ":" + x.Count));
@@ -165,7 +143,7 @@ namespace Game.Tests
             using (Play play = new Play())
             {
                 play.FirstLogin();
-                var attachments = Account(play).MailBox.Mails[0].Attachments;
+                var attachments = play.Account.MailBox.Mails[0].Attachments;
                 attachments.Clear();
                 attachments.Add(new MailSystem.MailAttachment { AttacmentType = MailSystem.EMailAttachmentType.Role, Value = "5", Count = 1 });
                 attachments.Add(new MailSystem.MailAttachment { AttacmentType = MailSystem.EMailAttachmentType.Role, Value = "1", Count = 1 });
@@ -186,7 +164,7 @@ namespace Game.Tests
             using (Play play = new Play())
             {
                 play.FirstLogin();
-                GameServer.Account account = Account(play);
+                GameServer.Account account = play.Account;
                 int coin = account.Player.Coin;
                 int cash = account.Player.Cash;
                 int energy = account.Player.Energy;
@@ -216,7 +194,7 @@ namespace Game.Tests
             using (Play play = new Play())
             {
                 play.FirstLogin();
-                GameServer.Account account = Account(play);
+                GameServer.Account account = play.Account;
                 int cash = account.Player.Cash;
                 play.Type("MainPanel.OpenMineShop", "MineShopPanel.OnShopButtonClicked 6");
                 ShopProductInfo shop = account.Data.ShopInfo.GetShopProductInfo(EShopType.Cash);
@@ -229,9 +207,8 @@ namespace Game.Tests
 
                 shop.ManualRefreshDate = "2000/01/01";
                 account.Player.Cash = 9;
-                play.Relaunch();
-                play.Type("InitialPanel.OnLoginButtonClicked", "InitialAnimationEventReceiver.OnFadeoutAnimationEnd", "wait 2",
-                    "MainPanel.OpenMineShop", "MineShopPanel.OnShopButtonClicked 6");
+                play.RelaunchAndLogIn();
+                play.Type("MainPanel.OpenMineShop", "MineShopPanel.OnShopButtonClicked 6");
                 Assert.Equal(0, shop.ManualRefreshCount);
                 Assert.Contains("MessageBox: You cannot afford this.", play.Type("MineShopPanel.OnRefreshButtonClicked", "MessageBox.OnOkButtonClicked"));
                 Assert.Contains("MessageBox: You cannot afford this.", play.Type("MessageBox.OnOkButtonClicked", "ItemUI#0.OnButtonClicked", "ItemAttribPanel.OnButtonBuyConfrimClicked"));
