@@ -1,4 +1,3 @@
-using System.IO;
 using SyreVik.Framework;
 using SyreVik.Util;
 
@@ -19,14 +18,6 @@ public class PvpBackgroundTableData
             TableDataManager tableMgr = GameManager.GetFramework<TableDataManager>();
             _stDataSource = tableMgr.LoadDataTableSource<PvpBackgroundTableData>("PvpBackgroundTableData", GetKey);
             return _stDataSource;
-        }
-    }
-
-    public static void InitByFile(string inPath)
-    {
-        using (StreamReader reader = new StreamReader(inPath + "/PvpBackgroundTableData.csv"))
-        {
-            _stDataSource = new DataTableSource<PvpBackgroundTableData>(reader, GetKey);
         }
     }
 

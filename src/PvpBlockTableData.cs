@@ -1,4 +1,3 @@
-using System.IO;
 using SyreVik.Framework;
 using SyreVik.Util;
 
@@ -32,14 +31,6 @@ public class PvpBlockTableData
             TableDataManager tableMgr = GameManager.GetFramework<TableDataManager>();
             _stDataSource = tableMgr.LoadDataTableSource<PvpBlockTableData>("PvpBlockTableData", GetKey);
             return _stDataSource;
-        }
-    }
-
-    public static void InitByFile(string inPath)
-    {
-        using (StreamReader reader = new StreamReader(inPath + "/PvpBlockTableData.csv"))
-        {
-            _stDataSource = new DataTableSource<PvpBlockTableData>(reader, GetKey);
         }
     }
 

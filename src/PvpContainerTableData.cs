@@ -1,4 +1,3 @@
-using System.IO;
 using Role;
 using SyreVik.Framework;
 using SyreVik.Util;
@@ -39,14 +38,6 @@ public class PvpContainerTableData
             TableDataManager tableMgr = GameManager.GetFramework<TableDataManager>();
             _stDataSource = tableMgr.LoadDataTableSource<PvpContainerTableData>("PvpContainerTableData", GetKey);
             return _stDataSource;
-        }
-    }
-
-    public static void InitByFile(string inPath)
-    {
-        using (StreamReader reader = new StreamReader(inPath + "/PvpContainerTableData.csv"))
-        {
-            _stDataSource = new DataTableSource<PvpContainerTableData>(reader, GetKey);
         }
     }
 

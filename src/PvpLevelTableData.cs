@@ -1,4 +1,3 @@
-using System.IO;
 using Pvp;
 using SyreVik.Framework;
 using SyreVik.Util;
@@ -26,14 +25,6 @@ public class PvpLevelTableData
             TableDataManager tableMgr = GameManager.GetFramework<TableDataManager>();
             _stDataSource = tableMgr.LoadDataTableSource<PvpLevelTableData>("PvpLevelTableData", GetKey);
             return _stDataSource;
-        }
-    }
-
-    public static void InitByFile(string inPath)
-    {
-        using (StreamReader reader = new StreamReader(inPath + "/PvpLevelTableData.csv"))
-        {
-            _stDataSource = new DataTableSource<PvpLevelTableData>(reader, GetKey);
         }
     }
 

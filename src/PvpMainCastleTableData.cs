@@ -1,4 +1,3 @@
-using System.IO;
 using SyreVik.Framework;
 using SyreVik.Util;
 
@@ -62,14 +61,6 @@ public class PvpMainCastleTableData
             TableDataManager tableMgr = GameManager.GetFramework<TableDataManager>();
             _stDataSource = tableMgr.LoadDataTableSource<PvpMainCastleTableData>("PvpMainCastleTableData", GetKey);
             return _stDataSource;
-        }
-    }
-
-    public static void InitByFile(string inPath)
-    {
-        using (StreamReader reader = new StreamReader(inPath + "/PvpMainCastleTableData.csv"))
-        {
-            _stDataSource = new DataTableSource<PvpMainCastleTableData>(reader, GetKey);
         }
     }
 

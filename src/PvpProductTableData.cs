@@ -1,4 +1,3 @@
-using System.IO;
 using Pvp;
 using SyreVik.Framework;
 using SyreVik.Util;
@@ -37,14 +36,6 @@ public class PvpProductTableData
             TableDataManager tableMgr = GameManager.GetFramework<TableDataManager>();
             _stDataSource = tableMgr.LoadDataTableSource<PvpProductTableData>("PvpProductTableData", GetKey);
             return _stDataSource;
-        }
-    }
-
-    public static void InitByFile(string inPath)
-    {
-        using (StreamReader reader = new StreamReader(inPath + "/PvpProductTableData.csv"))
-        {
-            _stDataSource = new DataTableSource<PvpProductTableData>(reader, GetKey);
         }
     }
 

@@ -1,4 +1,3 @@
-using System.IO;
 using SyreVik.Framework;
 using SyreVik.Util;
 
@@ -21,14 +20,6 @@ public class PvpRankTableData
             TableDataManager tableMgr = GameManager.GetFramework<TableDataManager>();
             _stDataSource = tableMgr.LoadDataTableSource<PvpRankTableData>("PvpRankTableData", GetKey);
             return _stDataSource;
-        }
-    }
-
-    public static void InitByFile(string inPath)
-    {
-        using (StreamReader reader = new StreamReader(inPath + "/PvpRankTableData.csv"))
-        {
-            _stDataSource = new DataTableSource<PvpRankTableData>(reader, GetKey);
         }
     }
 

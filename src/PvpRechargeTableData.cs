@@ -1,4 +1,3 @@
-using System.IO;
 using SyreVik.Framework;
 using SyreVik.Util;
 
@@ -31,14 +30,6 @@ public class PvpRechargeTableData
             TableDataManager tableMgr = GameManager.GetFramework<TableDataManager>();
             _stDataSource = tableMgr.LoadDataTableSource<PvpRechargeTableData>("PvpRechargeTableData", GetKey);
             return _stDataSource;
-        }
-    }
-
-    public static void InitByFile(string inPath)
-    {
-        using (StreamReader reader = new StreamReader(inPath + "/PvpRechargeTableData.csv"))
-        {
-            _stDataSource = new DataTableSource<PvpRechargeTableData>(reader, GetKey);
         }
     }
 

@@ -1,4 +1,3 @@
-using System.IO;
 using SyreVik.Framework;
 using SyreVik.Util;
 
@@ -22,14 +21,6 @@ public class PvpScoreRuleTableData
             TableDataManager tableMgr = GameManager.GetFramework<TableDataManager>();
             _stDataSource = tableMgr.LoadDataTableSource<PvpScoreRuleTableData>("PvpScoreRuleTableData", GetKey);
             return _stDataSource;
-        }
-    }
-
-    public static void InitByFile(string inPath)
-    {
-        using (StreamReader reader = new StreamReader(inPath + "/PvpScoreRuleTableData.csv"))
-        {
-            _stDataSource = new DataTableSource<PvpScoreRuleTableData>(reader, GetKey);
         }
     }
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using SyreVik.Framework;
 using SyreVik.Util;
 
@@ -24,14 +23,6 @@ public class PvpSeedTableData
             TableDataManager tableMgr = GameManager.GetFramework<TableDataManager>();
             _stDataSource = tableMgr.LoadDataTableSource<PvpSeedTableData>("PvpSeedTableData", GetKey);
             return _stDataSource;
-        }
-    }
-
-    public static void InitByFile(string inPath)
-    {
-        using (StreamReader reader = new StreamReader(inPath + "/PvpSeedTableData.csv"))
-        {
-            _stDataSource = new DataTableSource<PvpSeedTableData>(reader, GetKey);
         }
     }
 
