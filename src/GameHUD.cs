@@ -34,7 +34,7 @@ public class GameHUD : BaseUiPanel
 
 	private void Update()
 	{
-		string text = Map.Instance.Distance.ToString();
+		string text = GameStageManager.Instance.Distance.ToString();
 		if (this.LengthText != null && this.LengthText.text != text)
 		{
 			this.LengthText.text = text;

@@ -86,12 +86,12 @@ public class ResultPanel : BaseUiPanel
 			GameObject.Destroy(child.gameObject);
 		}
 
-		UICommon.SetLabel(NowLengthText, Map.Instance.Distance.ToString());
+		UICommon.SetLabel(NowLengthText, GameStageManager.Instance.Distance.ToString());
 
-		if (GameManager.GetFramework<PlayerManager>().Score > Map.Instance.Distance)
+		if (GameManager.GetFramework<PlayerManager>().Score > GameStageManager.Instance.Distance)
 			UICommon.SetLabel(BestLengthText, GameManager.GetFramework<PlayerManager>().Score.ToString());
 		else
-			UICommon.SetLabel(BestLengthText, Map.Instance.Distance.ToString());
+			UICommon.SetLabel(BestLengthText, GameStageManager.Instance.Distance.ToString());
 
 		UICommon.SetLabel(Money, "0");
         CurrencyUI.Reset();

@@ -315,6 +315,7 @@ namespace GameStage {
                 GameObject theDigFailEffectPrefab = ResourceHelper.LoadPrefab<GameObject>("fx/fx_undick");
                 theDigFailEffectPrefab.transform.SetParent(_nowDigBlock.transform, false);
                 theDigFailEffectPrefab.transform.localPosition = new Vector3(0f, 0f, -1f);
+                OnOutStamina();
                 return;
             }
 

@@ -37,7 +37,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Spends the stage's energy and answers its board; not enough energy answers Result false.
+        /// Spends the stage's energy (and a trial's daily challenge) and answers its board; not enough energy answers Result false.
         /// </summary>
         private JsonObject RequestStartGameStage(JsonObject inJson)
         {
@@ -52,6 +52,12 @@ namespace GameServer
                     account.Player.EnergyTime = DateTimeHelper.GetCurrentDateTime();
                 }
                 account.Player.Energy -= stage.Energy;
+                TrialProfile trial = Trial(account, request.Entry);
+                if (trial != null)
+                {
+                    trial.CheckRecharge();
+                    trial.AllowChallengeNum = Math.Max(0, trial.AllowChallengeNum - 1);
+                }
                 response.StageBlockData = LayOut(request.StageId);
                 response.Result = true;
             }
@@ -257,10 +263,16 @@ namespace GameServer
                 player.PassedAdventureStageId = Math.Max(player.PassedAdventureStageId, stage.ID);
             }
             response.PassedAdventureStageId = player.PassedAdventureStageId;
-            response.TrialProfileData = result.Entry == EGameEntry.ChaosShrine ? account.Data.ChaosShrineProfileData
-                : result.Entry == EGameEntry.HeroicTrial ? account.Data.HeroicTrialProfileData : null;
+            response.TrialProfileData = Trial(account, result.Entry);
             response.UpdateCurrency = player.Currency;
             return JsonSerializer.s_JsonSerializer.SerializeToJson(response);
+        }
+
+        // The daily challenges of a trial entry (Chaos Shrine, Heroic Trial); none for another entry.
+        private static TrialProfile Trial(Account inAccount, EGameEntry inEntry)
+        {
+            return inEntry == EGameEntry.ChaosShrine ? inAccount.Data.ChaosShrineProfileData
+                : inEntry == EGameEntry.HeroicTrial ? inAccount.Data.HeroicTrialProfileData : null;
         }
 
         // A cleared stage counts for every clear and for its kind: a trial of its entry, else an endless (long) or a normal

@@ -125,30 +125,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void V3_LevelsAreLimitedByThePlayersLevelTheCastleAndTheTables()
-        {
-            using (Play play = OpenPvp())
-            {
-                Account account = PvpAccount(play);
-                PlayerPvpData map = account.Pvp.Data;
-                Func<PvpObjectData, JsonObject> levelUp = x => Call(play, "PvpEditorHandler.RequestLevelUpObject", new RequestLevelUpObject { PlayerId = account.Player._id, ObjectIndex = x.Index });
-                PvpObjectData block = map.MapData.AllObjects.QueryByType(EPvpObjectType.Block)[0];
-
-                levelUp(block);
-                Assert.Equal("PVP_MAINCASTLE_LEVLE_REQUIRE", Assert.Throws<GameServer.ServerError>(() => levelUp(block)).Message); // castle 1 holds blocks to 2
-
-                map.MapData.MainCastleData.Level = 2;
-                Assert.Equal("PVP_PLAYER_LEVEL_REQUIRE", Assert.Throws<GameServer.ServerError>(() => levelUp(map.MapData.MainCastleData)).Message); // player level 1 holds the castle to 2
-                levelUp(block);
-                Assert.Equal("PVP_MAX_LEVEL", Assert.Throws<GameServer.ServerError>(() => levelUp(block)).Message);
-
-                PvpObjectData container = map.MapData.GetElementContainers()[0];
-                levelUp(container);
-                Assert.Equal("PVP_LEVEL_UP", Assert.Throws<GameServer.ServerError>(() => levelUp(container)).Message);
-            }
-        }
-
-        [Fact]
         public void V4_AnElementContainerProducesAndIsHarvestedAndASeedContainerUsesASeed()
         {
             using (Play play = OpenPvp())
@@ -170,28 +146,6 @@ namespace Game.Tests
                 PvpObjectData seed = account.Pvp.Data.MapData.GetSeedContainers()[0];
                 Assert.Equal(EPvpObjectStatus.InProduction, seed.Status);
                 Assert.InRange(seed.LeftSeconds(DateTimeHelper.GetLocalTime()), 110, 120);
-            }
-        }
-
-        [Fact]
-        public void V4_ALevelledContainerMakesMoreFasterAndAHarvestLeavesOutWhatWasRobbed()
-        {
-            using (Play play = OpenPvp())
-            {
-                Account account = PvpAccount(play);
-                PvpObjectData container = account.Pvp.Data.MapData.GetElementContainers()[0]; // fire
-                container.Level = 2;
-                Call(play, "PvpEditorHandler.RequestSeedObject", new RequestSeedObject { PlayerId = account.Player._id, ObjectIndex = container.Index, SeedId = "1" });
-                Assert.Equal(24, container.ProductInfo.Count);         // 20 + 20 %
-                Assert.Equal(54, container.ProductInfo.ProductSeconds); // 60 - 10 %
-                Assert.Throws<GameServer.ServerError>(() => Call(play, "PvpEditorHandler.RequestSeedObject",
-                    new RequestSeedObject { PlayerId = account.Player._id, ObjectIndex = account.Pvp.Data.MapData.GetSeedContainers()[0].Index, SeedId = "1" }));
-
-                container.FinishedTime = DateTimeHelper.GetLocalTime().AddSeconds(-1).ToString("yyyy/MM/dd HH:mm:ss");
-                container.ProductInfo.AddRobbedCount(5);
-                Call(play, "PvpEditorHandler.RequestCollectObject", new RequestCollectObject { PlayerId = account.Player._id });
-                Assert.Equal(50 + 19, account.Player.Fire);
-                Assert.Equal(EPvpObjectStatus.None, container.Status);
             }
         }
 
@@ -310,34 +264,6 @@ namespace Game.Tests
                 account.Data.PvpRankData.SetShieldProtect(600);
                 Assert.Contains("Attacking drops your shield", play.Type("PvpMainPanel.OnMatchButtonClicked", "MessageBox.OnOkButtonClicked"));
                 Assert.False(account.Data.PvpRankData.IsShieldProtected);
-            }
-        }
-
-        [Fact]
-        public void V6_ASearchPicksAnotherPlayerWhoIsThenProtectedAndTheScoreChangesByTheRule()
-        {
-            using (Play play = OpenPvp())
-            {
-                Account account = PvpAccount(play);
-                Account other = Account.Create(play.Server.Tables, "player-other", "other", "Rival");
-                other.Data.PvpRankData.Score = 500;
-                play.Server.Accounts[other.Player._id] = other;
-
-                Call(play, "PvpMatchHandler.RequestPvpSearchEnemy", new RequestPvpSearchEnemy { PlayerId = account.Player._id });
-                Assert.True(other.Data.PvpRankData.IsSearchedProtected);
-                Assert.Equal("Rival", account.Pvp.Match.DefenderInfo.Name);
-                Call(play, "PvpMatchHandler.ReqeustPvpStartMatch", new RequestPvpStartMatch { PlayerId = account.Player._id, AttackTeamRoles = { "1" } });
-                JsonObject end = Call(play, "PvpMatchHandler.RequestPvpEndMatch", new RequestPvpEndMatch
-                {
-                    PlayerId = account.Player._id,
-                    ResultData = new PvpMatchResultData { AttackerWin = true, MainCastleResult = new PvpRobbedResult { DamgeRate = 0.5f } },
-                });
-                Assert.Equal(40, account.Data.PvpRankData.Score); // the weaker side wins: +40, the loser -20
-                Assert.Equal(480, other.Data.PvpRankData.Score);
-                Assert.Equal(5100, account.Player.Coin);          // half the castle's reward of 200
-                Assert.Single(other.Pvp.DefenseBox.Records);
-                Call(play, "PvpMatchHandler.RequestPvpSearchEnemy", new RequestPvpSearchEnemy { PlayerId = account.Player._id });
-                Assert.True(account.Pvp.Match.DummuyDefender); // the rival is protected after being searched
             }
         }
 

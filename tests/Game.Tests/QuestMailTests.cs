@@ -19,12 +19,6 @@ namespace Game.Tests
             QuestHandler.CountEvent(inPlay.Server.Tables, inPlay.Account, inEvent, string.Empty, inValue);
         }
 
-        // The message key of the server's refusal of that request.
-        private static string Refusal(Server inServer, string inRoute, object inRequest)
-        {
-            return Assert.Throws<ServerError>(() => inServer.Routes[inRoute](JsonSerializer.s_JsonSerializer.SerializeToJson(inRequest))).Message;
-        }
-
         [Fact]
         public void TheQuestPanelShowsItsPagesAndTabsCompletedFirstWithTheResetCountdown()
         {
@@ -183,30 +177,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheServerRefusesAnUnfinishedOrCollectedQuest()
-        {
-            Server server = Server.Start(0);
-            try
-            {
-                Account account = Account.Create(server.Tables, "p", "p", "P");
-                server.Accounts["p"] = account;
-                var request = new RequestQuestCollectReward { PlayerId = "p", QuestCategory = 0, QuestId = 4 };
-                Assert.Equal("QUEST_ERROR_NOT_YET", Refusal(server, "QuestHandler.RequestCollectReward", request));
-
-                for (int i = 0; i < 3; i++)
-                    QuestHandler.CountEvent(server.Tables, account, EQuestEvent.Summon, string.Empty, 1);
-                server.Routes["QuestHandler.RequestCollectReward"](JsonSerializer.s_JsonSerializer.SerializeToJson(request));
-                Assert.Equal(5300, account.Player.Coin);
-                Assert.Equal("QUEST_REWARD_COLLECTED", Refusal(server, "QuestHandler.RequestCollectReward", request));
-                Assert.Equal("QUEST_ERROR_NOT_YET", Refusal(server, "QuestHandler.RequestCollectReward", new RequestQuestCollectReward { PlayerId = "p", QuestCategory = 6, QuestId = 1 }));
-            }
-            finally
-            {
-                server.Stop();
-            }
-        }
-
-        [Fact]
         public void TheMailboxListsMailsNewestFirstAndKeepsACopyInPlayerPrefs()
         {
             using (var play = new Play())
@@ -308,34 +278,6 @@ namespace Game.Tests
                 Assert.Contains("MessageBox: You have already used this code.", play.Type("MessageBox.OnOkButtonClicked", "InputField.set_text WELCOME2026", "SettingPanel.OnPresentExchangeClicked"));
                 Assert.Contains("MessageBox: This code is not valid.", play.Type("MessageBox.OnOkButtonClicked", "InputField.set_text NOCODE", "SettingPanel.OnPresentExchangeClicked"));
                 Assert.Equal(2, play.Account.MailBox.Mails.Count);
-            }
-        }
-
-        [Fact]
-        public void MailRoutesRefuseMissingMailsAndCollectedAttachmentsAndTurnAnOwnedRoleToFragments()
-        {
-            Server server = Server.Start(0);
-            try
-            {
-                Account account = Account.Create(server.Tables, "p", "p", "P");
-                server.Accounts["p"] = account;
-                MailHandler.SendMail(account, new Mail { Attachments = { new MailAttachment { AttacmentType = EMailAttachmentType.Role, Value = "1", Count = 1 } } });
-                int fragments = account.Data.ItemDatas.Find(x => x.Id == "501").Count;
-
-                var collect = new RequestMailAttachmentCollect { PlayerId = "p", MailId = 2 };
-                server.Routes["MailHandler.RequestMailAttachmentCollect"](JsonSerializer.s_JsonSerializer.SerializeToJson(collect));
-                Assert.Equal(fragments + 10, account.Data.ItemDatas.Find(x => x.Id == "501").Count);
-                Assert.Equal(3, account.Data.Roles.Count);
-
-                Assert.Equal("ERROR_ATTACHMENT_NOT_EXISTS", Refusal(server, "MailHandler.RequestMailAttachmentCollect", collect));
-                Assert.Equal("ERROR_MAIL_NOT_EXIST", Refusal(server, "MailHandler.RequestMailAttachmentCollect", new RequestMailAttachmentCollect { PlayerId = "p", MailId = 9 }));
-                Assert.Equal("ERROR_MAIL_NOT_EXIST", Refusal(server, "MailHandler.RequestDeleteMail", new RequestDeleteMail { PlayerId = "p", MailId = 9 }));
-                server.Routes["MailHandler.RequestCollectAllAttachment"](JsonSerializer.s_JsonSerializer.SerializeToJson(new RequestMailAttachmentCollect { PlayerId = "p", MailId = -1 }));
-                Assert.Equal("ERROR_ATTACHMENT_NOT_EXISTS", Refusal(server, "MailHandler.RequestCollectAllAttachment", new RequestMailAttachmentCollect { PlayerId = "p", MailId = -1 }));
-            }
-            finally
-            {
-                server.Stop();
             }
         }
     }

@@ -121,6 +121,7 @@ namespace Game.Tests
                     "EditorialTeamPanel.OnRoleSelect RoleIconUI#0", "EditorialTeamPanel.OnConfirmClicked", "RoleSelectPanel.GameStart", "wait 5");
                 string back = play.Type("GameHUD.Pause", "PausePanel.BackToMain", "wait 3", "ResultFailedPanel.BackToMain", "wait 3", "screen");
                 Assert.Contains("[ChaosShrinePanel(Clone)]", back);
+                Assert.Contains("ChallengeNumText: Challenges: 2/3", back);
             }
         }
 

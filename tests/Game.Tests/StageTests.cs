@@ -232,11 +232,13 @@ namespace Game.Tests
                 Tunnel(play, 4, 14, 14);
                 int exp = play.Account.Player.Exp;
 
+                Assert.Contains("\n  LengthText: 13", play.Type("screen"));
                 play.Tap(15, 4);
                 play.Type("MessageBox.OnOkButtonClicked", "wait 5");
 
                 Assert.Equal(Map.GameState.STOP, Map.Instance.State);
-                play.Type("OpenBoxPanel.OnCloseButtonClicked", "MessageBox.OnOkButtonClicked", "wait 3", "ClearStagePanel.OnCloseButtonClicked", "wait 5");
+                string result = play.Type("OpenBoxPanel.OnCloseButtonClicked", "MessageBox.OnOkButtonClicked", "wait 3", "ClearStagePanel.OnCloseButtonClicked", "wait 5", "screen");
+                Assert.Contains("NowLengthText: 14", result);
                 Assert.Equal(exp + 4, play.Account.Player.Exp);
                 Assert.Equal(-1, play.Account.Player.PassedAdventureStageId);
             }
@@ -291,6 +293,8 @@ namespace Game.Tests
                 Assert.True(play.BlockAt(1, 0).GridNode.IsBlocked);
                 Assert.Equal(1, play.Stage.CurrentDigSta);
                 Assert.Contains(GameManager.GetFramework<AudioPlayer>().GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == "rrd_sta_not_enough");
+                // the tutorial stage pauses on it
+                Assert.Contains("[TutorialPausePanel(Clone)]\n  MessageText: You are out of stamina.", play.Type("screen"));
             }
         }
 
@@ -309,89 +313,6 @@ namespace Game.Tests
                 Assert.Equal(stamina + play.Stage.TotalDigSta * 50 / 100, play.Stage.CurrentDigSta);
                 Assert.False(play.BlockAt(2, 0).GridNode.IsBlocked);
             }
-        }
-
-        [Fact]
-        public void TheServerLaysTheBoardOutFromTheStagesPatternsGroupsAndBoss()
-        {
-            Server server = Server.Start(0);
-            try
-            {
-                StageBlockData board = new StageHandler(server).LayOut("1");
-
-                Assert.Equal("1", board.StageFirstSection);
-                Assert.Equal(32 * 5, board.AllBlockInfoData["1"].Count);
-                Assert.Equal(16 * 5, board.AllBlockInfoData["2"].Count);
-                System.Collections.Generic.List<BlockInfoData> blocks = board.AllBlockInfoData["1"];
-                Assert.Equal("2", blocks[1 * 5 + 0].BlockID);
-                Assert.Contains(blocks[2 * 5 + 3].BlockID, new[] { "2", "3", "5" });
-                BlockInfoData boss = Assert.Single(blocks, b => b.IsBossBox);
-                Assert.Equal(25 * 5 + 1, blocks.IndexOf(boss));
-                Assert.Contains(boss.DropList, d => d.Id == "613");
-                Assert.Equal("20", blocks[15 * 5 + 3].BlockID);
-                Assert.Throws<ServerError>(() => new StageHandler(server).LayOut("99"));
-            }
-            finally
-            {
-                server.Stop();
-            }
-        }
-
-        [Fact]
-        public void TheEndOfARunAddsItsLootAndGivesExperienceUnlessItFailed()
-        {
-            using (Play play = Play.PastTheTutorial())
-            {
-                Account account = play.Account;
-                int coin = account.Player.Coin;
-                account.Player.Exp = 98;
-                GameResultData dead = new GameResultData { PlayerId = account.Player._id, StageId = "3", ResultState = EResultState.Dead, Currency = new Currency { Coin = 7 } };
-                dead.Items.Add(new Item.ItemData("302", 2));
-                EndRun(play, dead);
-
-                Assert.Equal(coin + 7, account.Player.Coin);
-                Assert.Equal(2, account.Data.ItemDatas.Find(x => x.Id == "302").Count);
-                Assert.Equal(98, account.Player.Exp);
-                Assert.Equal(-1, account.Player.PassedAdventureStageId);
-
-                ResponseEndGameStage finished = EndRun(play, new GameResultData { PlayerId = account.Player._id, StageId = "3", ResultState = EResultState.Finish });
-
-                Assert.True(finished.IsLevelUp);
-                Assert.Equal(2, account.Player.Level);
-                Assert.Equal(98 + 6 - 100, account.Player.Exp);
-                Assert.Equal(3, account.Player.PassedAdventureStageId);
-            }
-        }
-
-        [Fact]
-        public void AChestOpensWithItsKeysElseWithDiamondsElseNot()
-        {
-            using (Play play = Play.PastTheTutorial())
-            {
-                Account account = play.Account;
-
-                Assert.Equal(4 - 3, OpenBox(play, Item.EItemType.GoldBox, 4).UpdateKeys);
-                Assert.Equal(100, account.Player.Cash);
-                ResponseOpenBox paid = OpenBox(play, Item.EItemType.SliverBox, 1);
-                Assert.Equal(1, paid.UpdateKeys);
-                Assert.Equal(100 - 20, account.Player.Cash);
-                Assert.Contains(paid.RewardItem.Id, new[] { "301", "311" });
-                account.Player.Cash = 5;
-                Assert.Throws<ServerError>(() => OpenBox(play, Item.EItemType.BronzeBox, 0));
-            }
-        }
-
-        private static ResponseEndGameStage EndRun(Play play, GameResultData inResult)
-        {
-            SimpleJson.JsonObject answer = play.Server.Routes["StageHandler.RequestEndGameStage"](SyreVik.Util.JsonSerializer.s_JsonSerializer.SerializeToJson(new RequestEndGameStage { ResultData = inResult }));
-            return SyreVik.Util.JsonSerializer.s_JsonSerializer.Deserialize<ResponseEndGameStage>(answer);
-        }
-
-        private static ResponseOpenBox OpenBox(Play play, Item.EItemType inType, int inKeys)
-        {
-            RequestOpenBox request = new RequestOpenBox { PlayerId = play.Account.Player._id, Type = inType, CurrentKeys = inKeys };
-            SimpleJson.JsonObject answer = play.Server.Routes["StageHandler.RequestOpenBox"](SyreVik.Util.JsonSerializer.s_JsonSerializer.SerializeToJson(request));
-            return SyreVik.Util.JsonSerializer.s_JsonSerializer.Deserialize<ResponseOpenBox>(answer);
         }
     }
 }

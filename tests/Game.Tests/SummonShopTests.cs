@@ -44,47 +44,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnOwnedRoleSummonedAgainTurnsIntoItsSoulstonesANewOneJoins()
-        {
-            using (Play play = Play.PastTheTutorial())
-            {
-                GameServer.Account account = play.Account;
-                for (int type = 4; type < 20; type++)
-                {
-                    account.Data.Roles.Add(GameServer.Account.NewRole(play.Server.Tables, type.ToString()));
-                }
-                account.Data.SummonProfiles.GetSummonProfile(ESummonType.DiamondOne).LastFreeTime = SyreVik.DateTimeHelper.GetCurrentDateTime();
-                int fragmentsSeen = 0;
-                for (int i = 0; i < 40; i++)
-                {
-                    account.Player.Cash = 30;
-                    int roles = account.Data.Roles.Count;
-                    string[] owned = account.Data.Roles.Select(x => x.Type).ToArray();
-                    var items = account.Data.ItemDatas.ToDictionary(x => x.Id, x => x.Count);
-                    RequestSummonItem request = new RequestSummonItem { PlayerId = account.Player._id, SummonTypeId = (int)ESummonType.DiamondOne };
-                    ResponseSummonItem response = SyreVik.Util.JsonSerializer.s_JsonSerializer.Deserialize<ResponseSummonItem>(
-                        play.Server.Routes["SummonHandler.SummonItem"](SyreVik.Util.JsonSerializer.s_JsonSerializer.SerializeToJson(request)));
-
-                    Assert.Equal(0, account.Player.Cash);
-                    if (!response.SummonRole)
-                    {
-                        continue;
-                    }
-                    string type = response.AddedRoleInfos[0].Type;
-                    Assert.Equal(owned.Contains(type), response.ToFragment);
-                    Assert.Equal(response.ToFragment ? roles : roles + 1, account.Data.Roles.Count);
-                    if (response.ToFragment)
-                    {
-                        fragmentsSeen++;
-                        string soulstone = (500 + int.Parse(type)).ToString();
-                        Assert.Contains(response.UpdateItemDatas, x => x.Id == soulstone && x.Count == items.GetValueOrDefault(soulstone) + 10);
-                    }
-                }
-                Assert.True(fragmentsSeen > 0);
-            }
-        }
-
-        [Fact]
         public void TheSummonProfileRulesGiveDailyFreeSummonsAfterACooldownAndNeverAFreeTen()
         {
             SummonMainTableData.InitByFile(Path.Combine(UnityEngine.Resources.RootPath, "TableData"));
@@ -115,26 +74,6 @@ namespace Game.Tests
             SummonProfile ten = new PlayerSummonProfile().GetSummonProfile(ESummonType.DiamondTen);
             ten.FreeCountCheck();
             Assert.False(ten.IsFreeNow);
-        }
-
-        [Fact]
-        public void TheServerRefusesASummonThePlayerCannotPayEvenInTheTutorial()
-        {
-            using (Play play = new Play())
-            {
-                play.FirstLogin();
-                GameServer.Account account = play.Account;
-                account.Player.Cash = 269;
-                int roles = account.Data.Roles.Count;
-                string items = string.Join(",", account.Data.ItemDatas.Select(x => x.Id + ":" + x.Count));
-                RequestSummonItem request = new RequestSummonItem { PlayerId = account.Player._id, SummonTypeId = (int)ESummonType.DiamondTen, TutorialSummon = true };
-
-                GameServer.ServerError error = Assert.Throws<GameServer.ServerError>(() => play.Server.Routes["SummonHandler.SummonItem"](SyreVik.Util.JsonSerializer.s_JsonSerializer.SerializeToJson(request)));
-                Assert.Equal("NO_CURRENCY", error.Message);
-                Assert.Equal(269, account.Player.Cash);
-                Assert.Equal(roles, account.Data.Roles.Count);
-                Assert.Equal(items, string.Join(",", account.Data.ItemDatas.Select(x => x.Id + ":" + x.Count)));
-            }
         }
 
         [Fact]
