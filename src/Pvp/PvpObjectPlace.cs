@@ -1,6 +1,7 @@
 namespace Pvp
 {
     // A cell of the PvP map: X = column, Y = row; (-1,-1) = not placed.
+    [System.Serializable]
     public class PvpObjectPlace
     {
         public int X = -1;

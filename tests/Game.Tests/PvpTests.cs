@@ -89,8 +89,8 @@ namespace Game.Tests
             using (Play play = OpenPvp())
             {
                 FinishTutorialSteps(play);
-                string shown = play.Type("PvpMainPanel.OnMapEditorButtonClicked", "drag " + SeedContainerSlot + " PvpEditorRoleContainerUI#0",
-                    "drag " + FireContainerSlot + " PvpEditorRoleContainerUI#0");
+                Assert.Contains("[PvpEditorPanel(Clone)]", play.Type("PvpMainPanel.OnMapEditorButtonClicked", "screen"));
+                string shown = play.Type("drag " + SeedContainerSlot + " PvpEditorRoleContainerUI#0", "drag " + FireContainerSlot + " PvpEditorRoleContainerUI#0");
                 Assert.DoesNotContain("RequestPlaceObject", shown);
                 Assert.All(PvpAccount(play).Pvp.Data.MapData.GetAllContainers(), x => Assert.True(x.Place.X >= 0));
                 Assert.Throws<GameServer.ServerError>(() => Call(play, "PvpEditorHandler.RequestPlaceObject", new RequestPlaceObject
