@@ -112,6 +112,10 @@ namespace Game.Tests
         public void EnterStage(params string[] roleTypes)
         {
             Type("MainPanel.StartGame", "StageSelectPanel.OnSelect 1", "StageInfoPanel.OnEnter StageListItemUI#0", "RoleSelectPanel.OnEditorTeam");
+            if (TypedInput.Active("TalkPanel").Count > 0)
+            {
+                Type("TalkPanel.OnSkipClicked"); // the tutorial's talk covers the team until it is skipped
+            }
             foreach (string roleType in roleTypes)
             {
                 Type("EditorialTeamPanel.OnRoleSelect " + RoleIcon(roleType));

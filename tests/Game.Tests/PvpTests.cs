@@ -38,7 +38,7 @@ namespace Game.Tests
         // The PvP tutorial done: a hero placed (the tutorial lets only that cell take it), editor closed, PvP and normal teams.
         private static void FinishTutorialSteps(Play inPlay)
         {
-            inPlay.Type("PvpMainPanel.OnTeamEditorButtonClicked", "EditorialTeamPanel.OnRoleSelect RoleIconUI#1", "EditorialTeamPanel.OnConfirmClicked",
+            inPlay.Type("PvpMainPanel.OnTeamEditorButtonClicked", "TalkPanel.OnSkipClicked", "EditorialTeamPanel.OnRoleSelect RoleIconUI#1", "EditorialTeamPanel.OnConfirmClicked",
                 "PvpMainPanel.OnMapEditorButtonClicked", "drag PvpEditorObjectUI#0 " + FreeSlot, "PvpEditorPanel.OnButtonCloseClicked");
         }
 
@@ -298,7 +298,7 @@ namespace Game.Tests
         {
             using (Play play = OpenPvp())
             {
-                string shown = play.Type("PvpMainPanel.OnTeamEditorButtonClicked", "EditorialTeamPanel.OnRoleSelect RoleIconUI#1",
+                string shown = play.Type("PvpMainPanel.OnTeamEditorButtonClicked", "TalkPanel.OnSkipClicked", "EditorialTeamPanel.OnRoleSelect RoleIconUI#1",
                     "EditorialTeamPanel.OnConfirmClicked", "screen");
                 Assert.Single(Role.RoleManager.GetSelectTeamRoles(ERoleSelectMode.Pvp));
                 Assert.StartsWith("[PvpMainPanel(Clone)]\n  LVText: 1\n  NameText: ", shown.Substring(shown.IndexOf("[PvpMainPanel(Clone)]")));

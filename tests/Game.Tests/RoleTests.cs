@@ -119,6 +119,7 @@ namespace Game.Tests
                 string shown = play.Type("MainPanel.OpenRolePanel", OpenCrusader, "RolePanel.ShowCurrentRoleDetail", "RoleDetailPanel.OnButtonRankUpClicked", "screen");
 
                 Assert.Contains("[RoleRankUpPanel(Clone)]", shown);
+                Assert.Contains("MaxHP: 360", shown); // rank 1's attributes, above rank 0's 300 with the equipment's 50
                 RoleInfo role = play.Account.Data.Roles[0];
                 Assert.Equal(1, role.Rank);
                 Assert.Empty(role.Equippeds);

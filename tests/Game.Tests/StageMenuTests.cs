@@ -82,6 +82,7 @@ namespace Game.Tests
                 string shown = play.Type("MainPanel.StartGame", "StageSelectPanel.OnSelect 1", "StageInfoPanel.OnEnter StageListItemUI#0", "screen");
                 Assert.Contains("[RoleSelectPanel(Clone)]", shown);
                 Assert.Contains("StageNameLabel: Training Mine", shown);
+                Assert.Contains("MissionContentLabel: Dig through to the Goblin King and defeat it.", shown);
             }
         }
 

@@ -121,9 +121,11 @@ namespace Game.Tests
             {
                 play.FirstLogin();
                 play.EnterStage("1", "2");
+                Assert.Contains("MessageText: Tap a block next to your hero to dig it.", play.Type("screen"));
                 Tunnel(play, 3, 1, 6);
                 string boss = play.Type("wait 5", "screen");
                 Assert.Contains("NameText: Goblin King  LV:5", boss);
+                Assert.Contains("MessageText: Tap the boss to attack it before the time runs out.", boss);
                 Assert.True(play.Stage.IsBossFightStart);
 
                 BeatTheTutorialBoss(play);
@@ -258,6 +260,25 @@ namespace Game.Tests
 
                 Assert.True(play.Stage.LeaderRole.IsDead);
                 Assert.Contains("[ResultFailedPanel(Clone)]", failed);
+            }
+        }
+
+        [Fact]
+        public void ACannonBreaksTheRowAheadAndABombTheBlocksAroundIt()
+        {
+            using (Play play = Play.PastTheTutorial())
+            {
+                play.EnterStage("1", "2");
+                Tunnel(play, 2, 1, 8);
+                Tunnel(play, 1, 8, 8);
+
+                play.Tap(8, 0); // Cannon Right
+                play.Type("wait 2");
+                Assert.All(new[] { 9, 10, 11, 12 }, x => Assert.False(play.BlockAt(x, 0).GridNode.IsBlocked));
+
+                play.Tap(13, 0); // Bomb
+                play.Type("wait 2");
+                Assert.All(new[] { play.BlockAt(14, 0), play.BlockAt(15, 0), play.BlockAt(13, 1), play.BlockAt(13, 2) }, x => Assert.False(x.GridNode.IsBlocked));
             }
         }
 
