@@ -53,10 +53,15 @@ public class PvpLevelTableData
     // 商品是否可購買: outAmount 已擁有數, outAllowAmount 此等級上限
     public static bool CheckAllowBuy(int inPlayerLevel, PlayerPvpData inPvpData, PvpRankData inRankData, EPvpObjectType inType, string inElementTypeId, out int outAmount, out int outAllowAmount)
     {
+        return CheckAllowBuy(GetTableData(inPlayerLevel), inPvpData, inRankData, inType, inElementTypeId, out outAmount, out outAllowAmount);
+    }
+
+    // 同上, 依該等級的資料列
+    public static bool CheckAllowBuy(PvpLevelTableData inTableData, PlayerPvpData inPvpData, PvpRankData inRankData, EPvpObjectType inType, string inElementTypeId, out int outAmount, out int outAllowAmount)
+    {
         outAmount = 0;
         outAllowAmount = 0;
-        PvpLevelTableData tableData = GetTableData(inPlayerLevel);
-        if (tableData == null || inPvpData == null)
+        if (inTableData == null || inPvpData == null)
         {
             return false;
         }
@@ -66,19 +71,19 @@ public class PvpLevelTableData
         {
             case EPvpObjectType.Role:
                 outAmount = inPvpData.ExtendRolePlaceCount;
-                outAllowAmount = tableData.RolePlaceMax;
+                outAllowAmount = inTableData.RolePlaceMax;
                 break;
             case EPvpObjectType.Block:
                 outAmount = objects.QueryByType(EPvpObjectType.Block).Count;
-                outAllowAmount = tableData.BlockMax;
+                outAllowAmount = inTableData.BlockMax;
                 break;
             case EPvpObjectType.ElementContainer:
                 outAmount = objects.Datas.FindAll(x => x.Type == EPvpObjectType.ElementContainer && x.Id == inElementTypeId).Count;
-                outAllowAmount = tableData.ElementContainerMax;
+                outAllowAmount = inTableData.ElementContainerMax;
                 break;
             case EPvpObjectType.SeedContainer:
                 outAmount = objects.QueryByType(EPvpObjectType.SeedContainer).Count;
-                outAllowAmount = tableData.SeedContainerMax;
+                outAllowAmount = inTableData.SeedContainerMax;
                 break;
             case EPvpObjectType.MainCastle:
                 // 主堡商品為保護罩

@@ -243,31 +243,8 @@ namespace GameServer
             }
             PvpLevelTableData levelData = LevelData(account.Player.Level);
             PvpObjects objects = pvp.Data.MapData.AllObjects;
-            int amount = 0;
-            int allowAmount = 0;
-            switch (product.Type)
-            {
-                case EPvpObjectType.Role:
-                    amount = pvp.Data.ExtendRolePlaceCount;
-                    allowAmount = levelData.RolePlaceMax;
-                    break;
-                case EPvpObjectType.Block:
-                    amount = objects.QueryByType(EPvpObjectType.Block).Count;
-                    allowAmount = levelData.BlockMax;
-                    break;
-                case EPvpObjectType.ElementContainer:
-                    amount = objects.Datas.Count(x => x.Type == EPvpObjectType.ElementContainer && x.Id == product.ElementTypeId.ToString());
-                    allowAmount = levelData.ElementContainerMax;
-                    break;
-                case EPvpObjectType.SeedContainer:
-                    amount = objects.QueryByType(EPvpObjectType.SeedContainer).Count;
-                    allowAmount = levelData.SeedContainerMax;
-                    break;
-                case EPvpObjectType.MainCastle:
-                    allowAmount = rank.IsShieldAllowBuy ? 1 : 0;
-                    break;
-            }
-            if (amount >= allowAmount)
+            int amount, allowAmount;
+            if (!PvpLevelTableData.CheckAllowBuy(levelData, pvp.Data, rank, product.Type, product.ElementTypeId.ToString(), out amount, out allowAmount))
             {
                 throw new ServerError(NetworkErrorCode.ERR_UPDATE_USER_FAILED, "SHOP_BUY_RUN_OUT");
             }
