@@ -12,6 +12,8 @@ public class BaseFightBehavior : MonoBehaviour
     protected MonsterRoleControl Role;
     protected MonsterSkillMainTableData SkillMainData;
     protected MonsterSkillLevelTableData SkillLevelData;
+    private Coroutine castingCoroutine;
+    private bool castingInterrupted;
 
     private static readonly System.Type[][] FightBehaviorNames = new[] {
         new System.Type[]{typeof(NormalFightBehavior), typeof(NormalFightBehavior), typeof(NormalFightBehavior), typeof(NormalFightBehavior), typeof(NormalFightBehavior), typeof(NormalFightBehavior) },
@@ -87,7 +89,12 @@ public class BaseFightBehavior : MonoBehaviour
     }
     public virtual void OnInterrupt()
     {
-        StopCoroutine(ProcessCasting());
+        if (castingCoroutine != null)
+        {
+            castingInterrupted = true;
+            StopCoroutine(castingCoroutine);
+            castingCoroutine = null;
+        }
     }
 
     public bool CheckTurtorial()
@@ -149,9 +156,13 @@ public class BaseFightBehavior : MonoBehaviour
                     continue;
                 }
 
-                yield return StartCoroutine(ProcessCasting());
+                castingInterrupted = false;
+                castingCoroutine = StartCoroutine(ProcessCasting());
+                yield return castingCoroutine;
+                castingCoroutine = null;
 
-                ReleaseAttack();
+                if (!castingInterrupted)
+                    ReleaseAttack();
 
                 if (SkillLevelData != null)
                     yield return new WaitForSeconds(SkillLevelData.CoolDownTime);

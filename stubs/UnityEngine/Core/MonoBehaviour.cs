@@ -31,6 +31,11 @@ namespace UnityEngine
             Coroutine.StopWhere(co => co._owner == this && co._routine == routine);
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            Coroutine.StopWhere(co => co == routine);
+        }
+
         // As in Unity, only coroutines started by name stop by name.
         public void StopCoroutine(string methodName)
         {
