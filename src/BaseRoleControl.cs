@@ -621,6 +621,7 @@ public abstract class BaseRoleControl : MonoBehaviour
         {
             if (IsDead)
             {
+                HighLevelPlaying = false;
                 Play("death");
             }
             yield return new WaitForEndOfFrame();
@@ -722,7 +723,7 @@ public abstract class BaseRoleControl : MonoBehaviour
 
         while ((IsBiger && aCurScale < inSize) || (!IsBiger && aCurScale > inSize))
         {
-            aCurScale = Mathf.MoveTowards(aCurScale, inSize, Time.time * inSpeed);
+            aCurScale = Mathf.MoveTowards(aCurScale, inSize, Time.deltaTime * inSpeed);
             RoleBoneAnimation.transform.localScale = new Vector3(aCurScale, aCurScale, 1);
             yield return new WaitForEndOfFrame();
         }
