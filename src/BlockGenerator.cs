@@ -98,7 +98,7 @@ public class BlockGenerator : MonoBehaviour {
 			RealBlockStatusSet(tempBlock, tempBlockInfoData, i);
 			
 			InitRealBlocks(tempBlock ,BlockMap[i - inStartIndex * 5]);
-			if(RockBlockID == null)
+			if(string.IsNullOrEmpty(RockBlockID))
 			{
 				if(tempBlock.CantDig)
 					RockBlockID = tempBlock.BlockTableData.Id;
