@@ -100,8 +100,8 @@ public class BlockTableData
 	{
 		int tResult = 0;
 		BlockTableData data = null;
-		DataSource.DataMaps.TryGetValue(inBlockID , out data);
-		tResult = data.CategoryId;
+		if(DataSource.DataMaps.TryGetValue(inBlockID , out data))
+			tResult = data.CategoryId;
 
 		return tResult;
 	}
@@ -110,8 +110,8 @@ public class BlockTableData
 	{
 		string tResult = string.Empty;
 		BlockTableData data = null;
-		DataSource.DataMaps.TryGetValue(inBlockID , out data);
-		tResult = data.RefID;
+		if(DataSource.DataMaps.TryGetValue(inBlockID , out data))
+			tResult = data.RefID;
 		
 		return tResult;
 	}
