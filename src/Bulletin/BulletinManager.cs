@@ -74,6 +74,13 @@ namespace Bulletin
 
             GameManager.GetFramework<WWWManager>().Request("BulletinHandler.GetImageList", new JsonObject(), (WWWError inError, JsonObject inResult) =>
             {
+                if (inError != null)
+                {
+                    Debug.Log(inError.Message);
+                    inCallback();
+                    return;
+                }
+
                 JsonArray imageList = inResult["List"] as JsonArray;
                 HashSet<string> imageNames = new HashSet<string>();
                 JsonArray queryArray = new JsonArray();
@@ -89,6 +96,13 @@ namespace Bulletin
                 query["List"] = queryArray;
                 GameManager.GetFramework<WWWManager>().Request("BulletinHandler.GetImageDatas", query, (WWWError inImageError, JsonObject inImagesResult) =>
                 {
+                    if (inImageError != null)
+                    {
+                        Debug.Log(inImageError.Message);
+                        inCallback();
+                        return;
+                    }
+
                     JsonArray images = inImagesResult["List"] as JsonArray;
                     if (images != null)
                     {
