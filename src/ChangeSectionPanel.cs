@@ -93,6 +93,7 @@ public class ChangeSectionPanel : BaseUiPanel
                 TurnRight(GameStage.GameStageManager.Instance.LeaderRole.RoleBoneAnimation.transform);
             foreach (PartnerRoleControl partner in GameStage.GameStageManager.Instance.GameStage.PartnerRoles)
             {
+                if (partner == null) continue;
                 partner.RoleBoneAnimation.transform.localPosition = Map.Instance.Generator.JumpingAnimator.transform.localPosition;
                 TurnRight(GameStage.GameStageManager.Instance.PartnerRole.RoleBoneAnimation.transform);
             	GameStage.GameStageManager.Instance.LeaderRole.enabled=false;
@@ -104,6 +105,7 @@ public class ChangeSectionPanel : BaseUiPanel
             
         foreach (PartnerRoleControl partner in GameStage.GameStageManager.Instance.GameStage.PartnerRoles)
         {
+            if (partner == null) continue;
             partner.RoleBoneAnimation.transform.position = GameStage.GameStageManager.Instance.LeaderRole.RoleBoneAnimation.transform.position;
         }
         
