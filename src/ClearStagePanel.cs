@@ -24,6 +24,7 @@ public class ClearStagePanel : BaseUiPanel {
 
 	public void Refresh(string inStageId, string inStageName, string inChapterName) {
         _chapterName = inChapterName;
+        _isPanelOpen = false;
 
         Player.PlayerManager aPlayerManager = GameManager.GetFramework<Player.PlayerManager>();
         int aStageIDInt = int.Parse(inStageId);
