@@ -48,7 +48,7 @@ public class GameHUD : BaseUiPanel
 		{
 			MapAnimPanel.HideAnim(MapAnimPanel.MapAnimEnum.STAMINA_WARNING);
 		}
-		if (this._gameStartData.StartType != EGameStartType.PVP && GameStageManager.Instance.GameStage.BossRole.IsDead)
+		if ((this._gameStartData == null || this._gameStartData.StartType != EGameStartType.PVP) && GameStageManager.Instance.GameStage.BossRole.IsDead)
 		{
 			this.PauseButton.SetActive(false);
 		}
