@@ -20,7 +20,7 @@ public class GamePlayerInfoUI : MonoBehaviour
 
 	private void UpdateInfo()
 	{
-		if (GameStageManager.Instance.GameStage.StartGameShow)
+		if (GameStageManager.Instance != null && GameStageManager.Instance.GameStage != null && GameStageManager.Instance.GameStage.StartGameShow)
 		{
 			this.StaSlider.gameObject.SetActive(false);
 			this.StaSlider.enabled = false;
