@@ -434,7 +434,7 @@ public class PvpGameStage : BaseGameStage
 		if (IsProcessPlayerDeath)
 		{
 			Debug.LogWarning("Already in process player death");
-			yield return null;
+			yield break;
 		}
 		
 		if (LeaderRole == null)

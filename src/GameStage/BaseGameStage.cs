@@ -513,7 +513,7 @@ namespace GameStage {
                 if (partner.IsDied) {
                     partner.CurrentOrder = partner.TeamOrder;
                     partner.Play("idle");
-                    partner.IsDied = true;
+                    partner.IsDied = false;
                     continue;
                 }
                 if (partner.CurrentOrder == partner.TeamOrder) {
@@ -532,7 +532,7 @@ namespace GameStage {
             if (IsProcessPlayerDeath)
             {
                 Debug.LogWarning("Already in process player death");
-                yield return null;
+                yield break;
             }
             if (LeaderRole == null)
                 yield break;
@@ -833,8 +833,11 @@ namespace GameStage {
         protected virtual void OnOutStamina() {
         }
 
+        private float _digStaRegRemainder = 0f;
+
         protected virtual void ProcessDigStaReg() {
-            float theReg = Time.deltaTime * DigStaRegPerSec;
+            float theReg = _digStaRegRemainder + Time.deltaTime * DigStaRegPerSec;
+            _digStaRegRemainder = theReg - (int)theReg;
             DigStaAdd((int)theReg);
         }
 
