@@ -19,8 +19,14 @@ public class GetItemPanel : BaseUiPanel
 
     public bool GetBoxMode = false;
 
+    private bool mPlayStarted = false;
+
 	void Start()
 	{
+        if (mPlayStarted)
+        {
+            return;
+        }
         Button.interactable = false;
         StartCoroutine(Play());
 	}	
@@ -88,6 +94,7 @@ public class GetItemPanel : BaseUiPanel
 
 	void OnEnable()
 	{
+        mPlayStarted = true;
         Button.interactable = false;
         StartCoroutine(Play());
 	}
