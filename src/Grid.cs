@@ -115,7 +115,7 @@ public class Grid
 		if (!Nodes.ContainsKey(nodeB) || Nodes[nodeA].IsBlocked || Nodes[nodeB].IsBlocked)
 			return false;
 
-		var indexExists = nodeB >= 0 && nodeB < Nodes.Count;
+		var indexExists = Nodes.ContainsKey(nodeB);
 
 		if (!indexExists) return false;
 
