@@ -237,7 +237,7 @@ public class InitialPanel : BaseUiPanel {
     {
         MessageBox.ShowMessage(string.Empty, string.Format(inMessage), ()=> 
         {
-            StartCoroutine(ProcessReOpenPanel());
+            SyreVik.UUI.CanvasControl.Instance.StartCoroutine(ProcessReOpenPanel());
         });
 
         _isLoginStart = false;
