@@ -349,6 +349,10 @@ public class ItemEnhancePanel : BaseUiPanel
         }
          _fx.gameObject.SetActive(false);
         GameManager.GetFramework<ItemManager>().EnhanceItem(_currentRole, _tempEquippped.SlotId, _materialList, _tempCost, (bool inResult, ResponseEnhanceItem inResponse) => {
+            if (!inResult)
+            {
+                return;
+            }
             EquipSlotUI targetSlotUi = SelectedEquipSlot;
             ItemUI selectedItem = SelectedItem;
             Refresh(_currentRole);                                                   //this will set all slot and item to init state.

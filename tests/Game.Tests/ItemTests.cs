@@ -128,6 +128,11 @@ namespace Game.Tests
                 Assert.Equal(4, Count(account, "311"));
                 Assert.Equal(4900, account.Player.Coin);
 
+                // A refused enhance leaves the panel as it was, its material still picked.
+                play.Server.Routes["ItemHandler.EnhanceItem"] = request => { throw new GameServer.ServerError(SyreVik.Network.NetworkErrorCode.ERR_HANDLER_FAILED, "ENHANCE_FAILED"); };
+                string refused = play.Type("ItemUI#5.OnEnhanceAddButtonClicked", "ItemEnhancePanel.OnEnhanceButtonClicked", "screen");
+                Assert.Contains("EnhanceCountText: 1/4", refused);
+
                 Assert.Contains("RoleNameText: Thief", play.Type("ItemEnhancePanel.OnNextRoleButtonClicked", "screen"));
                 Assert.Contains("RoleNameText: Crusader", play.Type("ItemEnhancePanel.OnPrevRoleButtonClicked", "screen"));
                 Assert.DoesNotContain("[ItemEnhancePanel(Clone)]", play.Type("ItemEnhancePanel.OnBackButtonClicked", "screen"));
