@@ -677,6 +677,10 @@ public class Map : MonoBehaviour
             {
                 ScreenLeftBlock = tempBlock;
             }
+            else
+            {
+                break;
+            }
         }
 
         while (CameraRightPosition.x > ScreenRightBlock.transform.position.x)
