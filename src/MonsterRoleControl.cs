@@ -11,6 +11,7 @@ using SyreVik.Framework;
 public class MonsterRoleControl : BaseRoleControl
 {
     private int _reviveCount = 0;
+    private System.Collections.IEnumerator _attackRoutine;
 	
 	protected int _hp = 0;
 
@@ -315,7 +316,8 @@ public class MonsterRoleControl : BaseRoleControl
 		
         EnemyRoleControl = inControl;
         IsFighting = true;
-        StartCoroutine(ProcessAttack());
+        _attackRoutine = ProcessAttack();
+        StartCoroutine(_attackRoutine);
 	}
 	
 	public override void StopAttack ()
@@ -324,7 +326,9 @@ public class MonsterRoleControl : BaseRoleControl
 		
 		IsFighting = false;
         EnemyRoleControl = null;
-        StopCoroutine(ProcessAttack());
+        if (_attackRoutine != null)
+            StopCoroutine(_attackRoutine);
+        _attackRoutine = null;
 	}
 
     public System.Collections.IEnumerator ProcessAttack()
