@@ -35,10 +35,10 @@ class PartnerSkillStrFire : BasePartnerSkill
 
         for (int i = 0; i < blockCount; i++)
         {
-            upOneloc = ownerBlock.GridNode.Coordinate + new Vector2(0, 1);
-            upTwoloc = ownerBlock.GridNode.Coordinate + new Vector2(0, 2);
-            downOneloc = ownerBlock.GridNode.Coordinate - new Vector2(0, 1);
-            downTwoloc = ownerBlock.GridNode.Coordinate - new Vector2(0, 2);
+            upOneloc = upTwoloc + new Vector2(0, 1);
+            upTwoloc = upTwoloc + new Vector2(0, 2);
+            downOneloc = downTwoloc - new Vector2(0, 1);
+            downTwoloc = downTwoloc - new Vector2(0, 2);
 
             Block upOneBlock = Map.Instance.GetBlock(upOneloc);
             Block upTwoBlock = Map.Instance.GetBlock(upTwoloc);
