@@ -80,7 +80,7 @@ namespace Pvp
         public int AllowHarvestCount()
         {
             var allowHarvestCount = Count - RobbedCount;
-            return allowHarvestCount <= 0 ? 0 : Count;
+            return allowHarvestCount <= 0 ? 0 : allowHarvestCount;
         }
 
         public void AddRobbedCount(int inRobbedCount)
