@@ -158,7 +158,7 @@ namespace Pvp
         {
             get
             {
-                return IsWaitForHarvest ? EBlockContainerStatus.Full :
+                return IsWaitForHarvest || Status == EPvpObjectStatus.WaitForHarvest ? EBlockContainerStatus.Full :
                        Status == EPvpObjectStatus.InProduction ? EBlockContainerStatus.Half :
                        EBlockContainerStatus.Empty;
             }
