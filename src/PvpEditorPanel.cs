@@ -628,6 +628,8 @@ public class PvpEditorPanel : SyreVik.UUI.BaseUiPanel
 
         if (heroObject == null || freeSlot == null)
         {
+            TutorialMask.SetActive(false);
+
             if (inFinishedCallback != null)
             {
                 inFinishedCallback();
