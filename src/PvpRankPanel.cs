@@ -72,7 +72,7 @@ public class PvpRankPanel : BaseUiPanel {
         if (_rankListUi == null || _itemCount <= 0)
             return;
 
-        if (index < 0 || index > _itemCount)
+        if (index < 0 || index > _pageCount)
             return;
 
         RankingRectTransform.localPosition = _rankingPos;
@@ -117,6 +117,8 @@ public class PvpRankPanel : BaseUiPanel {
     {
         _itemCount = _rankListUi.Count;
         _pageCount = _itemCount % _pageItemCount == 0 ? _itemCount / _pageItemCount : (_itemCount / _pageItemCount) + 1;
+        if (_pageCount > 0 && _pageIndex > _pageCount)
+            _pageIndex = _pageCount;
 
         BindPage(_pageIndex);
 
