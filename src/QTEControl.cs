@@ -124,6 +124,7 @@ public class QTEControl : MonoBehaviour
             {
                 UISound.Play(36, "qte_success");
                 _callback(true);
+                _callback = null;
             }
             
 
@@ -171,6 +172,7 @@ public class QTEControl : MonoBehaviour
         }
 
         _callback(true);
+        _callback = null;
 
         yield return new WaitForSeconds(1f);
 
