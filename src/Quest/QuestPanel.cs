@@ -172,17 +172,11 @@ namespace Quest {
 		// Sort quests: collected last, completed first, then by id
 		private void Sort(List<BaseQuest> inQuestList) {
 			inQuestList.Sort ((x, y) => {
-				if (x.IsRewardCollected())
-					return 1;
-				if (y.IsRewardCollected())
-					return -1;
+				if (x.IsRewardCollected() != y.IsRewardCollected())
+					return x.IsRewardCollected() ? 1 : -1;
 
-				if (x.IsCompleted() && y.IsCompleted())
-					return 0;
-				if (x.IsCompleted())
-					return -1;
-				if (y.IsCompleted())
-					return 1;
+				if (x.IsCompleted() != y.IsCompleted())
+					return x.IsCompleted() ? -1 : 1;
 				return x.Id.CompareTo(y.Id);
 			});
 		}
