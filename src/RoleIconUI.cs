@@ -183,12 +183,12 @@ public class RoleIconUI : MonoBehaviour {
         }
         if (SpSlider != null) {
             SpSlider.value = CharacterRoleData.Sp / MiscSetting.Instance.MaxSP;
-            if(SpIconAnimator != null && CharacterRoleData.Sp >= MiscSetting.Instance.MaxSP && BlackAndWhiteControl.Active == false) {
+            if(SpIconAnimator != null && CharacterRoleData.Sp >= MiscSetting.Instance.MaxSP && (BlackAndWhiteControl == null || BlackAndWhiteControl.Active == false)) {
                 SpIconAnimator.gameObject.SetActive(true);
-                SpFullAnimator.gameObject.SetActive(true);
+                if (SpFullAnimator != null) SpFullAnimator.gameObject.SetActive(true);
             } else {
-                SpIconAnimator.gameObject.SetActive(false);
-                SpFullAnimator.gameObject.SetActive(false);
+                if (SpIconAnimator != null) SpIconAnimator.gameObject.SetActive(false);
+                if (SpFullAnimator != null) SpFullAnimator.gameObject.SetActive(false);
             }
         }
         if (HpSlider != null) {
@@ -206,10 +206,10 @@ public class RoleIconUI : MonoBehaviour {
         DisplayRoleData();
         if(HpSlider != null) {
             if(HpSlider.value == 0) {
-                BlackAndWhiteControl.Active = true;
-                SpFullAnimator.gameObject.SetActive(false);
-                SpIconAnimator.gameObject.SetActive(false);
-            } else {
+                if (BlackAndWhiteControl != null) BlackAndWhiteControl.Active = true;
+                if (SpFullAnimator != null) SpFullAnimator.gameObject.SetActive(false);
+                if (SpIconAnimator != null) SpIconAnimator.gameObject.SetActive(false);
+            } else if (BlackAndWhiteControl != null) {
                 BlackAndWhiteControl.Active = false;
             }
         }
