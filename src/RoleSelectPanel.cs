@@ -117,7 +117,7 @@ public class RoleSelectPanel : BaseUiPanel
         }
 
         _gameStartData.TeamRoleInfos = _selectedRoleInfos;
-        _gameStartData.TeamRoles = RoleManager.GetSelectTeamRoles(ERoleSelectMode.Normal);
+        _gameStartData.TeamRoles = RoleManager.GetSelectTeamRoles(_mode);
         if (!GameManager.GetFramework<TutorialManager>().IsTutorialFinished)
         {
             _gameStartData.StartType = EGameStartType.Tutorial;
