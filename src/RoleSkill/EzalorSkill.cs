@@ -45,7 +45,7 @@ namespace RoleSkill
                             attackData.ExtraDamage = Mathf.FloorToInt(inSkillInfo.Value2);
                             enemy.ProcessOnHit(attackData);
                         }
-                        break;
+                        continue;
                     }
                 }
                 enemy.ProcessOnHit(new AttackData(RoleControl, enemy, RoleControl.RoleData.RoleInfo.ActiveSkill));
