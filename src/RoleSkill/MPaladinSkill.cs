@@ -109,7 +109,7 @@ namespace RoleSkill
                     {
                         continue;
                     }
-                    if (role.Hp < lowestHpRole.Hp)
+                    if (lowestHpRole.IsDead || role.Hp < lowestHpRole.Hp)
                     {
                         lowestHpRole = role;
                     }
@@ -135,7 +135,7 @@ namespace RoleSkill
                     {
                         continue;
                     }
-                    if (role.Hp < lowestHpRole.Hp)
+                    if (lowestHpRole.IsDead || role.Hp < lowestHpRole.Hp)
                     {
                         lowestHpRole = role;
                     }
