@@ -196,6 +196,7 @@ namespace RoleSkill {
             }
             else {
                 _chainBlood.SetActive(true);
+                _lightningBolt = _chainBlood.GetComponent<LightningBolt>();
             }
             _lightningBolt.Setting.Source.x = RoleControl.transform.position.x;
             _lightningBolt.Setting.Source.y = RoleControl.transform.position.y + CHAINBLOODOFFSETY;
