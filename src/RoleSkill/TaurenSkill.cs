@@ -121,7 +121,7 @@ namespace RoleSkill
         private void RemoveGiddyProcess(BaseRoleControl inRole)
         {
             // Check if giddy has multiple stack
-            if (CheckGiddyStopAllow(inRole))
+            if (!CheckGiddyStopAllow(inRole))
             {
                 // Checks if role has already being debuffed
                 if (!CheckDeBuffed(inRole))
