@@ -94,7 +94,7 @@ namespace RoleSkill
                 {
                     if (closestMode)
                     {
-                        if(needBel == null || (needBel != null && disNow < disMod))
+                        if(b != inBlock && (needBel == null || (needBel != null && disNow < disMod)))
                         {
                             needBel = b;
                             disMod = disNow;
