@@ -260,6 +260,10 @@ public class SpellItemEmitter
         spellItem.RotateSpeed = inInfo.SkillLevelData.RotateSpeed;
         spellItem.TargetDirection = Vector3.up;
 
+        Vector3 ownerPosition = inInfo.OwnerRole.OwnerBlock.transform.position;
+        ownerPosition.z = -5f;
+        spellItem.transform.position = ownerPosition;
+
         float angle = 360f / inInfo.SkillLevelData.DamageObjectCount;
         float rotate = 0f;
         for (int i = 0; i < inInfo.SkillLevelData.DamageObjectCount; ++i)
