@@ -152,7 +152,7 @@ public class TrackControl : MonoBehaviour
             LastTrackPoint = screenTrackStart;
 
             NowIndex++;
-            drawPer = GetRate(screenInPoint);
+            drawPer = NowIndex < TrackList.Count ? GetRate(screenInPoint) : 0f;
 
             if (drawPer > 1)
             {
