@@ -7,9 +7,6 @@ namespace Drop
     // 記錄本關撿到的掉落物
     public class DropManager : GameFramework
     {
-        // 元素道具 451~455 依序為 火、水、木、光、暗
-        static readonly string[] ElementItemIds = { "451", "452", "453", "454", "455" };
-
         public List<ItemData> PickUpList = new List<ItemData>();
         public int BronzeBoxCount;
         public int SliverBoxCount;
@@ -67,9 +64,9 @@ namespace Drop
         public void PickUpCurrencyReset(Currency inCurrency)
         {
             var values = inCurrency.ToElementArray();
-            for (int i = 0; i < ElementItemIds.Length; i++)
+            for (int i = 0; i < ItemTableData.ElementItemIds.Count; i++)
             {
-                var id = ElementItemIds[i];
+                var id = ItemTableData.ElementItemIds[i];
                 var item = PickUpList.Find(x => x.Id == id);
                 if (item != null)
                 {

@@ -13,8 +13,6 @@ namespace GameServer
 {
     public class MailHandler
     {
-        private static readonly string[] ElementItemIds = { "451", "452", "453", "454", "455" };
-
         private readonly Server _server;
 
         public MailHandler(Server inServer)
@@ -109,9 +107,9 @@ namespace GameServer
                 foreach (MailAttachment attachment in mail.Attachments)
                 {
                     EMailAttachmentType type = attachment.AttacmentType;
-                    if (type == EMailAttachmentType.Item && System.Array.IndexOf(ElementItemIds, attachment.Value) >= 0)
+                    if (type == EMailAttachmentType.Item && ItemTableData.IsElementItemId(attachment.Value))
                     {
-                        type = EMailAttachmentType.Fire + System.Array.IndexOf(ElementItemIds, attachment.Value);
+                        type = EMailAttachmentType.Fire + ItemTableData.ElementItemIds.IndexOf(attachment.Value);
                     }
                     switch (type)
                     {

@@ -239,7 +239,7 @@ namespace GameServer
             player.Currency = player.Currency + result.Currency;
             foreach (ItemData item in result.Items)
             {
-                if (item.Count > 0 && !ElementItemIds.Contains(item.Id))
+                if (item.Count > 0 && !ItemTableData.IsElementItemId(item.Id))
                 {
                     account.Give(_server.Tables, MailSystem.EMailAttachmentType.Item, item.Id, item.Count);
                     response.ModifiedItemList.Add(new ItemData(item.Id, account.Data.ItemDatas.Find(x => x.Id == item.Id).Count));
@@ -253,7 +253,7 @@ namespace GameServer
             {
                 CountClear(account, result.Entry, stage, response.UpdateQuestProgress);
             }
-            int elements = result.Items.Where(x => ElementItemIds.Contains(x.Id)).Sum(x => x.Count);
+            int elements = result.Items.Where(x => ItemTableData.IsElementItemId(x.Id)).Sum(x => x.Count);
             if (elements > 0)
             {
                 response.UpdateQuestProgress.AddRange(QuestHandler.CountEvent(_server.Tables, account, EQuestEvent.CollectElement, string.Empty, elements));
@@ -305,8 +305,6 @@ namespace GameServer
             }
             return JsonSerializer.s_JsonSerializer.SerializeToJson(new ResponseFinishTutorial { Type = request.Type, Result = true });
         }
-
-        private static readonly string[] ElementItemIds = { "451", "452", "453", "454", "455" };
 
         private DataTableSource<StageTableData> Stages()
         {
