@@ -423,7 +423,7 @@ namespace GameServer
             ResponseCollectObject response = new ResponseCollectObject();
             foreach (PvpObjectData data in containers.Where(x => x.Status == EPvpObjectStatus.WaitForHarvest))
             {
-                int count = Math.Max(0, data.ProductInfo.Count - data.ProductInfo.RobbedCount);
+                int count = data.ProductInfo.AllowHarvestCount();
                 if (data.Type == EPvpObjectType.ElementContainer)
                 {
                     response.CollectCurrency += new Currency(data.ElementType, count);
