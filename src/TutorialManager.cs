@@ -58,8 +58,7 @@ public class TutorialManager : GameFramework
 
         foreach (string eventName in TalkEvents)
         {
-            string talkEvent = eventName;
-            GameManager.Instance.RegisterEvent(talkEvent, this, delegate { ShowTalk(talkEvent.Substring("Event".Length)); });
+            GameManager.Instance.RegisterEvent(eventName, this, delegate { ShowTalk(eventName.Substring("Event".Length)); });
         }
         GameManager.Instance.RegisterEvent(FinishEvent, this, delegate { FinishTutorial(); });
 
