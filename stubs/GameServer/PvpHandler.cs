@@ -33,7 +33,7 @@ namespace GameServer
 
     public class PvpHandler
     {
-        // The dummy defender's hero (a RoleTableData type) and its cell, when the server holds no other account to raid.
+        // The dummy defender's hero (a RoleTableData type) and name, when the server holds no other account to raid.
         private const string DummyRoleType = "1";
         private const string DummyName = "Guard";
 
