@@ -21,11 +21,6 @@ namespace Game.Tests
         private const string FireContainerSlot = "PvpMapSlotUI#6"; // (1,0)
         private const string SeedContainerSlot = "PvpMapSlotUI#11";// (2,0)
 
-        private static Account PvpAccount(Play inPlay)
-        {
-            return inPlay.Server.Accounts[GameManager.GetFramework<PlayerManager>().PlayerInfo._id];
-        }
-
         // From the title to the PvP main panel.
         private static Play OpenPvp()
         {
@@ -57,7 +52,7 @@ namespace Game.Tests
                 Assert.Contains("MainCastleLevelText: 1", screen);
                 Assert.Contains("ChallengeNumText: 10/10", screen);
                 Assert.Contains("Ranking: 1", screen);
-                PlayerPvpData map = PvpAccount(play).Pvp.Data;
+                PlayerPvpData map = play.Account.Pvp.Data;
                 Assert.Equal(10, map.MapData.AllObjects.QueryByType(EPvpObjectType.Block).Count);
                 Assert.Equal(6, map.MapData.GetAllContainers().Count);
                 Assert.Equal(1, map.MainCastleLevel);
@@ -70,7 +65,7 @@ namespace Game.Tests
             using (Play play = OpenPvp())
             {
                 play.Type("PvpMainPanel.OnMapEditorButtonClicked", "drag PvpEditorObjectUI#0 " + FreeSlot);
-                PvpObjectData hero = PvpAccount(play).Pvp.Data.MapData.AllObjects.QueryByType(EPvpObjectType.Role).Single();
+                PvpObjectData hero = play.Account.Pvp.Data.MapData.AllObjects.QueryByType(EPvpObjectType.Role).Single();
                 Assert.True(hero.Place.IsEqual(2, 1));
                 Assert.Contains("RolePlacedCountText: 1/5", play.Type("screen"));
 
@@ -92,11 +87,11 @@ namespace Game.Tests
                 Assert.Contains("[PvpEditorPanel(Clone)]", play.Type("PvpMainPanel.OnMapEditorButtonClicked", "screen"));
                 string shown = play.Type("drag " + SeedContainerSlot + " PvpEditorRoleContainerUI#0", "drag " + FireContainerSlot + " PvpEditorRoleContainerUI#0");
                 Assert.DoesNotContain("RequestPlaceObject", shown);
-                Assert.All(PvpAccount(play).Pvp.Data.MapData.GetAllContainers(), x => Assert.True(x.Place.X >= 0));
+                Assert.All(play.Account.Pvp.Data.MapData.GetAllContainers(), x => Assert.True(x.Place.X >= 0));
                 Assert.Throws<GameServer.ServerError>(() => Call(play, "PvpEditorHandler.RequestPlaceObject", new RequestPlaceObject
                 {
-                    PlayerId = PvpAccount(play).Player._id,
-                    UpdateDatas = { new PvpObjectData { Index = PvpAccount(play).Pvp.Data.MapData.GetSeedContainers()[0].Index, Place = new PvpObjectPlace() } },
+                    PlayerId = play.Account.Player._id,
+                    UpdateDatas = { new PvpObjectData { Index = play.Account.Pvp.Data.MapData.GetSeedContainers()[0].Index, Place = new PvpObjectPlace() } },
                 }));
             }
         }
@@ -106,7 +101,7 @@ namespace Game.Tests
         {
             using (Play play = OpenPvp())
             {
-                Account account = PvpAccount(play);
+                Account account = play.Account;
                 string shown = play.Type("PvpMainPanel.OnMapEditorButtonClicked", "PvpEditorPanel.OnSlotSelected PvpMapSlotUI#0",
                     "PvpEditorDetailMainCastleUI.OnButtonBlockLevelUpClicked", "MessageBox.OnOkButtonClicked", "screen");
                 Assert.Contains("Level it up for the price shown? [cost Coins 1000]", shown);
@@ -129,7 +124,7 @@ namespace Game.Tests
         {
             using (Play play = OpenPvp())
             {
-                Account account = PvpAccount(play);
+                Account account = play.Account;
                 string shown = play.Type("PvpMainPanel.OnMapEditorButtonClicked", "PvpEditorPanel.OnSlotSelected " + FireContainerSlot,
                     "PvpContainerDetailStatusUI.OnSeedUIClicked PvpEditorSeedUI#0", "MessageBox.OnOkButtonClicked", "screen");
                 Assert.Contains("ProductCountText: 0/20", shown);
@@ -154,7 +149,7 @@ namespace Game.Tests
         {
             using (Play play = OpenPvp())
             {
-                Account account = PvpAccount(play);
+                Account account = play.Account;
                 string shown = play.Type("PvpMainPanel.OnMapEditorButtonClicked", "PvpEditorPanel.OnButtonShopClicked", "screen");
                 Assert.Contains("ProductNameText: Defence Block", shown);
                 Assert.Contains("CountText: 10/12", shown);
@@ -195,11 +190,11 @@ namespace Game.Tests
                 shown = play.Type("PvpMatchPanel.OnBattleButtonClicked", "screen");
                 Assert.Contains("PvpEnemyNameText: Guard", shown);
                 Assert.Contains("PvpLeftTimeText: 02:00", shown);
-                Assert.True(PvpAccount(play).Data.Tutorial.PvpTutorialFinished);
+                Assert.True(play.Account.Data.Tutorial.PvpTutorialFinished);
 
                 Assert.Contains("[ResultFailedPanel(Clone)]", play.Type("wait 5", "screen"));
-                Assert.Equal(1, PvpAccount(play).Data.PvpRankData.LoseCount);
-                Assert.Single(PvpAccount(play).Pvp.AttackBox.Records);
+                Assert.Equal(1, play.Account.Data.PvpRankData.LoseCount);
+                Assert.Single(play.Account.Pvp.AttackBox.Records);
             }
         }
 
@@ -216,7 +211,7 @@ namespace Game.Tests
             using (Play play = OpenPvp())
             {
                 SearchToMatchPanel(play);
-                PvpAccount(play).Data.PvpRankData.Score = 980;
+                play.Account.Data.PvpRankData.Score = 980;
                 play.Type("PvpMatchPanel.OnBattleButtonClicked", "wait 1");
                 // Bottom row: the defender's stone block at column 6 (two digs), a container at 7, open cells up to the castle at (12, 2).
                 string shown = TapBlock(play, 6, 0) + TapBlock(play, 6, 0) + TapBlock(play, 7, 0) + TapBlock(play, 7, 0);
@@ -227,8 +222,8 @@ namespace Game.Tests
                 shown += play.Type("wait 3", "screen");
                 Assert.Contains("PvpMatchHandler.RequestPvpEndMatch", shown);
                 Assert.Contains("[ResultPanel(Clone)]", shown);
-                Assert.Equal(1000, PvpAccount(play).Data.PvpRankData.Score); // the stronger side wins: +20
-                Assert.Equal(5200, PvpAccount(play).Player.Coin); // the castle's whole reward
+                Assert.Equal(1000, play.Account.Data.PvpRankData.Score); // the stronger side wins: +20
+                Assert.Equal(5200, play.Account.Player.Coin); // the castle's whole reward
 
                 shown = play.Type("ResultPanel.BackToMain", "wait 2", "screen");
                 Assert.Contains("[PvpMainPanel(Clone)]", shown);
@@ -241,7 +236,7 @@ namespace Game.Tests
         {
             using (Play play = OpenPvp())
             {
-                Account account = PvpAccount(play);
+                Account account = play.Account;
                 account.Data.Tutorial.PvpTutorialFinished = true;
                 GameManager.GetFramework<PlayerManager>().AccountData.Tutorial.PvpTutorialFinished = true;
                 FinishTutorialSteps(play);
@@ -279,10 +274,10 @@ namespace Game.Tests
                 string shown = play.Type("PvpMainPanel.OnRankButtonClicked", "screen");
                 Assert.Contains("[PvpRankPanel(Clone)]", shown);
                 string rows = shown.Substring(shown.IndexOf("[PvpRankPanel(Clone)]"));
-                Assert.True(rows.IndexOf("NameText: Rival") < rows.IndexOf("NameText: " + PvpAccount(play).Player.Name));
+                Assert.True(rows.IndexOf("NameText: Rival") < rows.IndexOf("NameText: " + play.Account.Player.Name));
                 Assert.Contains("PageText: 1/1", shown);
 
-                Account account = PvpAccount(play);
+                Account account = play.Account;
                 Call(play, "PvpMatchHandler.RequestPvpSearchEnemy", new RequestPvpSearchEnemy { PlayerId = account.Player._id });
                 Call(play, "PvpMatchHandler.ReqeustPvpStartMatch", new RequestPvpStartMatch { PlayerId = account.Player._id, AttackTeamRoles = { "1" } });
                 Call(play, "PvpMatchHandler.RequestPvpEndMatch", new RequestPvpEndMatch { PlayerId = account.Player._id });
