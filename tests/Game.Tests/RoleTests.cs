@@ -70,9 +70,9 @@ namespace Game.Tests
                 string shown = play.Type("MainPanel.OpenRolePanel", OpenCrusader, "RolePanel.ShowCurrentRoleDetail", "RoleDetailPanel.SkillLevelup SkillUI#0", "screen");
 
                 Assert.Contains("LevelText: LV:2", shown);
-                GameServer.Account server = play.Account;
-                Assert.Equal(2, server.Data.Roles[0].SkillList.Find(x => x.ID == "101").Level);
-                Assert.Equal(4500, server.Player.Coin);
+                GameServer.Account account = play.Account;
+                Assert.Equal(2, account.Data.Roles[0].SkillList.Find(x => x.ID == "101").Level);
+                Assert.Equal(4500, account.Player.Coin);
                 Assert.Equal(4500, GameManager.GetFramework<PlayerManager>().PlayerInfo.Coin);
             }
         }
