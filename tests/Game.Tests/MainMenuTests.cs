@@ -238,9 +238,9 @@ namespace Game.Tests
         }
 
         // How many lines of the screen show that text.
-        private static int CountOf(string inText, string inShown)
+        private static int CountOf(string inScreen, string inText)
         {
-            return inText.Split('\n').Count(x => x.TrimEnd().EndsWith(": " + inShown));
+            return inScreen.Split('\n').Count(x => x.TrimEnd().EndsWith(": " + inText));
         }
     }
 }
