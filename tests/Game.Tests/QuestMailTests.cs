@@ -61,7 +61,7 @@ namespace Game.Tests
                 Assert.Equal(110, account.Player.Cash);
                 Assert.Equal(2, GameManager.GetFramework<PlayerManager>().PlayerInfo.Level);
                 Assert.Equal(7, account.Data.ItemDatas.Find(x => x.Id == "301").Count);
-                Assert.NotEqual(string.Empty, account.Quests.Query(0, 1).RewardCollectedTime);
+                Assert.NotEqual(string.Empty, account.Quests.Query((int)EQuestCategory.Main, 1).RewardCollectedTime);
                 Assert.DoesNotContain("A New Friend", shown);
                 Assert.Contains("ProgressText: 2/2", shown); // the level quest, counted by the level-up
             }
@@ -110,8 +110,8 @@ namespace Game.Tests
                 string shown = play.Type("MainPanel.OpenMailBoxPanel", "MailUI#0.OnMailClicked", "MailContentUI.OnCollectButtonClicked");
 
                 Assert.Contains("MessageBox: Quest complete: A New Friend", shown);
-                Assert.True(GameManager.GetFramework<QuestManager>().GetQuest(0, 1).IsCompleted());
-                Assert.Equal("4", GameManager.GetFramework<QuestManager>().GetQuest(5, 2).CurrentValue);
+                Assert.True(GameManager.GetFramework<QuestManager>().GetQuest(EQuestCategory.Main, 1).IsCompleted());
+                Assert.Equal("4", GameManager.GetFramework<QuestManager>().GetQuest(EQuestCategory.HeroAchievement, 2).CurrentValue);
             }
         }
 
@@ -124,8 +124,8 @@ namespace Game.Tests
                 play.ChangeAccount(account => account.Data.Roles[0].Level = 3);
                 play.Type("MainPanel.OpenRolePanel", "RolePanel.SelectRole 1", "RolePanel.ShowCurrentRoleDetail", "RoleDetailPanel.SkillLevelup SkillUI#0");
 
-                Assert.Equal("1", GameManager.GetFramework<QuestManager>().GetQuest(5, 3).CurrentValue);
-                Assert.Equal("1", play.Account.Quests.Query(5, 3).CurrentValue);
+                Assert.Equal("1", GameManager.GetFramework<QuestManager>().GetQuest(EQuestCategory.HeroAchievement, 3).CurrentValue);
+                Assert.Equal("1", play.Account.Quests.Query((int)EQuestCategory.HeroAchievement, 3).CurrentValue);
                 string shown = play.Type("RoleDetailPanel.OnCloseButtonClicked", "MainPanel.OpenQuestPanel", "QuestPanel.OnAchievementButtonClicked", "Toggle#1.set_isOn true", "QuestPanel.OnTabValueChanged true", "screen");
                 Assert.Contains("ProgressText: 1/3", shown);
             }
@@ -143,20 +143,20 @@ namespace Game.Tests
                 // counter: +1 an event, capped at the goal
                 for (int i = 0; i < 3; i++)
                     count(EQuestEvent.Summon, string.Empty, 7);
-                Assert.Equal("3", account.Quests.Query(0, 4).CurrentValue);
-                Assert.Empty(count(EQuestEvent.Summon, string.Empty, 1).FindAll(x => x.QuestCategory == 0));
+                Assert.Equal("3", account.Quests.Query((int)EQuestCategory.Main, 4).CurrentValue);
+                Assert.Empty(count(EQuestEvent.Summon, string.Empty, 1).FindAll(x => x.QuestCategory == (int)EQuestCategory.Main));
 
                 // accumulate: + the event's value, capped
                 count(EQuestEvent.CollectElement, string.Empty, 60);
-                Assert.Equal("60", account.Quests.Query(4, 4).CurrentValue);
+                Assert.Equal("60", account.Quests.Query((int)EQuestCategory.BattleAchievement, 4).CurrentValue);
                 count(EQuestEvent.CollectElement, string.Empty, 60);
-                Assert.Equal("100", account.Quests.Query(4, 4).CurrentValue);
+                Assert.Equal("100", account.Quests.Query((int)EQuestCategory.BattleAchievement, 4).CurrentValue);
 
                 // updater: set to the event's value, only for its target
                 count(EQuestEvent.HeroLevel, "2", 5);
-                Assert.Equal("0", account.Quests.Query(5, 1).CurrentValue);
+                Assert.Equal("0", account.Quests.Query((int)EQuestCategory.HeroAchievement, 1).CurrentValue);
                 count(EQuestEvent.HeroLevel, "1", 4);
-                Assert.Equal("4", account.Quests.Query(5, 1).CurrentValue);
+                Assert.Equal("4", account.Quests.Query((int)EQuestCategory.HeroAchievement, 1).CurrentValue);
 
                 // time period: complete only inside its hours
                 DateTime now = DateTime.Now;
@@ -164,11 +164,11 @@ namespace Game.Tests
                 Assert.Equal(now.Hour < 23, QuestCreator.Create(EQuestEvent.EnergyTime, new DailyQuestTableData { GoalValue = "[" + now.Hour + ":23]" }).IsCompleted());
 
                 // a new day starts the daily quests again, not the others
-                Assert.Equal("1", account.Quests.Query(1, 2).CurrentValue);
+                Assert.Equal("1", account.Quests.Query((int)EQuestCategory.Daily, 2).CurrentValue);
                 account.QuestsCheckedTime = now.AddDays(-1);
                 count(EQuestEvent.PvpStartBattle, string.Empty, 1);
-                Assert.Equal("0", account.Quests.Query(1, 2).CurrentValue);
-                Assert.Equal("3", account.Quests.Query(0, 4).CurrentValue);
+                Assert.Equal("0", account.Quests.Query((int)EQuestCategory.Daily, 2).CurrentValue);
+                Assert.Equal("3", account.Quests.Query((int)EQuestCategory.Main, 4).CurrentValue);
             }
             finally
             {
