@@ -115,10 +115,6 @@ public class Grid
 		if (!Nodes.ContainsKey(nodeB) || Nodes[nodeA].IsBlocked || Nodes[nodeB].IsBlocked)
 			return false;
 
-		var indexExists = Nodes.ContainsKey(nodeB);
-
-		if (!indexExists) return false;
-
 		return true && IsSameRowOrColumn(nodeA, nodeB);
 
 	}
