@@ -13,7 +13,6 @@ public class BaseFightBehavior : MonoBehaviour
     protected MonsterSkillMainTableData SkillMainData;
     protected MonsterSkillLevelTableData SkillLevelData;
     private Coroutine castingCoroutine;
-    private bool castingInterrupted;
 
     private static readonly System.Type[][] FightBehaviorNames = new[] {
         new System.Type[]{typeof(NormalFightBehavior), typeof(NormalFightBehavior), typeof(NormalFightBehavior), typeof(NormalFightBehavior), typeof(NormalFightBehavior), typeof(NormalFightBehavior) },
@@ -91,7 +90,6 @@ public class BaseFightBehavior : MonoBehaviour
     {
         if (castingCoroutine != null)
         {
-            castingInterrupted = true;
             StopCoroutine(castingCoroutine);
             castingCoroutine = null;
         }
@@ -156,13 +154,15 @@ public class BaseFightBehavior : MonoBehaviour
                     continue;
                 }
 
-                castingInterrupted = false;
                 castingCoroutine = StartCoroutine(ProcessCasting());
                 yield return castingCoroutine;
-                castingCoroutine = null;
 
-                if (!castingInterrupted)
+                // OnInterrupt clears it: an interrupted casting releases no attack
+                if (castingCoroutine != null)
+                {
+                    castingCoroutine = null;
                     ReleaseAttack();
+                }
 
                 if (SkillLevelData != null)
                     yield return new WaitForSeconds(SkillLevelData.CoolDownTime);
