@@ -19,18 +19,6 @@ public class GetItemPanel : BaseUiPanel
 
     public bool GetBoxMode = false;
 
-    private bool mPlayStarted = false;
-
-	void Start()
-	{
-        if (mPlayStarted)
-        {
-            return;
-        }
-        Button.interactable = false;
-        StartCoroutine(Play());
-	}	
-
     IEnumerator Play()
     {
         OpenBoxPanel openBox = CanvasControl.Instance.FindPanel<OpenBoxPanel>();
@@ -94,7 +82,6 @@ public class GetItemPanel : BaseUiPanel
 
 	void OnEnable()
 	{
-        mPlayStarted = true;
         Button.interactable = false;
         StartCoroutine(Play());
 	}
