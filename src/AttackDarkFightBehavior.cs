@@ -52,9 +52,9 @@ public class AttackDarkFightBehavior : BaseFightBehavior
     }
     protected override void ExtraCastingProcess()
     {
-        if (string.IsNullOrEmpty(SkillMainData.TargetFx)) return;
-
         _targetBlock = GameStageManager.Instance.GameStage.NowNode.Block;
+
+        if (string.IsNullOrEmpty(SkillMainData.TargetFx)) return;
 
         AnimatorLifeTimeControl fx = ResourceHelper.LoadPrefab<AnimatorLifeTimeControl>(SkillMainData.TargetFx);
         if (fx != null)

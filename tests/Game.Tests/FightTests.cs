@@ -149,6 +149,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnAttackingDarkMonstersBallHitsThePartyAlsoWhenItsSkillHasNoTargetEffect()
+        {
+            using (Play play = Play.PastTheTutorial())
+            {
+                MonstersOfStage1(play, "63"); // Shadow Bat: Attack, Dark; its ball falls on the leader's block of the casting
+                global::Monster.MonsterSkillMainTableData.GetTableData(Role.EElementType.Dark, Game.Monster.EFightType.Attack).TargetFx = "";
+                play.EnterStage("1", "2");
+                ToTheMonster(play);
+                play.Type("wait 4");
+
+                Assert.Contains(play.Stage.PartyRoles, x => x.Hp < x.MaxHp); // the one on the block marked at the casting
+            }
+        }
+
+        [Fact]
         public void AnObstacleFireMonsterSetsTheBlocksAroundItOnFireAndTheFireBurnsTheLeaderStandingThere()
         {
             using (Play play = Play.PastTheTutorial())
