@@ -77,12 +77,18 @@ namespace RoleSkill
 
 			foreach (Block block in frontBlocks)
 			{
-				RoleControl.RoleData.CurrentAttrib.ArmorIgnore += PassiveSkill.Value2;
-				RoleControl.RoleData.CurrentAttrib.Attack *= (PassiveSkill.Value / 100.0f);
 				yield return ProcessBlockOnHit(block, PassiveSkill, false);
-				RoleControl.RoleData.CurrentAttrib.ArmorIgnore -= PassiveSkill.Value2;
-				RoleControl.RoleData.CurrentAttrib.Attack /= (PassiveSkill.Value / 100.0f);
 			}
+		}
+
+		// The passive hit's attack and armor ignore last only while its damage is made.
+		protected override void DoBlockDamage(Block inBlock, Skill.SkillInfo inSkillInfo, bool inBreakMine = false)
+		{
+			RoleControl.RoleData.CurrentAttrib.ArmorIgnore += PassiveSkill.Value2;
+			RoleControl.RoleData.CurrentAttrib.Attack *= (PassiveSkill.Value / 100.0f);
+			base.DoBlockDamage(inBlock, inSkillInfo, inBreakMine);
+			RoleControl.RoleData.CurrentAttrib.ArmorIgnore -= PassiveSkill.Value2;
+			RoleControl.RoleData.CurrentAttrib.Attack /= (PassiveSkill.Value / 100.0f);
 		}
 
 		private List<Block> GetFrontBlocks()
